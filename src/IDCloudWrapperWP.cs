@@ -1,0 +1,7 @@
+using UnityEngine;
+
+/// <summary>
+/// Empty placeholder type with no members.
+/// </summary>
+public class IDCloudWrapperWP
+{}
