@@ -320,8 +320,8 @@ public class DialogEquipShip : TDialog {
 		// The close button is disabled and its touch-up object hidden before the start event
 		// fires, so a second press cannot start the stage twice.
 		Visible = false;
-		((GetDialogComponent("BtnClose") as TButton).Enabled = false);
-		((GetDialogComponent("BtnClose") as TButton)._GameObjectOnTouchUp.SetActive(false));
+		(GetDialogComponent("BtnClose") as TButton).Enabled = false;
+		(GetDialogComponent("BtnClose") as TButton)._GameObjectOnTouchUp.SetActive(false);
 
 		if( EventStartStagePressed != null ) {
 			EventStartStagePressed();

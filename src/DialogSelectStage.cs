@@ -2230,7 +2230,7 @@ public class DialogSelectStage : TDialog
 			if (AskForReviewActivated == 2)
 			{
 				// The hard-coded ID and numeric arguments go straight to the review wrapper.
-				EtceteraWrapper.AskForReview(0, 0f, 24f, title, message, "APP_STORE_APP_ID");
+				EtceteraWrapper.AskForReview(0, 0f, 24f, title, message, "APP_STORE_APP_ID", GameSettings.IsKindleDevice);
 			}
 			AskForReviewActivated = 1;
 		}

@@ -381,7 +381,7 @@ public class DialogStageSummary : TDialog
 
 	private void InitComponents()
 	{
-		if ( GameSettings.SelectedStageType == EStageType.Regular )
+		if ( GameSettings.SelectedStageType == GameSettings.EStageType.NORMAL )
 		{
 			_TextCurrentStage.text = TSingleton<LocalizationManager>.singleton.GetText( _TextIDStage ) + " " + GameSettings.SelectedStage.ToString( "D2" );
 		}

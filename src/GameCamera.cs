@@ -442,7 +442,7 @@ public class GameCamera : MonoBehaviour
 	/// Bonus stages treat everything as visible, and an uninitialised camera treats nothing as
 	/// visible. The wide test checks only the two Z-facing planes, so sideways position is ignored.
 	/// </summary>
-	public bool IsInsideFrustrum(Vector3 point, float radius, bool wide = false)
+	public bool IsInsideFrustrum(Vector3 point, float radius = 0.0f, bool wide = false)
 	{
 		// EXIT //
 		

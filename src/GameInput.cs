@@ -281,6 +281,14 @@ public class GameInput: MonoBehaviour
             }
         }
 
+        foreach (var kvp in m_vGamePadButtonsDictionary)
+        {
+            if (Input.GetKeyDown(kvp.Key) && null != EventGamePadButtonPressed) EventGamePadButtonPressed(kvp.Value);
+            if (Input.GetKeyUp(kvp.Key) && null != EventGamePadButtonReleased) EventGamePadButtonReleased(kvp.Value);
+        }
+        float fAxisHorizontal = Input.GetAxis("Horizontal"), fAxisVertical = Input.GetAxis("Vertical");
+        if (null != EventAxisUpdated) EventAxisUpdated(fAxisHorizontal, fAxisVertical, fAxisHorizontal != 0f || fAxisVertical != 0f);
+
         for(int i = 0; i < Input.touchCount; ++i)
         {
             UpdatedTouch(i);

@@ -1,5 +1,6 @@
 using System.Diagnostics;
 using UnityEngine;
+using Debug = UnityEngine.Debug;
 
 /// <summary>
 /// Base ad adapter whose methods do nothing; a network overrides only what it supports, and the

@@ -598,7 +598,7 @@ public class IDAdsManager : TSingleton<IDAdsManager>
 				ad.RequestInterstitial(ad_id);
 				for(int i=0; i<location._Adapters.Length; ++i)
 				{
-					if(location._Adapters[i].Adapter != null && location._Adapters[i].Adapter.IsInterstitialReady(ad_id))
+					if(location._Adapters[i].Adapter != null && location._Adapters[i].Adapter.IsInterstitialReady(location._Adapters[i].GetAdID()))
 					{
 						ad = location._Adapters[i].Adapter;
 						ad_id = location._Adapters[i].GetAdID();

@@ -27,7 +27,7 @@ public class IDFacebookWrapperAndroid : IDFacebookWrapper
             // object.
             FacebookManager.sessionOpenedEvent -= LoginSuccess;
             FacebookManager.reauthorizationSucceededEvent -= ReauthSuccess;
-            FacebookManager.loginFailedEvent -= EvLogInFailed;
+            FacebookManager.loginFailedEvent -= LoginFailed;
             FacebookManager.reauthorizationFailedEvent -= ReauthFailed;
         }
         base.OnDestroy();

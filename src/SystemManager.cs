@@ -52,7 +52,7 @@ public class SystemManager : MonoBehaviour
 				// Load the facebook wrapper
 				gameObject.AddComponent<IDFacebookWrapperiOS>();
 
-			 	gameObject.AddComponent<GameCenterWrapperiOS>();
+			 	gameObject.AddComponent<IDGameCenterWrapperiOS>();
 				
 				// Load the iCloud Library
 				gameObject.AddComponent<IDCloudManager>();

@@ -1,0 +1,68 @@
+using UnityEngine;
+
+/// <summary>
+/// The news screen between the stage select and a stage. Shown with _BtnNext it waits for the
+/// player, whose Next fades to the stage select; shown without it (a stage is starting) it stays
+/// for _ShowTime seconds and then hands over to the equip-ship dialog.
+/// </summary>
+public class DialogNews : TDialog
+{
+	public GameObject	_BtnNext;
+	public float		_ShowTime	= 2.0f;
+
+	public override void EvEndShowing()
+	{
+		base.EvEndShowing();
+
+		if(!_BtnNext.activeSelf)
+		{
+			Invoke("EvShowTimeEnded", _ShowTime);
+		}
+	}
+
+	void EvShowTimeEnded()
+	{
+		Visible = false;
+		TSingleton<DialogManager>.singleton.ShowDialog("DialogEquipShip");
+	}
+
+	protected override void ButtonPressed(TDialogComponent coDialogComponent, int nTouchID, Camera coCamera)
+	{
+		switch(coDialogComponent.name)
+		{
+		case "BtnNext":
+			EvBtnNextPressed();
+			break;
+		}
+	}
+
+	public override void EvKeyESCPressed()
+	{
+		if(_BtnNext.activeSelf)
+		{
+			EvBtnNextPressed();
+		}
+	}
+
+	void EvBtnNextPressed()
+	{
+		// Removed before adding, so a second press during the fade keeps one subscription.
+		FadeScreen.EventEndShowing -= EvEndFadingToSelectStage;
+		FadeScreen.EventEndShowing += EvEndFadingToSelectStage;
+		TSingleton<FadeScreen>.singleton.Visible = true;
+	}
+
+	void EvEndFadingToSelectStage()
+	{
+		FadeScreen.EventEndShowing -= EvEndFadingToSelectStage;
+		Visible = false;
+		TSingleton<DialogManager>.singleton.ShowDialog("DialogSelectStage");
+		TSingleton<FadeScreen>.singleton.Visible = false;
+	}
+
+	public override void OnDestroy()
+	{
+		FadeScreen.EventEndShowing -= EvEndFadingToSelectStage;
+		base.OnDestroy();
+	}
+}

@@ -1,0 +1,49 @@
+using UnityEngine;
+using System;
+using System.Collections.Generic;
+
+/// <summary>
+/// Push notifications: registers the player with the game's server for pushes. A player who
+/// allowed them ("PushAllowed") is registered again at every start. The object stays across levels
+/// and is reached through the static singleton (null when no scene holds one).
+/// </summary>
+public class PushNotifications : MonoBehaviour
+{
+	public static PushNotifications singleton;
+
+	void Awake()
+	{
+		if (singleton != null && singleton != this)
+		{
+			Destroy(gameObject);
+			return;
+		}
+
+		singleton = this;
+		DontDestroyOnLoad(gameObject);
+	}
+
+	void OnDestroy()
+	{
+		if (singleton == this)
+		{
+			singleton = null;
+		}
+	}
+
+	void Start()
+	{
+		if (PlayerPrefsWrapper.GetInt("PushAllowed", 0) == 1)
+		{
+			Register();
+		}
+	}
+
+	public void Register()
+	{
+		Dictionary<string, object> vData = new Dictionary<string, object>();
+		vData.Add("uid", IDSocial.singleton.ID());
+		vData.Add("device", SystemInfo.deviceName);
+		NetTransporter.SendData("register_push", Prime31.Json.encode(vData), null);
+	}
+}

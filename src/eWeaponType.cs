@@ -1,0 +1,11 @@
+/// <summary>
+/// The kinds of player weapon; the ship keeps one weapon of each kind.
+/// </summary>
+public enum eWeaponType
+{
+	SingleShot,
+	DoubleShot,
+	Missile,
+	Laser,
+	MegaBomb,
+}
