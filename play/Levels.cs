@@ -1,0 +1,358 @@
+using System;
+using System.Collections.Generic;
+using System.Reflection;
+using UnityEngine;
+
+/// <summary>
+/// What each level holds, as the scenes would: the title (first level) with the boot managers;
+/// "MainMenu" with the options screen; each stage level with the stage select and the menus
+/// over it (the game starts a stage in the level that shows its selector), and the stage itself.
+/// Objects are placed with UnityHost.Place, so unset fields get the loader's placeholders; only the
+/// values a job needs and the code has no default for are set here.
+/// </summary>
+public static class Levels
+{
+	public const string TITLE = "Title";
+
+	static int ms_nSlot;
+
+	public static void Register()
+	{
+		UnityHost.RegisterLevel(TITLE, Title);
+		UnityHost.RegisterLevel("MainMenu", MainMenu);
+		for (int i = 0; i <= 8; i++)
+		{
+			int nStage = i;
+			UnityHost.RegisterLevel("Stage" + i, () => StageLevel(GameSettings.EStageType.NORMAL, nStage));
+		}
+		UnityHost.RegisterLevel("BonusStage1", () => StageLevel(GameSettings.EStageType.BONUS, 1));
+	}
+
+	// ---- the levels ----
+
+	static void Title()
+	{
+		UnityHost.Place<SystemManager>(new GameObject("SystemManager"), s => s._InAppsData = new[] {
+			InApp("pl.lorlarix.skyforcehd.stars.pack1", true, "0.99"),
+			InApp("pl.lorlarix.skyforcehd.hangar.upgrade", false, "2.99"),
+			InApp("pl.lorlarix.skyforcehd.stars.multiplier", false, "2.99"),
+			InApp("pl.lorlarix.skyforcehd.removeads", false, "1.99") });
+		UnityHost.Place<QualityManager>(new GameObject("QualityManager"), q =>
+		{
+			List<QualityOption> vOptions = new List<QualityOption>();
+			foreach (CustomQualityLevel eLevel in Enum.GetValues(typeof(CustomQualityLevel)))
+				vOptions.Add(new QualityOption { _QualityLevel = eLevel, _TargetFrameRate = eLevel >= CustomQualityLevel.Medium ? 60 : 30 });
+			q._QualityOptions = vOptions.ToArray();
+			q._AndroidCustomShaders = new[] { Value<PlatformCustomMaterials>(q.gameObject) };
+		});
+		GameObject goScreen = new GameObject("ScreenManager");
+		goScreen.AddComponent<Camera>();
+		UnityHost.Place<ScreenManager>(goScreen);
+		UnityHost.Place<SystemVersion>(new GameObject("SystemVersion"));
+		UnityHost.Place<BillingManager>(new GameObject("BillingManager"));
+		UnityHost.Place<GameStatistics>(new GameObject("GameStatistics"));
+		UnityHost.Place<IDAdsManager>(new GameObject("IDAdsManager"), a => a._AdsLocations = new[] {
+			AdsLocation(a.gameObject, "UpgradeShop", IDAdsManager.eAdsAdapterType.AdMob, false),
+			AdsLocation(a.gameObject, "StageSelector", IDAdsManager.eAdsAdapterType.Chartboost, false),
+			AdsLocation(a.gameObject, "AdsForShip", IDAdsManager.eAdsAdapterType.Vungle, true) });
+		Screens();
+		UnityHost.Place<TitleScreen>(new GameObject("TitleScreen"), t =>
+		{
+			t.bkgFadeTime = 2f;
+			t.bkgFadeAnim = new AnimationCurve(new Keyframe(0f, 0f), new Keyframe(1f, 1f));
+			t.copyrightRenderer.gameObject.AddComponent<TextMesh>();
+		});
+	}
+
+	/// <summary>The options scene: reached from the stage select's options button and after the intro.</summary>
+	static void MainMenu()
+	{
+		Menus();
+		Dialog<DialogOptions>("DialogOptions", (d, v) =>
+		{
+			d._ControlTypeCheckBox = new[] { Button<TCheckBox>(d, v, "A"), Button<TCheckBox>(d, v, "B"), Button<TCheckBox>(d, v, "C") };
+			Use(d, v, d._SliderMusic, "SliderMusic");
+			Use(d, v, d._SliderSfx, "SliderSfx");
+			Use(d, v, d._SliderCloud, "SliderCloud");
+			Use(d, v, d._SliderControl, "SliderControl");
+			Use(d, v, d._BtnRestorePurchases, "BtnRestorePurchases");
+			Use(d, v, d._GamePadLanguageSelector, "GamePadLanguageSelector");
+			Buttons(d, v, "BtnResume", "BtnNextLang", "BtnPrevLang", "BtnCredits", "BtnHelp", "BtniCloudON", "BtniCloudOFF", "BtnResetProgress");
+		});
+		Dialog<DialogHelp>("DialogHelp", (d, v) => Buttons(d, v, "BtnBack"));
+		Dialog<DialogLanguage>("DialogLanguage", (d, v) =>
+		{
+			List<DialogLanguage.LanguageData> vLanguages = new List<DialogLanguage.LanguageData>();
+			foreach (LocalizationManager.ELanguageID eLanguage in Enum.GetValues(typeof(LocalizationManager.ELanguageID)))
+			{
+				TButton coButton = Button<TButton>(d, v, eLanguage.ToString());
+				vLanguages.Add(new DialogLanguage.LanguageData { _Language = eLanguage, _Button = coButton.gameObject.AddComponent<TextMesh>() });
+			}
+			d._Languages = vLanguages.ToArray();
+		});
+	}
+
+	/// <summary>A stage's level: the stage select and the menus over it, then the stage.</summary>
+	static void StageLevel(GameSettings.EStageType eType, int nStage)
+	{
+		Menus();
+		UnityHost.Place<Hangar>(new GameObject("Hangar"), h => h._UpgradeExtraTimeProduction = new[] { 600, 360, 120 });
+		Dialog<DialogNews>("DialogNews", (d, v) => { Use(d, v, UnityHost.Place<TButton>(d._BtnNext), "BtnNext"); });
+		Dialog<DialogSelectStage>("DialogSelectStage", (d, v) =>
+		{
+			d._MaterialMedalsOn = Materials("MedalOn", 4);
+			d._MaterialMedalsOff = Materials("MedalOff", 4);
+			d.m_Vips = new GameObject[0];
+			foreach (TextMesh coText in new[] { d.m_PollSectorText, d.m_PollToGoText, d.m_PollPilotsText })
+				UnityHost.Place<LocalizationTextMesh>(coText.gameObject);
+			d._PopUpStageDetails._Medals = Renderers(d._PopUpStageDetails.gameObject, "Medal", 4);
+			d._PopUpStageDetails._MaterialMedalsOn = d._MaterialMedalsOn;
+			d._PopUpStageDetails._MaterialMedalsOff = d._MaterialMedalsOff;
+			d._Stages = new NormalStageData[8];
+			for (int i = 0; i < 8; i++)
+			{
+				NormalStageData coTile = Tile<NormalStageData>(d, v, "btnstage_" + (i + 1));
+				coTile._MedalsToUnlock = 3 * i;
+				coTile._MedalsDefault = Renderers(coTile._Root.gameObject, "MedalDefault", 4);
+				coTile._MedalsHard = Renderers(coTile._Root.gameObject, "MedalHard", 4);
+				coTile._MedalsInsine = Renderers(coTile._Root.gameObject, "MedalInsane", 4);
+				coTile._MedalsNightmare = Renderers(coTile._Root.gameObject, "MedalNightmare", 4);
+				d._Stages[i] = coTile;
+			}
+			d._BonusStages = new[] { Tile<BonusStageData>(d, v, "btnstage_b1") };
+			d._BonusStages[0]._MedalsToUnlock = 10;
+			d._TournamentStages = new[] { Tile<TournamentStageData>(d, v, "btnstage_tournament") };
+			d._TournamentStages[0]._Laury = Renderers(d._TournamentStages[0]._Root.gameObject, "Laur", 2);
+			Use(d, v, d._BtnOptions, "BtnOptions");
+			Use(d, v, d._BtnUpgradeShop, "BtnSHOP");
+			Use(d, v, d._BtnStartStage, "BtnGO");
+			Use(d, v, d._BtnSpeedUpHangar, "BtnSpeedUpHangar");
+			Use(d, v, d._BtnTournamentLeaderboards, "BtnGCTournaments");
+			Use(d, v, d._BtnLeaderboards, "BtnGameCenter");
+			Use(d, v, d._BtnShowAds, "BtnAdsForShip");
+			Use(d, v, d._BtnBestiary, "BtnBestiary");
+			Buttons(d, v, "BtnTournamentLogIn", "BtnDificulty_L", "BtnDificulty_R", "BtnAdsCancel", "BtnAdsThanks", "BtnAdsNA", "BtnAdsShow",
+				"BtnAdsForShipNA", "BtnPollVoteYES", "Dot_1", "Dot_2", "Dot_3", "Dot_4", "BtnQuitGameCancel", "BtnQuitGameOk",
+				"BtnCloudSyncCancel", "BtnCloudSyncOk", "BtnNightmareUnlocked");
+		});
+		Dialog<DialogUpgradeShop>("DialogUpgradeShop", (d, v) =>
+		{
+			d._DialogInOut.SetVisible(false);
+			Buttons(d, v, "BtnBack", "BtnIAP", "BtnIAPSurvey");
+		});
+		Dialog<DialogEquipShip>("DialogEquipShip", (d, v) =>
+		{
+			Slot(d, v, d._LaserSlot, "plus_laser", TSingleton<GlobalGameData>.singleton._MaxNumCollectedLaser);
+			Slot(d, v, d._EnergyShieldSlot, "plus_energy_shield", TSingleton<GlobalGameData>.singleton._MaxNumCollectedEnergyShield);
+			Slot(d, v, d._MegabombSlot, "plus_mega_bomb", TSingleton<GlobalGameData>.singleton._MaxNumCollectedMegaBomb);
+			Buttons(d, v, "BtnClose");
+		});
+		Dialog<DialogIAP>("DialogIAP", (d, v) =>
+		{
+			Use(d, v, d._BtnRestorePurchases, "BtnRestorePurchases");
+			Buttons(d, v, "BtnBack", "BtnBuyStars", "BtnBuy2X", "BtnBuyAdsRemoval", "BtnBuyPlaneGenerator");
+		});
+		Dialog<DialogIAPSurvey>("DialogIAPSurvey", (d, v) =>
+		{
+			foreach (GameObject goBar in new[] { d._BarYes, d._BarNo, d._BarTextYes, d._BarTextNo })
+				goBar.AddComponent<MeshRenderer>();
+			foreach (GameObject goText in new[] { d._BarTextYes, d._BarTextNo })
+			{
+				goText.AddComponent<TextMesh>();
+				goText.renderer.materials = Materials("BarText", 2);
+			}
+			Use(d, v, UnityHost.Place<TButton>(d._ButtonYes), "BtnYes");
+			Use(d, v, UnityHost.Place<TButton>(d._ButtonNo), "BtnNo");
+			Buttons(d, v, "BtnBack");
+		});
+		Dialog<DialogGameCenter>("DialogGameCenter", (d, v) =>
+		{
+			Use(d, v, d._BtnBack, "BtnBack");
+			Use(d, v, d._LoginOutFb, "BtnLogOutFromFB");
+			Use(d, v, d._LoginOutGoogle, "BtnLogOutFromGoogle");
+			Buttons(d, v, "BtnLogInFristTime", "BtnLogInToFB", "BtnNext", "BtnLogInToGC", "BtnGameCenter", "BtnActivatePush", "BtnNotificationNo", "BtnNotificationYes",
+				"BtnAchievements", "BtnAndroidLogInFb", "BtnAndroidLogInG+");
+		});
+		Stage(eType, nStage);
+	}
+
+	/// <summary>
+	/// ISSUE 7: the stage itself (Stage, the player's ship, GameCamera, the HUD dialogs and the
+	/// stage's waves) goes here, placed like the menus above. Nothing yet.
+	/// </summary>
+	static void Stage(GameSettings.EStageType eType, int nStage)
+	{
+	}
+
+	// ---- what every level holds ----
+
+	/// <summary>The fade and loading screens and the GUI camera.</summary>
+	static void Screens()
+	{
+		ms_nSlot = 0;
+		GameObject goCamera = new GameObject("GUICamera");
+		Camera coCamera = goCamera.AddComponent<Camera>();
+		coCamera.orthographic = true;
+		coCamera.orthographicSize = 10f;
+		goCamera.transform.position = new Vector3(0f, 0f, -10f);
+		UnityHost.Place<GUICamera>(goCamera, g => g._GUICamera = coCamera);
+		UnityHost.Place<FadeScreen>(new GameObject("FadeScreen"));
+		UnityHost.Place<LevelLoadingScreen>(new GameObject("LevelLoadingScreen"));
+	}
+
+	/// <summary>A menu level's input: DialogManager, and GameInput sending it the touches and keys.</summary>
+	static void Menus()
+	{
+		Screens();
+		DialogManager coManager = UnityHost.Place<DialogManager>(new GameObject("DialogManager"));
+		UnityHost.Place<GameInput>(new GameObject("GameInput"), g => g._DialogManager = coManager);
+	}
+
+	// ---- building blocks ----
+
+	/// <summary>A dialog named as DialogManager finds it; its parts are real objects, its buttons fill _Components.</summary>
+	static T Dialog<T>(string sName, Action<T, List<TDialogComponent>> init) where T : TDialog
+	{
+		return UnityHost.Place<T>(new GameObject(sName), d =>
+		{
+			Deepen(d, d.transform, 2, d);
+			List<TDialogComponent> vComponents = new List<TDialogComponent>();
+			init(d, vComponents);
+			d._Components = vComponents.ToArray();
+		});
+	}
+
+	/// <summary>
+	/// Gives each of c's fields that holds a placeholder script of the game a real object instead,
+	/// placed as the scene would (its own fields filled before its Awake), so the parts a dialog
+	/// drives are whole; a field of the dialog's own type points at the dialog. Placeholders of c
+	/// (a script or a serialized class) are children of at.
+	/// </summary>
+	static void Deepen(object c, Transform at, int nLevels, TDialog owner)
+	{
+		if (nLevels <= 0) return;
+		for (Type t = c.GetType(); t != null && t != typeof(MonoBehaviour) && t != typeof(object); t = t.BaseType)
+			foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+			{
+				Component old = f.GetValue(c) as Component;
+				Type ft = f.FieldType;
+				if (old == null || ft.Namespace != null || ft.IsAbstract || !typeof(MonoBehaviour).IsAssignableFrom(ft)
+					|| old.transform.parent != at || old.name != f.Name) continue;
+				if (typeof(TDialog).IsAssignableFrom(ft) && !ft.IsInstanceOfType(owner)) continue;
+				UnityEngine.Object.DestroyImmediate(old.gameObject);
+				if (ft.IsInstanceOfType(owner))
+				{
+					f.SetValue(c, owner);
+					continue;
+				}
+				GameObject go = new GameObject(f.Name);
+				go.transform.SetParent(at, false);
+				MethodInfo place = typeof(Levels).GetMethod("PlaceDeep", BindingFlags.Static | BindingFlags.NonPublic).MakeGenericMethod(ft);
+				f.SetValue(c, place.Invoke(null, new object[] { go, nLevels - 1, owner }));
+			}
+	}
+
+	static T PlaceDeep<T>(GameObject go, int nLevels, TDialog owner) where T : Component
+	{
+		return UnityHost.Place<T>(go, c => Deepen(c, c.transform, nLevels, owner));
+	}
+
+	/// <summary>A value of a serialized class as the loader fills it, its placeholders under owner.</summary>
+	static T Value<T>(GameObject owner)
+	{
+		Loaded<T> coCarrier = UnityHost.Place<Loaded<T>>(owner);
+		T value = coCarrier._Value;
+		UnityEngine.Object.DestroyImmediate(coCarrier);
+		return value;
+	}
+
+	/// <summary>A stage tile of the select screen: its data filled under a root object, its button in the dialog.</summary>
+	static T Tile<T>(TDialog d, List<TDialogComponent> v, string sButton) where T : StageData
+	{
+		GameObject goTile = new GameObject("Tile_" + sButton);
+		goTile.transform.SetParent(d.transform, false);
+		T coTile = Value<T>(goTile);
+		Deepen(coTile, goTile.transform, 1, d);
+		Use(d, v, coTile._Button, sButton);
+		return coTile;
+	}
+
+	/// <summary>An equipment slot: its plus button and the quads of its bar.</summary>
+	static void Slot(TDialog d, List<TDialogComponent> v, DialogEquipShip.EquipmentSlot coSlot, string sButton, int nQuads)
+	{
+		Use(d, v, coSlot._BtnPlus, sButton);
+		coSlot._Quads = Renderers(coSlot._Bar, "q_", nQuads);
+	}
+
+	static void Buttons(TDialog d, List<TDialogComponent> v, params string[] vNames)
+	{
+		foreach (string sName in vNames) Button<TButton>(d, v, sName);
+	}
+
+	static T Button<T>(TDialog d, List<TDialogComponent> v, string sName) where T : TDialogComponent
+	{
+		GameObject go = new GameObject(sName);
+		go.transform.SetParent(d.transform, false);
+		T c = UnityHost.Place<T>(go);
+		Use(d, v, c, sName);
+		return c;
+	}
+
+	/// <summary>
+	/// Makes a component a touchable part of the dialog: named as its ButtonPressed compares it, on
+	/// a spot of its own in front of the GUI camera, with a box collider for the ray test.
+	/// </summary>
+	static void Use(TDialog d, List<TDialogComponent> v, TDialogComponent c, string sName)
+	{
+		c.name = sName;
+		int nSlot = ms_nSlot++;
+		c.transform.position = new Vector3(-4.55f + 1.3f * (nSlot % 8), 9f - (nSlot / 8), 0f);
+		if (!(c._Collider is BoxCollider))
+		{
+			if (c._Collider != null && c._Collider.transform.parent == c.transform) UnityEngine.Object.DestroyImmediate(c._Collider.gameObject);
+			BoxCollider coBox = c.gameObject.AddComponent<BoxCollider>();
+			coBox.size = new Vector3(1.2f, 0.9f, 1f);
+			c._Collider = coBox;
+		}
+		// A bare DialogInOut (a placeholder) would keep the part shown; without one it switches its object.
+		if (c._ComponentInOut != null && c._ComponentInOut.GetType() == typeof(DialogInOut))
+		{
+			UnityEngine.Object.DestroyImmediate(c._ComponentInOut.gameObject);
+			c._ComponentInOut = null;
+		}
+		v.Add(c);
+	}
+
+	static Renderer[] Renderers(GameObject owner, string sPrefix, int nCount)
+	{
+		Renderer[] vRenderers = new Renderer[nCount];
+		for (int i = 0; i < nCount; i++)
+		{
+			GameObject go = new GameObject(sPrefix + i);
+			go.transform.SetParent(owner.transform, false);
+			vRenderers[i] = go.AddComponent<MeshRenderer>();
+		}
+		return vRenderers;
+	}
+
+	static Material[] Materials(string sPrefix, int nCount)
+	{
+		Material[] vMaterials = new Material[nCount];
+		for (int i = 0; i < nCount; i++) vMaterials[i] = new Material(Shader.Find("Diffuse")) { name = sPrefix + i };
+		return vMaterials;
+	}
+
+	static IDInAppManager.InAppData InApp(string sID, bool bConsumable, string sPrice)
+	{
+		return new IDInAppManager.InAppData { _InAppID = sID, _Consumable = bConsumable, _Price = sPrice };
+	}
+
+	static IDAdsManager.AdsLocation AdsLocation(GameObject owner, string sName, IDAdsManager.eAdsAdapterType eAdapter, bool bManual)
+	{
+		IDAdsManager.AdsLocation coLocation = Value<IDAdsManager.AdsLocation>(owner);
+		coLocation._LocationName = sName;
+		coLocation._ManualInitialization = bManual;
+		coLocation._AdaptersAndroid = new[] { new IDAdsManager.AdsNode { _Adapter = eAdapter, _AdID = sName, _Priority = 1f } };
+		return coLocation;
+	}
+}

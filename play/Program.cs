@@ -1,0 +1,138 @@
+using System;
+using System.Globalization;
+using System.IO;
+using UnityEngine;
+
+/// <summary>
+/// The start: plays the host's part. It names the data folder (PLAY_DATA, else ./save), registers
+/// the levels, loads the first one and runs frames of 1/30 s of game time as fast as it can,
+/// reading typed lines from standard input as the device's input:
+///   tap NAME | tap PARENT/NAME   touch and release the named object through the GUI camera
+///   key KEYCODE                  press and release a key (key Escape is Android's back)
+///   hold X Y SECONDS             hold a touch at a screen point
+///   wait SECONDS                 let the game run
+///   quit                         stop (also when input ends or the game calls Application.Quit)
+/// </summary>
+public static class Program
+{
+	const float FRAME = 1f / 30f;
+
+	public static int Main(string[] args)
+	{
+		string sData = Environment.GetEnvironmentVariable("PLAY_DATA");
+		UnityHost.DataFolder = Path.GetFullPath(string.IsNullOrEmpty(sData) ? "save" : sData);
+		Directory.CreateDirectory(UnityHost.DataFolder);
+		UnityHost.SetScreenSize(720, 1280, 320f);
+		Levels.Register();
+		Application.LoadLevel(Levels.TITLE);
+		UnityHost.RunFrames(1, FRAME);
+
+		string sLine;
+		while (!UnityHost.QuitRequested && (sLine = Console.ReadLine()) != null)
+		{
+			string[] vArgs = sLine.Split((char[])null, StringSplitOptions.RemoveEmptyEntries);
+			if (vArgs.Length == 0 || vArgs[0].StartsWith("#")) continue;
+			Console.WriteLine("> " + sLine.Trim());
+			if (vArgs[0] == "quit") break;
+			try
+			{
+				Run(vArgs);
+			}
+			catch (FormatException)
+			{
+				Console.WriteLine("? usage: tap NAME | key KEYCODE | hold X Y SECONDS | wait SECONDS | quit");
+			}
+			Report();
+		}
+		if (UnityHost.QuitRequested) Console.WriteLine("> the game quit");
+		PlayerPrefs.Save();
+		return 0;
+	}
+
+	/// <summary>The level now loaded and the dialogs open in it.</summary>
+	static void Report()
+	{
+		string sOpen = "";
+		foreach (TDialog coDialog in UnityEngine.Object.FindObjectsOfType(typeof(TDialog)))
+			if (coDialog.Visible) sOpen += " " + coDialog.name;
+		Console.WriteLine("  level " + Application.loadedLevelName + ", open:" + (sOpen.Length > 0 ? sOpen : " none"));
+	}
+
+	static void Run(string[] vArgs)
+	{
+		switch (vArgs[0])
+		{
+		case "wait":
+			UnityHost.RunSeconds(Number(vArgs, 1), FRAME);
+			break;
+		case "key":
+			KeyCode eKey;
+			if (vArgs.Length < 2 || !Enum.TryParse(vArgs[1], true, out eKey)) throw new FormatException();
+			UnityHost.SetKey(eKey, true);
+			UnityHost.RunFrames(2, FRAME);
+			UnityHost.SetKey(eKey, false);
+			UnityHost.RunFrames(2, FRAME);
+			break;
+		case "hold":
+			Touch(new Vector2(Number(vArgs, 1), Number(vArgs, 2)), Number(vArgs, 3));
+			break;
+		case "tap":
+			if (vArgs.Length < 2) throw new FormatException();
+			Transform target = Find(vArgs[1]);
+			Camera coCamera = GUICamera.IsSingletonCreated ? TSingleton<GUICamera>.singleton._GUICamera : Camera.main;
+			if (target == null || coCamera == null)
+			{
+				Console.WriteLine(target == null ? "? no active object " + vArgs[1] : "? no camera to tap through");
+				break;
+			}
+			Vector3 vPoint = coCamera.WorldToScreenPoint(target.position);
+			Console.WriteLine(string.Format(CultureInfo.InvariantCulture, "  at screen point {0:0} {1:0}", vPoint.x, vPoint.y));
+			Touch(new Vector2(vPoint.x, vPoint.y), 2 * FRAME);
+			break;
+		default:
+			throw new FormatException();
+		}
+	}
+
+	/// <summary>A finger down at the point for the given time, then lifted, then two frames more.</summary>
+	static void Touch(Vector2 vPoint, float fSeconds)
+	{
+		UnityHost.SetTouches(new Touch(0, vPoint));
+		UnityHost.RunSeconds(fSeconds, FRAME);
+		UnityHost.SetTouches();
+		UnityHost.RunFrames(2, FRAME);
+	}
+
+	static float Number(string[] vArgs, int nIndex)
+	{
+		if (vArgs.Length <= nIndex) throw new FormatException();
+		return float.Parse(vArgs[nIndex], CultureInfo.InvariantCulture);
+	}
+
+	/// <summary>
+	/// The active object so named ("Parent/Name" narrows it); a touchable one of an open dialog
+	/// comes first, since dialogs reuse names such as BtnBack.
+	/// </summary>
+	static Transform Find(string sPath)
+	{
+		string[] vParts = sPath.Split('/');
+		Transform best = null;
+		int nBest = -1;
+		foreach (Transform t in UnityEngine.Object.FindObjectsOfType(typeof(Transform)))
+		{
+			Transform at = t;
+			int i = vParts.Length - 1;
+			while (i >= 0 && at != null && at.name == vParts[i]) { at = at.parent; i--; }
+			if (i >= 0) continue;
+			int nScore = 0;
+			if (t.GetComponent<TDialogComponent>() != null) nScore++;
+			for (Transform p = t.parent; p != null; p = p.parent)
+			{
+				TDialog coDialog = p.GetComponent<TDialog>();
+				if (coDialog != null) { if (coDialog.Visible) nScore += 2; break; }
+			}
+			if (nScore > nBest) { best = t; nBest = nScore; }
+		}
+		return best;
+	}
+}
