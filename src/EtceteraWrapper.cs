@@ -60,6 +60,7 @@ public static class EtceteraWrapper
     public static void AskForReview(int nLaunchAppCount, float fHoursUntilFirstPrompt, float fHoursBetweenPrompts
         , string strTitle, string strMessage, string striTunesAppId, bool bIsAmazonAppStore)
     {
+        EtceteraAndroid.askForReview(nLaunchAppCount, (int)fHoursUntilFirstPrompt, (int)fHoursBetweenPrompts, strTitle, strMessage, bIsAmazonAppStore);
     }
 
     /// <summary>
@@ -71,6 +72,7 @@ public static class EtceteraWrapper
     /// <param name="bIsAmazonAppStore">Set to true if you are building for the Amazon App Store.</param>
     public static void AskForReview(string strTitle, string strMessage, string striTunesAppId, bool bIsAmazonAppStore)
     {
+        EtceteraAndroid.askForReviewNow(strTitle, strMessage, bIsAmazonAppStore);
     }
 
     public static void ShowActivityView(string strMessage, string strTitle = "")

@@ -48,6 +48,29 @@ namespace Common
 			});
 		}
 
+		/// <summary>
+		/// The host restarts the world (UnityHost.Reset): the plugins' device and account state
+		/// (sign-ins, purchases, scores, friends, cloud slots, loaded ads, analytics sent) starts
+		/// empty again.
+		/// </summary>
+		internal static void ResetPlugins()
+		{
+			GoogleIAB.ms_vPaid.Clear();
+			FlurryAndroid.Sent.Clear();
+			FlurryAndroid.ms_vFetchedSpaces.Clear();
+			ChartboostAndroid.ms_vCached.Clear();
+			Vungle.ms_bAdAvailable = false;
+			Prime31.FacebookAndroid.ms_bSessionOpen = false;
+			Prime31.FacebookAndroid.ms_vPermissions.Clear();
+			Prime31.Facebook.ms_vFriends.Clear();
+			Prime31.Facebook.ms_vScores.Clear();
+			PlayGameServices.ms_bSignedIn = false;
+			PlayGameServices.ms_vScores.Clear();
+			PlayGameServices.ms_vAchievements.Clear();
+			PlayGameServices.ms_vCloud.Clear();
+			PlayGameServices.ms_vFriendScores.Clear();
+		}
+
 		void Update()
 		{
 			if (m_vQueue.Count == 0)

@@ -8,7 +8,7 @@ using Common;
 /// <summary>Calls into the Chartboost SDK.</summary>
 public static class ChartboostAndroid
 {
-	static readonly List<string> ms_vCached = new List<string>();
+	internal static readonly List<string> ms_vCached = new List<string>();
 
 	public static void init(string appId, string appSignature, bool shouldRequestInterstitialsInFirstSession)
 	{

@@ -1,6 +1,7 @@
-// Stand-in for the Prime31 Etcetera plugin (Android), EtceteraAndroid: native alerts, toasts and
-// the e-mail composer. An alert is answered with its first button, through
-// EtceteraAndroidManager.alertButtonClickedEvent in the frame loop; toasts and e-mails are logged.
+// Stand-in for the Prime31 Etcetera plugin (Android), EtceteraAndroid: native alerts, toasts, the
+// e-mail composer and the rate-this-app prompt. An alert is answered with its first button, through
+// EtceteraAndroidManager.alertButtonClickedEvent in the frame loop; toasts, e-mails and review
+// prompts are logged (the game listens to no answer of the review prompt).
 using Common;
 using UnityEngine;
 
@@ -31,5 +32,21 @@ public static class EtceteraAndroid
 	public static void showEmailComposer(string toAddress, string subject, string text, bool isHTML)
 	{
 		Debug.Log("[E-mail] to: " + toAddress + " subject: " + subject + "\n" + text);
+	}
+
+	/// <summary>
+	/// The rate-this-app prompt, shown once the app has been launched launchesUntilPrompt times and
+	/// hoursUntilFirstPrompt have passed, then again every hoursBetweenPrompts until answered.
+	/// </summary>
+	public static void askForReview(int launchesUntilPrompt, int hoursUntilFirstPrompt, int hoursBetweenPrompts, string title, string message, bool isAmazonAppStore = false)
+	{
+		Debug.Log("[Review] " + title + ": " + message + " (after " + launchesUntilPrompt + " launches and " + hoursUntilFirstPrompt
+			+ " h, then every " + hoursBetweenPrompts + " h; store: " + (isAmazonAppStore ? "Amazon" : "Google Play") + ")");
+	}
+
+	/// <summary>The rate-this-app prompt, shown at once.</summary>
+	public static void askForReviewNow(string title, string message, bool isAmazonAppStore = false)
+	{
+		Debug.Log("[Review] " + title + ": " + message + " (store: " + (isAmazonAppStore ? "Amazon" : "Google Play") + ")");
 	}
 }

@@ -17,8 +17,8 @@ namespace Prime31
 		const string NO_SESSION = "An active access token must be used to query information about the current user.";
 
 		static readonly Facebook ms_Instance = new Facebook();
-		static readonly List<FacebookFriend> ms_vFriends = new List<FacebookFriend>();
-		static readonly Dictionary<string, long> ms_vScores = new Dictionary<string, long>();
+		internal static readonly List<FacebookFriend> ms_vFriends = new List<FacebookFriend>();
+		internal static readonly Dictionary<string, long> ms_vScores = new Dictionary<string, long>();
 
 		public static Facebook instance
 		{

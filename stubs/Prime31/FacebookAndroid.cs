@@ -15,8 +15,8 @@ namespace Prime31
 		internal const string LOCAL_PLAYER_ID = "100000000000001";
 		internal const string LOCAL_PLAYER_NAME = "Local Player";
 
-		static bool ms_bSessionOpen;
-		static readonly List<object> ms_vPermissions = new List<object>();
+		internal static bool ms_bSessionOpen;
+		internal static readonly List<object> ms_vPermissions = new List<object>();
 
 		public static void init(bool printKeyHash)
 		{

@@ -23,7 +23,7 @@ public static class FlurryAndroid
 	/// <summary>Test hook: the analytics calls received, oldest first.</summary>
 	public static readonly List<SentCall> Sent = new List<SentCall>();
 
-	static readonly List<string> ms_vFetchedSpaces = new List<string>();
+	internal static readonly List<string> ms_vFetchedSpaces = new List<string>();
 
 	public static void onStartSession(string apiKey, bool initializeAds, bool useHttps)
 	{

@@ -12,7 +12,7 @@ public static class GoogleIAB
 	/// <summary>The price every product is listed at.</summary>
 	const string PRICE = "$0.99";
 
-	static readonly List<string> ms_vPaid = new List<string>();
+	internal static readonly List<string> ms_vPaid = new List<string>();
 
 	/// <summary>
 	/// Test hook (nothing in the game or the start calls it): the account has paid for the

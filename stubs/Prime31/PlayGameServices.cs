@@ -16,11 +16,11 @@ public static class PlayGameServices
 	const string LOCAL_PLAYER_NAME = "Local Player";
 	const string NOT_SIGNED_IN = "Not signed in to Google Play Game Services";
 
-	static bool ms_bSignedIn;
-	static readonly Dictionary<string, long> ms_vScores = new Dictionary<string, long>();
-	static readonly List<string> ms_vAchievements = new List<string>();
-	static readonly Dictionary<int, string> ms_vCloud = new Dictionary<int, string>();
-	static readonly List<GPGScore> ms_vFriendScores = new List<GPGScore>();
+	internal static bool ms_bSignedIn;
+	internal static readonly Dictionary<string, long> ms_vScores = new Dictionary<string, long>();
+	internal static readonly List<string> ms_vAchievements = new List<string>();
+	internal static readonly Dictionary<int, string> ms_vCloud = new Dictionary<int, string>();
+	internal static readonly List<GPGScore> ms_vFriendScores = new List<GPGScore>();
 
 	/// <summary>Host side: the friends' scores the social leaderboards list (each names its leaderboard and friend).</summary>
 	public static void SetFriendScores(params GPGScore[] scores)

@@ -22,7 +22,7 @@ namespace UnityEngine
 
 		// ---- host API ----
 
-		/// <summary>Destroys every object at once (with OnDisable/OnDestroy), forgets levels and resources, resets time and the services.</summary>
+		/// <summary>Destroys every object at once (with OnDisable/OnDestroy), forgets levels and resources, resets time and the services (the plugins' state too).</summary>
 		public static void Reset()
 		{
 			ms_bInFrame = false;
@@ -43,6 +43,7 @@ namespace UnityEngine
 			ms_fFixedTime = 0f;
 			Time.Reset();
 			ResetState();
+			Common.PluginDispatcher.ResetPlugins();
 		}
 
 		/// <summary>What Application.LoadLevel(name) builds: the objects the scene holds.</summary>

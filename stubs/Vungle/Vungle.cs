@@ -11,7 +11,7 @@ public static class Vungle
 	/// <summary>Length in seconds of the video ad.</summary>
 	const double VIDEO_LENGTH = 15.0;
 
-	static bool ms_bAdAvailable;
+	internal static bool ms_bAdAvailable;
 
 	public static event Action onAdStartedEvent;
 	public static event Action onAdEndedEvent;

@@ -1,0 +1,321 @@
+using System;
+using System.Collections.Generic;
+using Prime31;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// The services as SystemManager and the title scene join them: title, purchases, ads, social,
+/// cloud save and statistics (jobs 2 and 17 to 21).
+/// </summary>
+public class ServicesTests : GameTest
+{
+	// ---- job 2: title ----
+
+	[Fact]
+	public void TitleStartsAnalyticsAndBillingThenPlaysTheIntroOnAFirstLaunch()
+	{
+		string sLoaded = null;
+		UnityHost.RegisterLevel("Stage0", () => sLoaded = "Stage0");
+		UnityHost.RegisterLevel("Stage1", () => sLoaded = "Stage1");
+		ServicesScene.Title();
+		UnityHost.RunFrames(2);
+
+		Assert.Contains(FlurryAndroid.Sent, c => c.Method == "onStartSession" && c.Name == "FLURRY_API_KEY_2");
+		Assert.True(TSingleton<IDInAppManager>.singleton.IsShopReady());
+
+		UnityHost.RunSeconds(2f);
+		Assert.Equal("Stage0", sLoaded);
+		Assert.Equal(3, GameSettings.SelectedShip);
+	}
+
+	[Fact]
+	public void TitleFadesToTheMenuOnceTheIntroWasPlayed()
+	{
+		string sLoaded = null;
+		UnityHost.RegisterLevel("Stage0", () => sLoaded = "Stage0");
+		UnityHost.RegisterLevel("Stage1", () => sLoaded = "Stage1");
+		SaveGame.IsIntroPlayed = true;
+		ServicesScene.Title();
+
+		UnityHost.RunSeconds(1f);
+		Assert.Null(sLoaded);
+		UnityHost.RunSeconds(1.5f);
+		Assert.Equal("Stage1", sLoaded);
+		Assert.Equal(1, PlayerPrefsWrapper.GetInt("ShowStageSelector", 0));
+	}
+
+	// ---- job 17: purchases ----
+
+	/// <summary>The store dialog with its ads-removal button, billing started as the title starts it.</summary>
+	static TButton Shop()
+	{
+		ServicesScene.Boot();
+		ServicesScene.TitleManagers();
+		TSingleton<BillingManager>.singleton.Init();
+		ServicesScene.Gui();
+		GameObject go = new GameObject("DialogIAP");
+		TButton btnBuy = ServicesScene.Button<TButton>("BtnBuyAdsRemoval", go.transform, 0f);
+		UnityHost.Place<DialogIAP>(go, d =>
+		{
+			d._DialogInOut = null;
+			d._Components = new TDialogComponent[] { btnBuy };
+			d._SlotAdsRemoval._BtnBuy = btnBuy;
+		});
+		UnityHost.RunFrames(2);
+		TSingleton<DialogManager>.singleton.ShowDialog("DialogIAP");
+		UnityHost.RunFrames(1);
+		return btnBuy;
+	}
+
+	[Fact]
+	public void UnpaidPurchaseIsRefusedAndLeavesTheFlagUnset()
+	{
+		TButton btnBuy = Shop();
+
+		ServicesScene.Tap(btnBuy);
+		UnityHost.RunSeconds(1f);
+
+		Assert.False(BillingManager.IAPRemoveAds);
+		Assert.Equal(0, PlayerPrefsWrapper.GetIntSecure("IAP_RemoveAds", 0));
+		Assert.True(btnBuy.Visible);
+	}
+
+	[Fact]
+	public void PaidPurchaseSetsTheFlagAndGreysTheSlot()
+	{
+		GoogleIAB.TestSetPurchased(ServicesScene.REMOVE_ADS);
+		TButton btnBuy = Shop();
+
+		ServicesScene.Tap(btnBuy);
+		UnityHost.RunSeconds(1f);
+
+		Assert.True(BillingManager.IAPRemoveAds);
+		Assert.Equal(1, PlayerPrefsWrapper.GetIntSecure("IAP_RemoveAds", 0));
+		Assert.Equal(1, PlayerPrefsWrapper.GetIntSecure("NoAds", 0));
+		Assert.False(btnBuy.Visible);
+	}
+
+	[Fact]
+	public void PaidStarsPackIsConsumedAndAddsItsStars()
+	{
+		GoogleIAB.TestSetPurchased(ServicesScene.STARS_PACK);
+		ServicesScene.Boot();
+		ServicesScene.TitleManagers();
+		TSingleton<BillingManager>.singleton.Init();
+		UnityHost.RunFrames(3);
+
+		TSingleton<IDInAppManager>.singleton.PurchaseProduct(ServicesScene.STARS_PACK);
+		UnityHost.RunFrames(3);
+		Assert.Equal(5000, SaveGame.CurrentNumCollectedStars);
+
+		// Consumed: the same pack is not paid for again.
+		TSingleton<IDInAppManager>.singleton.PurchaseProduct(ServicesScene.STARS_PACK);
+		UnityHost.RunFrames(3);
+		Assert.Equal(5000, SaveGame.CurrentNumCollectedStars);
+	}
+
+	// ---- job 18: ads ----
+
+	/// <summary>The ads manager with one location, started as the stage select starts it.</summary>
+	static void StartAds(IDAdsManager.AdsLocation location)
+	{
+		ServicesScene.Ads(location);
+		IDAdsManager.AdsEnabled = true;
+		TSingleton<IDAdsManager>.singleton.InitAds();
+		IDAdsManager.InitializeLocation(location._LocationName);
+		UnityHost.RunFrames(2);
+	}
+
+	[Fact]
+	public void AdLocationShowsItsInterstitialThroughTheAdapter()
+	{
+		int nFinished = 0;
+		Action handler = () => nFinished++;
+		IDAdsManager.EventInterstitialDidFinish += handler;
+		try
+		{
+			StartAds(ServicesScene.AdLocation("UpgradeShop", ServicesScene.AdNode(IDAdsManager.eAdsAdapterType.Chartboost, "cb-shop", 1f)));
+
+			IDAdsManager.ShowAd("UpgradeShop");
+			Assert.Equal(0, nFinished);
+			UnityHost.RunFrames(3);
+			Assert.Equal(1, nFinished);
+		}
+		finally
+		{
+			IDAdsManager.EventInterstitialDidFinish -= handler;
+		}
+	}
+
+	[Fact]
+	public void AdLocationSkipsWhenAskedAndStopsAtItsCap()
+	{
+		int nFinished = 0;
+		Action handler = () => nFinished++;
+		IDAdsManager.EventInterstitialDidFinish += handler;
+		try
+		{
+			IDAdsManager.AdsLocation location = ServicesScene.AdLocation("StageSelector", ServicesScene.AdNode(IDAdsManager.eAdsAdapterType.Chartboost, "cb-stage", 1f));
+			location._AdsLimit = 1;
+			location._HoursToRestoreAds = 24;
+			StartAds(location);
+
+			// A skipped show ends at once, shows nothing and uses up nothing of the cap.
+			IDAdsManager.SkipAds("StageSelector", 1);
+			IDAdsManager.ShowAd("StageSelector");
+			Assert.Equal(1, nFinished);
+			Assert.True(IDAdsManager.IsAdvertAvailable("StageSelector"));
+
+			IDAdsManager.ShowAd("StageSelector");
+			Assert.Equal(1, nFinished);
+			UnityHost.RunFrames(3);
+			Assert.Equal(2, nFinished);
+			Assert.False(IDAdsManager.IsAdvertAvailable("StageSelector"));
+			Assert.Equal(1, PlayerPrefsWrapper.GetIntSecure("StageSelector_AdsDisplayed", 0));
+		}
+		finally
+		{
+			IDAdsManager.EventInterstitialDidFinish -= handler;
+		}
+	}
+
+	[Fact]
+	public void AdLocationWhoseFirstAdapterIsNotReadyShowsTheAdOfAReadyOne()
+	{
+		int nFinished = 0;
+		Action handler = () => nFinished++;
+		IDAdsManager.EventInterstitialDidFinish += handler;
+		try
+		{
+			// The offline adapter is always drawn first and never has an ad.
+			StartAds(ServicesScene.AdLocation("UpgradeShop",
+				ServicesScene.AdNode(IDAdsManager.eAdsAdapterType.Offline, "offline", 1f),
+				ServicesScene.AdNode(IDAdsManager.eAdsAdapterType.Chartboost, "cb-shop", 0f)));
+
+			IDAdsManager.ShowAd("UpgradeShop");
+			Assert.Equal(0, nFinished);
+			UnityHost.RunFrames(3);
+			Assert.Equal(1, nFinished);
+		}
+		finally
+		{
+			IDAdsManager.EventInterstitialDidFinish -= handler;
+		}
+	}
+
+	// ---- job 19: social ----
+
+	static GPGScore FriendScore(string sId, string sName, long lValue)
+	{
+		GPGScore score = new GPGScore();
+		score.leaderboardId = "LEADERBOARD_ID_GLOBALHS";
+		score.playerId = sId;
+		score.displayName = sName;
+		score.avatarUrl = string.Empty;
+		score.value = lValue;
+		return score;
+	}
+
+	[Fact]
+	public void PlayGamesLogInRanksTheHostsFriendsWithThePlayersReportedScore()
+	{
+		PlayGameServices.SetFriendScores(FriendScore("friend-ann", "Ann", 5000), FriendScore("friend-bob", "Bob", 1000));
+		List<IDGameCenterWrapper.GCFriend> vRanked = null;
+		Action<List<IDGameCenterWrapper.GCFriend>> handler = v => vRanked = v;
+		FriendsManager.EventRetrieveAllAppFriendsCompleted += handler;
+		try
+		{
+			ServicesScene.Boot();
+			UnityHost.RunFrames(1);
+			// Reported while logged out: kept and sent at the log-in.
+			TSingleton<IDGameCenterWrapper>.singleton.ReportScore(3000, "GlobalHS", false);
+
+			TSingleton<FriendsManager>.singleton.LogInToGC();
+			UnityHost.RunSeconds(1.5f);
+
+			Assert.True(TSingleton<IDGameCenterWrapper>.singleton.IsLoggedIn);
+			Assert.NotNull(vRanked);
+			Assert.Equal(new[] { "Ann", "Local Player", "Bob" }, vRanked.ConvertAll(f => f._Alias).ToArray());
+			Assert.Equal(new[] { 1, 2, 3 }, vRanked.ConvertAll(f => f._Rank).ToArray());
+			Assert.Equal(3000, TSingleton<FriendsManager>.singleton.GetPlayerHiScore());
+		}
+		finally
+		{
+			FriendsManager.EventRetrieveAllAppFriendsCompleted -= handler;
+		}
+	}
+
+	[Fact]
+	public void FacebookLogInBringsThePlayerTheHostsFriendsAndTheFirstTimeBonus()
+	{
+		FacebookFriend friend = new FacebookFriend();
+		friend.id = "200";
+		friend.name = "Cid";
+		Facebook.SetFriends(friend);
+		ServicesScene.Boot();
+		UnityHost.RunFrames(1);
+
+		TSingleton<FriendsManager>.singleton.LogInToFb();
+		UnityHost.RunSeconds(1f);
+
+		Assert.True(IDFacebookWrapper.IsLoggedIn);
+		Assert.Equal("Local Player", TSingleton<FriendsManager>.singleton.MeFb._Alias);
+		Assert.Equal(2, TSingleton<IDFacebookWrapper>.singleton.NumFriends);
+		Assert.Equal(250, SaveGame.CurrentNumCollectedStars);
+	}
+
+	// ---- job 20: cloud save ----
+
+	[Fact]
+	public void CloudMergeKeepsTheLargerValueBothWays()
+	{
+		// Device A, signed in, upgrades its shield to 3: the cloud takes it when the app pauses.
+		GameObject system = ServicesScene.Boot();
+		TSingleton<IDGameCenterWrapper>.singleton.LogIn();
+		UnityHost.RunFrames(3);
+		Assert.True(IDCloudWrapper.CloudEnabled);
+		SaveGame.UpgradeLevelShield = 3;
+		UnityHost.SetPaused(true);
+		UnityHost.SetPaused(false);
+		UnityHost.RunFrames(3);
+
+		// Device B has the shield at 1 and the magnet at 2: it takes the cloud's shield and gives
+		// the cloud its magnet.
+		ServicesScene.OtherDevice(system);
+		SaveGame.UpgradeLevelShield = 1;
+		SaveGame.UpgradeLevelMagnet = 2;
+		system = ServicesScene.Boot();
+		TSingleton<IDGameCenterWrapper>.singleton.LogIn();
+		UnityHost.RunFrames(3);
+		Assert.Equal(3, SaveGame.UpgradeLevelShield);
+		Assert.Equal(2, SaveGame.UpgradeLevelMagnet);
+		UnityHost.SetPaused(true);
+		UnityHost.RunFrames(3);
+
+		// A new device gets both.
+		ServicesScene.OtherDevice(system);
+		ServicesScene.Boot();
+		TSingleton<IDGameCenterWrapper>.singleton.LogIn();
+		UnityHost.RunFrames(3);
+		Assert.Equal(3, SaveGame.UpgradeLevelShield);
+		Assert.Equal(2, SaveGame.UpgradeLevelMagnet);
+	}
+
+	// ---- job 21: statistics ----
+
+	[Fact]
+	public void StatisticsCountLaunchesInSecurePrefsAndSendThemToFlurry()
+	{
+		UnityHost.Place<GameStatistics>(new GameObject("GameStatistics"));
+		GameStatistics.GameSessions++;
+		Assert.Contains(FlurryAndroid.Sent, c => c.Method == "logEvent" && c.Name == "FirstLaunch");
+
+		// The next launch reads the count back and reports the second launch.
+		UnityHost.Reset();
+		UnityHost.Place<GameStatistics>(new GameObject("GameStatistics"));
+		GameStatistics.GameSessions++;
+		Assert.Equal(2, PlayerPrefsWrapper.GetIntSecure("Stats_Sessions", 0));
+		Assert.Contains(FlurryAndroid.Sent, c => c.Name == "Stage_Started" && c.Parameters["launches"] == "2T");
+	}
+}
