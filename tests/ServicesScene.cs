@@ -132,7 +132,8 @@ internal static class ServicesScene
 	public static void OtherDevice(GameObject system)
 	{
 		UnityEngine.Object.Destroy(system);
-		UnityHost.RunFrames(1);
+		// Its last save reaches the cloud before the device changes.
+		UnityHost.RunFrames(2);
 		PlayGameServices.signOut();
 		UnityHost.DataFolder = Path.Combine(Path.GetTempPath(), "gametests", Guid.NewGuid().ToString("N"));
 		IDCloudWrapperAndroid.DeleteAll();

@@ -181,6 +181,21 @@ public class ServicesTests : GameTest
 	}
 
 	[Fact]
+	public void AdCapIsRestoredOnceItsHoursHavePassed()
+	{
+		// The cap was reached 25 hours ago, in an earlier run.
+		PlayerPrefsWrapper.SetIntSecure("StageSelector_AdsDisplayed", 1);
+		PlayerPrefsWrapper.SetStringSecure("StageSelector_AdsDisplayTime", DateTime.Now.AddHours(-25).ToString("yyyy/MM/dd/HH/mm"));
+		IDAdsManager.AdsLocation location = ServicesScene.AdLocation("StageSelector", ServicesScene.AdNode(IDAdsManager.eAdsAdapterType.Chartboost, "cb-stage", 1f));
+		location._AdsLimit = 1;
+		location._HoursToRestoreAds = 24;
+		StartAds(location);
+
+		Assert.True(IDAdsManager.IsAdvertAvailable("StageSelector"));
+		Assert.Equal(0, PlayerPrefsWrapper.GetIntSecure("StageSelector_AdsDisplayed", 1));
+	}
+
+	[Fact]
 	public void AdLocationWhoseFirstAdapterIsNotReadyShowsTheAdOfAReadyOne()
 	{
 		int nFinished = 0;
