@@ -285,12 +285,14 @@ public class ServicesTests : GameTest
 	[Fact]
 	public void CloudMergeKeepsTheLargerValueBothWays()
 	{
-		// Device A, signed in, upgrades its shield to 3: the cloud takes it when the app pauses.
+		// Device A, signed in, has its shield at 3 and its magnet at 0: the cloud takes them when
+		// the app pauses.
 		GameObject system = ServicesScene.Boot();
 		TSingleton<IDGameCenterWrapper>.singleton.LogIn();
 		UnityHost.RunFrames(3);
 		Assert.True(IDCloudWrapper.CloudEnabled);
 		SaveGame.UpgradeLevelShield = 3;
+		SaveGame.UpgradeLevelMagnet = 0;
 		UnityHost.SetPaused(true);
 		UnityHost.SetPaused(false);
 		UnityHost.RunFrames(3);
