@@ -47,9 +47,24 @@ public class ButtonStartGame : TButton
 			return false;
 		}
 
-		bool bTaken = base.EvBtnDown(coRay, nID, vPos, coCamera, performAction);
+		// The touch down is reported before an action run on touch down, which starts the stage.
+		bool bReported = false;
+		Action<TDialogComponent, int, Camera> reportThenPerform = (coComponent, nTouchID, coTouchCamera) =>
+		{
+			bReported = true;
+			if(EventTouchDown != null)
+			{
+				EventTouchDown(true);
+			}
+			if(performAction != null)
+			{
+				performAction(coComponent, nTouchID, coTouchCamera);
+			}
+		};
 
-		if(bTaken && EventTouchDown != null)
+		bool bTaken = base.EvBtnDown(coRay, nID, vPos, coCamera, reportThenPerform);
+
+		if(bTaken && !bReported && EventTouchDown != null)
 		{
 			EventTouchDown(true);
 		}
