@@ -128,6 +128,7 @@ public class Hangar: TSingleton<Hangar>
 			{
 				m_fTimePassed = 0.0f; 
 				m_fLastRecordedTime = Time.realtimeSinceStartup; 
+				m_fCurrentTimeProduction = TotalTimeProduction; 
 			}
 
 			//clamp here ..

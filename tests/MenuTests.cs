@@ -4,7 +4,7 @@ using Xunit;
 
 public class MenuTests : GameTest
 {
-	static T Dialog<T>(string sName) where T : TDialog
+	internal static T Dialog<T>(string sName) where T : TDialog
 	{
 		return TSingleton<DialogManager>.singleton.GetDialog(sName) as T;
 	}
@@ -43,5 +43,37 @@ public class MenuTests : GameTest
 		{
 			DialogEquipShip.EventStartStagePressed -= handler;
 		}
+	}
+}
+
+public class HangarRuleTests : GameTest
+{
+	[Fact]
+	public void TheHangarRefillsOverTimeAndAcrossRuns()
+	{
+		DialogSelectStage coSelect = MenuScene.StageSelect();
+		UnityHost.RunSeconds(1f);
+		MenuScene.Tap(coSelect, "BtnGO");
+		Assert.Equal(19, TSingleton<Hangar>.singleton.NumPlanesInHangar);
+		UnityHost.SetPaused(true);
+		UnityHost.RunFrames(1);
+
+		// The next run opens on the news screen, whose Next leads to the stage select.
+		string sData = UnityHost.DataFolder;
+		UnityHost.Reset();
+		UnityHost.DataFolder = sData;
+		UnityHost.Reset();
+		coSelect = MenuScene.StageSelect();
+		UnityHost.RunSeconds(1f);
+		MenuScene.Tap(MenuTests.Dialog<DialogNews>("DialogNews"), "BtnNext");
+		UnityHost.RunSeconds(1f);
+		Assert.True(coSelect.Visible);
+		Hangar coHangar = TSingleton<Hangar>.singleton;
+		Assert.Equal(19, coHangar.NumPlanesInHangar);
+		Assert.InRange(coHangar.GetTimeLeft(), 590f, 600f);
+		UnityHost.RunSeconds(coHangar.GetTimeLeft() - 10f, 5f);
+		Assert.Equal(19, coHangar.NumPlanesInHangar);
+		UnityHost.RunSeconds(20f, 5f);
+		Assert.Equal(20, coHangar.NumPlanesInHangar);
 	}
 }
