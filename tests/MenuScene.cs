@@ -64,6 +64,9 @@ public static class MenuScene
 			d._MaterialMedalsOn = Materials("MedalOn", 4);
 			d._MaterialMedalsOff = Materials("MedalOff", 4);
 			d.m_Vips = new GameObject[0];
+			// The select screen's popups are saved hidden.
+			foreach (DialogInOut coPopUp in new DialogInOut[] { d._DialogQuitGame, d._DialogFullScreenAds, d._DialogCloudSync, d._DialogAnimPoll, d._DialogNightmareUnlocked })
+				coPopUp.SetVisible(false);
 			foreach (TextMesh coText in new[] { d.m_PollSectorText, d.m_PollToGoText, d.m_PollPilotsText })
 				UnityHost.Place<LocalizationTextMesh>(coText.gameObject);
 			d._PopUpStageDetails._Medals = Renderers(d._PopUpStageDetails.gameObject, "Medal", 4);
@@ -248,6 +251,7 @@ public static class MenuScene
 		coSlot._Quads = Renderers(coSlot._Bar, "q_", nQuads);
 		coSlot._PriceActiveRoot.AddComponent<TextMesh>();
 		coSlot._PriceDisabledRoot.AddComponent<TextMesh>();
+		coSlot._Price._LvlUpgradePrice = new[] { 10, 20, 30 };
 	}
 
 	static void Buttons(TDialog d, List<TDialogComponent> v, params string[] vNames)

@@ -44,6 +44,97 @@ public class MenuTests : GameTest
 			DialogEquipShip.EventStartStagePressed -= handler;
 		}
 	}
+
+	[Fact]
+	public void AnEmptyHangarGetsAShipForAWatchedAdAndForStars()
+	{
+		UnityHost.SetInternetReachability(NetworkReachability.ReachableViaLocalAreaNetwork);
+		PlayerPrefsWrapper.SetIntSecure("HangarNumPlanes", 0);
+		PlayerPrefsWrapper.SetIntSecure("AdsEnabled", 1);
+		SaveGame.CurrentNumCollectedStars = 500;
+		DialogSelectStage coSelect = MenuScene.StageSelect();
+		UnityHost.RunSeconds(1f);
+		Hangar coHangar = TSingleton<Hangar>.singleton;
+		Assert.Equal(0, coHangar.NumPlanesInHangar);
+		Assert.Equal(ButtonStartGame.EState.NOT_AVAILABLE, coSelect._BtnStartStage.State);
+
+		MenuScene.Tap(coSelect, "BtnAdsForShip");
+		UnityHost.RunSeconds(1f);
+		MenuScene.Tap(coSelect, "BtnAdsShow");
+		UnityHost.RunSeconds(3f);
+		Assert.Equal(1, coHangar.NumPlanesInHangar);
+
+		MenuScene.Tap(coSelect, "BtnAdsThanks");
+		UnityHost.RunSeconds(1f);
+		int nCost = coHangar.SpeedUpCost;
+		Assert.True(nCost > 0);
+		MenuScene.Tap(coSelect, "BtnSpeedUpHangar");
+		Assert.Equal(2, coHangar.NumPlanesInHangar);
+		Assert.Equal(500 - nCost, SaveGame.CurrentNumCollectedStars);
+		Assert.Equal(ButtonStartGame.EState.ACTIVE, coSelect._BtnStartStage.State);
+	}
+
+	/// <summary>The equip screen with every charge unlocked and the given stars.</summary>
+	internal static DialogEquipShip OpenEquip(int nStars)
+	{
+		SaveGame.UpgradeLevelLaserEnergy = 0;
+		SaveGame.UpgradeLevelEnergyShield = 0;
+		SaveGame.UpgradeLevelMegaBomb = 0;
+		SaveGame.CurrentNumCollectedStars = nStars;
+		MenuScene.StageSelect();
+		UnityHost.RunSeconds(1f);
+		TSingleton<DialogManager>.singleton.ShowDialog("DialogEquipShip");
+		UnityHost.RunSeconds(1f);
+		return Dialog<DialogEquipShip>("DialogEquipShip");
+	}
+
+	[Fact]
+	public void EquipBuysLaserShieldAndBombChargesWithStars()
+	{
+		DialogEquipShip coEquip = OpenEquip(100);
+		Assert.True(coEquip.Visible);
+		MenuScene.Tap(coEquip, "plus_laser");
+		MenuScene.Tap(coEquip, "plus_energy_shield");
+		MenuScene.Tap(coEquip, "plus_mega_bomb");
+		Assert.Equal(1, SaveGame.CollectedNumLaser);
+		Assert.Equal(1, SaveGame.CollectedNumEnergyShield);
+		Assert.Equal(1, SaveGame.CollectedNumMegaBomb);
+		// The first charge of each costs 12: a fifth of the way from the first price tier to the second.
+		Assert.Equal(100 - 3 * 12, SaveGame.CurrentNumCollectedStars);
+	}
+}
+
+public class EquipRuleTests : GameTest
+{
+	[Fact]
+	public void AChargeCostsMoreEachTimeAndIsRefusedWhenStarsAreShort()
+	{
+		DialogEquipShip coEquip = MenuTests.OpenEquip(26);
+		MenuScene.Tap(coEquip, "plus_laser");
+		Assert.Equal(14, SaveGame.CurrentNumCollectedStars);
+		MenuScene.Tap(coEquip, "plus_laser");
+		Assert.Equal(0, SaveGame.CurrentNumCollectedStars);
+		Assert.Equal(2, SaveGame.CollectedNumLaser);
+		Assert.False(coEquip._MegabombSlot._BtnPlus.Enabled);
+		MenuScene.Tap(coEquip, "plus_mega_bomb");
+		Assert.Equal(0, SaveGame.CollectedNumMegaBomb);
+		Assert.Equal(0, SaveGame.CurrentNumCollectedStars);
+	}
+
+	[Fact]
+	public void ALockedChargeHasNoBuyButton()
+	{
+		SaveGame.UpgradeLevelMegaBomb = -1;
+		MenuScene.StageSelect();
+		SaveGame.UpgradeLevelLaserEnergy = 0;
+		SaveGame.CurrentNumCollectedStars = 100;
+		UnityHost.RunSeconds(1f);
+		TSingleton<DialogManager>.singleton.ShowDialog("DialogEquipShip");
+		DialogEquipShip coEquip = MenuTests.Dialog<DialogEquipShip>("DialogEquipShip");
+		Assert.False(coEquip._MegabombSlot._BtnPlus.Visible);
+		Assert.True(coEquip._MegabombSlot._IconLocked.activeSelf);
+		Assert.True(coEquip._LaserSlot._BtnPlus.Enabled);
+	}
 }
 
 public class HangarRuleTests : GameTest
