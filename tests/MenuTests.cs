@@ -137,6 +137,73 @@ public class EquipRuleTests : GameTest
 	}
 }
 
+public class OptionsTests : GameTest
+{
+	[Fact]
+	public void OptionsSetVolumeAndControlsOpenHelpAndResumeIntoTheStage()
+	{
+		bool bLoaded = false;
+		UnityHost.RegisterLevel("Stage1", () => bLoaded = true);
+		DialogOptions coOptions = MenuScene.Options();
+		UnityHost.RunSeconds(1f);
+		Assert.True(coOptions.Visible);
+
+		// A drag of the music slider from its left end halfway along the track.
+		SliderHorizontal coSlider = coOptions._SliderMusic;
+		coSlider.Value = 0f;
+		Vector3 vLeft = TSingleton<GUICamera>.singleton._GUICamera.WorldToScreenPoint(coSlider.transform.position);
+		Vector3 vRight = TSingleton<GUICamera>.singleton._GUICamera.WorldToScreenPoint(coSlider.transform.TransformPoint(new Vector3(1f, 0f, 0f)));
+		UnityHost.SetMousePosition(vLeft);
+		UnityHost.SetMouseButton(0, true);
+		UnityHost.RunFrames(1);
+		UnityHost.SetMousePosition(vRight);
+		UnityHost.RunFrames(2);
+		UnityHost.SetMouseButton(0, false);
+		UnityHost.RunFrames(1);
+		Assert.Equal(0.5f, GameSettings.MusicVolume, 3);
+
+		MenuScene.Tap(coOptions, "C");
+		Assert.Equal(GameSettings.EControlType.JOYSTICK, GameSettings.ControlType);
+		Assert.True(((TCheckBox)coOptions.GetDialogComponent("C")).Selected);
+		Assert.False(((TCheckBox)coOptions.GetDialogComponent("A")).Selected);
+
+		MenuScene.Tap(coOptions, "BtnHelp");
+		UnityHost.RunSeconds(1.5f);
+		DialogHelp coHelp = MenuTests.Dialog<DialogHelp>("DialogHelp");
+		Assert.True(coHelp.Visible);
+		Assert.False(coOptions.Visible);
+		MenuScene.Key(KeyCode.Escape);
+		UnityHost.RunSeconds(1.5f);
+		Assert.True(coOptions.Visible);
+
+		MenuScene.Tap(coOptions, "BtnResume");
+		UnityHost.RunSeconds(1.5f);
+		Assert.True(bLoaded);
+		Assert.Equal(1, PlayerPrefsWrapper.GetInt("ShowStageSelector", 0));
+	}
+
+	[Fact]
+	public void ALanguagePickedStaysThroughAProgressReset()
+	{
+		DialogOptions coOptions = MenuScene.Options();
+		UnityHost.RunSeconds(1f);
+		TSingleton<DialogManager>.singleton.ShowDialog("DialogLanguage");
+		UnityHost.RunSeconds(1f);
+		MenuScene.Tap(MenuTests.Dialog<DialogLanguage>("DialogLanguage"), "GERMAN");
+		UnityHost.RunSeconds(1.5f);
+		Assert.Equal(LocalizationManager.ELanguageID.GERMAN, TSingleton<LocalizationManager>.singleton.SelectedLanguage);
+		Assert.True(coOptions.Visible);
+
+		SaveGame.CurrentNumCollectedStars = 40;
+		PlayerPrefsWrapper.SetIntCloud("Stage2Status", 2);
+		MenuScene.Tap(coOptions, "BtnResetProgress");
+		UnityHost.RunFrames(2);
+		Assert.Equal(0, SaveGame.CurrentNumCollectedStars);
+		Assert.Equal(0, PlayerPrefsWrapper.GetInt("Stage2Status", 0));
+		Assert.Equal((int)LocalizationManager.ELanguageID.GERMAN, PlayerPrefs.GetInt("SelectedLanguage", -1));
+	}
+}
+
 public class HangarRuleTests : GameTest
 {
 	[Fact]
