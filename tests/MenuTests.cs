@@ -137,6 +137,48 @@ public class EquipRuleTests : GameTest
 	}
 }
 
+public class InputTests : GameTest
+{
+	[Fact]
+	public void TouchPadButtonsAxesAndBackReachTheOpenDialog()
+	{
+		DialogEquipShip coEquip = MenuTests.OpenEquip(100);
+
+		// A finger on the laser's plus buys a charge; the pad's A (button 2) presses the plus the
+		// focus stayed on and buys another.
+		Vector2 vPos = MenuScene.ScreenPoint(coEquip._LaserSlot._BtnPlus);
+		UnityHost.SetTouches(new Touch(3, vPos) { phase = TouchPhase.Began });
+		UnityHost.RunFrames(1);
+		UnityHost.SetTouches(new Touch(3, vPos) { phase = TouchPhase.Ended });
+		UnityHost.RunFrames(1);
+		UnityHost.SetTouches();
+		Assert.Equal(1, SaveGame.CollectedNumLaser);
+		MenuScene.Key(KeyCode.Joystick1Button2);
+		Assert.Equal(2, SaveGame.CollectedNumLaser);
+
+		Vector3 vAxes = Vector3.zero;
+		Action<float, float, bool> onAxes = (fX, fY, bMoved) => vAxes = new Vector3(fX, fY, bMoved ? 1f : 0f);
+		int nStarted = 0;
+		Action onStart = () => nStarted++;
+		GameInput.EventAxisUpdated += onAxes;
+		DialogEquipShip.EventStartStagePressed += onStart;
+		try
+		{
+			UnityHost.SetAxis("Horizontal", -1f);
+			UnityHost.RunFrames(1);
+			Assert.Equal(new Vector3(-1f, 0f, 1f), vAxes);
+			MenuScene.Key(KeyCode.Escape);
+			Assert.Equal(1, nStarted);
+			Assert.False(coEquip.Visible);
+		}
+		finally
+		{
+			GameInput.EventAxisUpdated -= onAxes;
+			DialogEquipShip.EventStartStagePressed -= onStart;
+		}
+	}
+}
+
 public class OptionsTests : GameTest
 {
 	[Fact]
@@ -204,6 +246,46 @@ public class OptionsTests : GameTest
 	}
 }
 
+public class StageUnlockRuleTests : GameTest
+{
+	static void Medal(int nStage, int nMission, EGameDifficulty eDifficulty)
+	{
+		PlayerPrefsWrapper.SetIntCloud(MissionsManager.GetNameForMission(nStage, nMission, eDifficulty, GameSettings.EStageType.NORMAL), 1);
+	}
+
+	[Fact]
+	public void TheNextStageUnlocksOnceItsMedalsAreWon()
+	{
+		// Stage 1 is completed with 2 medals; stage 2 asks for 3.
+		PlayerPrefsWrapper.SetIntCloud("Stage1Status", 2);
+		Medal(1, 0, EGameDifficulty.Default);
+		Medal(1, 1, EGameDifficulty.Default);
+		DialogSelectStage coSelect = MenuScene.StageSelect();
+		UnityHost.RunSeconds(1f);
+		Assert.False(coSelect._Stages[1].Unlocked);
+		MenuScene.Tap(coSelect, "btnstage_2");
+		Assert.Equal(ButtonStartGame.EState.NOT_AVAILABLE, coSelect._BtnStartStage.State);
+
+		Medal(1, 0, EGameDifficulty.Hard);
+		coSelect.SetVisible(false);
+		TSingleton<DialogManager>.singleton.ShowDialog("DialogSelectStage");
+		UnityHost.RunSeconds(1f);
+		Assert.True(coSelect._Stages[1].Unlocked);
+		Assert.Equal(1, PlayerPrefsWrapper.GetInt("Stage2Status", 0));
+		Assert.False(coSelect._Stages[2].Unlocked);
+		Assert.False(coSelect._BonusStages[0].Unlocked);
+		MenuScene.Tap(coSelect, "btnstage_2");
+		Assert.Equal(ButtonStartGame.EState.ACTIVE, coSelect._BtnStartStage.State);
+
+		// The completed stage 1 opens Hard: the next difficulty is chosen on it.
+		MenuScene.Tap(coSelect, "btnstage_1");
+		UnityHost.RunSeconds(1f);
+		MenuScene.Tap(coSelect, "BtnDificulty_R");
+		UnityHost.RunSeconds(1f);
+		Assert.Equal(EGameDifficulty.Hard, GameSettings.SelectedDifficulty);
+	}
+}
+
 public class HangarRuleTests : GameTest
 {
 	[Fact]
@@ -229,7 +311,7 @@ public class HangarRuleTests : GameTest
 		Hangar coHangar = TSingleton<Hangar>.singleton;
 		Assert.Equal(19, coHangar.NumPlanesInHangar);
 		Assert.InRange(coHangar.GetTimeLeft(), 590f, 600f);
-		UnityHost.RunSeconds(coHangar.GetTimeLeft() - 10f, 5f);
+		UnityHost.RunSeconds(coHangar.GetTimeLeft() - 10f, 20f);
 		Assert.Equal(19, coHangar.NumPlanesInHangar);
 		UnityHost.RunSeconds(20f, 5f);
 		Assert.Equal(20, coHangar.NumPlanesInHangar);
