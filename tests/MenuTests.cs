@@ -311,7 +311,7 @@ public class HangarRuleTests : GameTest
 		Hangar coHangar = TSingleton<Hangar>.singleton;
 		Assert.Equal(19, coHangar.NumPlanesInHangar);
 		Assert.InRange(coHangar.GetTimeLeft(), 590f, 600f);
-		UnityHost.RunSeconds(coHangar.GetTimeLeft() - 10f, 20f);
+		UnityHost.RunSeconds(coHangar.GetTimeLeft() - 10f, 5f);
 		Assert.Equal(19, coHangar.NumPlanesInHangar);
 		UnityHost.RunSeconds(20f, 5f);
 		Assert.Equal(20, coHangar.NumPlanesInHangar);
