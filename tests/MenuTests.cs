@@ -1,0 +1,319 @@
+using System;
+using UnityEngine;
+using Xunit;
+
+public class MenuTests : GameTest
+{
+	internal static T Dialog<T>(string sName) where T : TDialog
+	{
+		return TSingleton<DialogManager>.singleton.GetDialog(sName) as T;
+	}
+
+	[Fact]
+	public void StageSelectLocksStagesAndStartsTheSelectedOne()
+	{
+		DialogSelectStage coSelect = MenuScene.StageSelect();
+		UnityHost.RunSeconds(1f);
+		Assert.True(coSelect.Visible);
+
+		MenuScene.Tap(coSelect, "btnstage_2");
+		Assert.Equal(ButtonStartGame.EState.NOT_AVAILABLE, coSelect._BtnStartStage.State);
+		MenuScene.Tap(coSelect, "btnstage_1");
+		Assert.Equal(ButtonStartGame.EState.ACTIVE, coSelect._BtnStartStage.State);
+
+		int nStarted = 0;
+		Action handler = () => nStarted++;
+		DialogEquipShip.EventStartStagePressed += handler;
+		try
+		{
+			MenuScene.Tap(coSelect, "BtnGO");
+			Assert.Equal(19, TSingleton<Hangar>.singleton.NumPlanesInHangar);
+			UnityHost.RunSeconds(1.5f);
+			Assert.False(coSelect.Visible);
+			Assert.True(Dialog<DialogNews>("DialogNews").Visible);
+			UnityHost.RunSeconds(2.5f);
+			DialogEquipShip coEquip = Dialog<DialogEquipShip>("DialogEquipShip");
+			Assert.True(coEquip.Visible);
+			MenuScene.Tap(coEquip, "BtnClose");
+			Assert.Equal(1, nStarted);
+			Assert.Equal(1, GameSettings.SelectedStage);
+			Assert.Equal("Stage1", GameSettings.SelectedStageFileName);
+		}
+		finally
+		{
+			DialogEquipShip.EventStartStagePressed -= handler;
+		}
+	}
+
+	[Fact]
+	public void AnEmptyHangarGetsAShipForAWatchedAdAndForStars()
+	{
+		UnityHost.SetInternetReachability(NetworkReachability.ReachableViaLocalAreaNetwork);
+		PlayerPrefsWrapper.SetIntSecure("HangarNumPlanes", 0);
+		PlayerPrefsWrapper.SetIntSecure("AdsEnabled", 1);
+		SaveGame.CurrentNumCollectedStars = 500;
+		DialogSelectStage coSelect = MenuScene.StageSelect();
+		UnityHost.RunSeconds(1f);
+		Hangar coHangar = TSingleton<Hangar>.singleton;
+		Assert.Equal(0, coHangar.NumPlanesInHangar);
+		Assert.Equal(ButtonStartGame.EState.NOT_AVAILABLE, coSelect._BtnStartStage.State);
+
+		MenuScene.Tap(coSelect, "BtnAdsForShip");
+		UnityHost.RunSeconds(1f);
+		MenuScene.Tap(coSelect, "BtnAdsShow");
+		UnityHost.RunSeconds(3f);
+		Assert.Equal(1, coHangar.NumPlanesInHangar);
+
+		MenuScene.Tap(coSelect, "BtnAdsThanks");
+		UnityHost.RunSeconds(1f);
+		int nCost = coHangar.SpeedUpCost;
+		Assert.True(nCost > 0);
+		MenuScene.Tap(coSelect, "BtnSpeedUpHangar");
+		Assert.Equal(2, coHangar.NumPlanesInHangar);
+		Assert.Equal(500 - nCost, SaveGame.CurrentNumCollectedStars);
+		Assert.Equal(ButtonStartGame.EState.ACTIVE, coSelect._BtnStartStage.State);
+	}
+
+	/// <summary>The equip screen with every charge unlocked and the given stars.</summary>
+	internal static DialogEquipShip OpenEquip(int nStars)
+	{
+		SaveGame.UpgradeLevelLaserEnergy = 0;
+		SaveGame.UpgradeLevelEnergyShield = 0;
+		SaveGame.UpgradeLevelMegaBomb = 0;
+		SaveGame.CurrentNumCollectedStars = nStars;
+		MenuScene.StageSelect();
+		UnityHost.RunSeconds(1f);
+		TSingleton<DialogManager>.singleton.ShowDialog("DialogEquipShip");
+		UnityHost.RunSeconds(1f);
+		return Dialog<DialogEquipShip>("DialogEquipShip");
+	}
+
+	[Fact]
+	public void EquipBuysLaserShieldAndBombChargesWithStars()
+	{
+		DialogEquipShip coEquip = OpenEquip(100);
+		Assert.True(coEquip.Visible);
+		MenuScene.Tap(coEquip, "plus_laser");
+		MenuScene.Tap(coEquip, "plus_energy_shield");
+		MenuScene.Tap(coEquip, "plus_mega_bomb");
+		Assert.Equal(1, SaveGame.CollectedNumLaser);
+		Assert.Equal(1, SaveGame.CollectedNumEnergyShield);
+		Assert.Equal(1, SaveGame.CollectedNumMegaBomb);
+		// The first charge of each costs 12: a fifth of the way from the first price tier to the second.
+		Assert.Equal(100 - 3 * 12, SaveGame.CurrentNumCollectedStars);
+	}
+}
+
+public class EquipRuleTests : GameTest
+{
+	[Fact]
+	public void AChargeCostsMoreEachTimeAndIsRefusedWhenStarsAreShort()
+	{
+		DialogEquipShip coEquip = MenuTests.OpenEquip(26);
+		MenuScene.Tap(coEquip, "plus_laser");
+		Assert.Equal(14, SaveGame.CurrentNumCollectedStars);
+		MenuScene.Tap(coEquip, "plus_laser");
+		Assert.Equal(0, SaveGame.CurrentNumCollectedStars);
+		Assert.Equal(2, SaveGame.CollectedNumLaser);
+		Assert.False(coEquip._MegabombSlot._BtnPlus.Enabled);
+		MenuScene.Tap(coEquip, "plus_mega_bomb");
+		Assert.Equal(0, SaveGame.CollectedNumMegaBomb);
+		Assert.Equal(0, SaveGame.CurrentNumCollectedStars);
+	}
+
+	[Fact]
+	public void ALockedChargeHasNoBuyButton()
+	{
+		SaveGame.UpgradeLevelMegaBomb = -1;
+		MenuScene.StageSelect();
+		SaveGame.UpgradeLevelLaserEnergy = 0;
+		SaveGame.CurrentNumCollectedStars = 100;
+		UnityHost.RunSeconds(1f);
+		TSingleton<DialogManager>.singleton.ShowDialog("DialogEquipShip");
+		DialogEquipShip coEquip = MenuTests.Dialog<DialogEquipShip>("DialogEquipShip");
+		Assert.False(coEquip._MegabombSlot._BtnPlus.Visible);
+		Assert.True(coEquip._MegabombSlot._IconLocked.activeSelf);
+		Assert.True(coEquip._LaserSlot._BtnPlus.Enabled);
+	}
+}
+
+public class InputTests : GameTest
+{
+	[Fact]
+	public void TouchPadButtonsAxesAndBackReachTheOpenDialog()
+	{
+		DialogEquipShip coEquip = MenuTests.OpenEquip(100);
+
+		// A finger on the laser's plus buys a charge; the pad's A (button 2) presses the plus the
+		// focus stayed on and buys another.
+		Vector2 vPos = MenuScene.ScreenPoint(coEquip._LaserSlot._BtnPlus);
+		UnityHost.SetTouches(new Touch(3, vPos) { phase = TouchPhase.Began });
+		UnityHost.RunFrames(1);
+		UnityHost.SetTouches(new Touch(3, vPos) { phase = TouchPhase.Ended });
+		UnityHost.RunFrames(1);
+		UnityHost.SetTouches();
+		Assert.Equal(1, SaveGame.CollectedNumLaser);
+		MenuScene.Key(KeyCode.Joystick1Button2);
+		Assert.Equal(2, SaveGame.CollectedNumLaser);
+
+		Vector3 vAxes = Vector3.zero;
+		Action<float, float, bool> onAxes = (fX, fY, bMoved) => vAxes = new Vector3(fX, fY, bMoved ? 1f : 0f);
+		int nStarted = 0;
+		Action onStart = () => nStarted++;
+		GameInput.EventAxisUpdated += onAxes;
+		DialogEquipShip.EventStartStagePressed += onStart;
+		try
+		{
+			UnityHost.SetAxis("Horizontal", -1f);
+			UnityHost.RunFrames(1);
+			Assert.Equal(new Vector3(-1f, 0f, 1f), vAxes);
+			MenuScene.Key(KeyCode.Escape);
+			Assert.Equal(1, nStarted);
+			Assert.False(coEquip.Visible);
+		}
+		finally
+		{
+			GameInput.EventAxisUpdated -= onAxes;
+			DialogEquipShip.EventStartStagePressed -= onStart;
+		}
+	}
+}
+
+public class OptionsTests : GameTest
+{
+	[Fact]
+	public void OptionsSetVolumeAndControlsOpenHelpAndResumeIntoTheStage()
+	{
+		bool bLoaded = false;
+		UnityHost.RegisterLevel("Stage1", () => bLoaded = true);
+		DialogOptions coOptions = MenuScene.Options();
+		UnityHost.RunSeconds(1f);
+		Assert.True(coOptions.Visible);
+
+		// A drag of the music slider from its left end halfway along the track.
+		SliderHorizontal coSlider = coOptions._SliderMusic;
+		coSlider.Value = 0f;
+		Vector3 vLeft = TSingleton<GUICamera>.singleton._GUICamera.WorldToScreenPoint(coSlider.transform.position);
+		Vector3 vRight = TSingleton<GUICamera>.singleton._GUICamera.WorldToScreenPoint(coSlider.transform.TransformPoint(new Vector3(1f, 0f, 0f)));
+		UnityHost.SetMousePosition(vLeft);
+		UnityHost.SetMouseButton(0, true);
+		UnityHost.RunFrames(1);
+		UnityHost.SetMousePosition(vRight);
+		UnityHost.RunFrames(2);
+		UnityHost.SetMouseButton(0, false);
+		UnityHost.RunFrames(1);
+		Assert.Equal(0.5f, GameSettings.MusicVolume, 3);
+
+		MenuScene.Tap(coOptions, "C");
+		Assert.Equal(GameSettings.EControlType.JOYSTICK, GameSettings.ControlType);
+		Assert.True(((TCheckBox)coOptions.GetDialogComponent("C")).Selected);
+		Assert.False(((TCheckBox)coOptions.GetDialogComponent("A")).Selected);
+
+		MenuScene.Tap(coOptions, "BtnHelp");
+		UnityHost.RunSeconds(1.5f);
+		DialogHelp coHelp = MenuTests.Dialog<DialogHelp>("DialogHelp");
+		Assert.True(coHelp.Visible);
+		Assert.False(coOptions.Visible);
+		MenuScene.Key(KeyCode.Escape);
+		UnityHost.RunSeconds(1.5f);
+		Assert.True(coOptions.Visible);
+
+		MenuScene.Tap(coOptions, "BtnResume");
+		UnityHost.RunSeconds(1.5f);
+		Assert.True(bLoaded);
+		Assert.Equal(1, PlayerPrefsWrapper.GetInt("ShowStageSelector", 0));
+	}
+
+	[Fact]
+	public void ALanguagePickedStaysThroughAProgressReset()
+	{
+		DialogOptions coOptions = MenuScene.Options();
+		UnityHost.RunSeconds(1f);
+		TSingleton<DialogManager>.singleton.ShowDialog("DialogLanguage");
+		UnityHost.RunSeconds(1f);
+		MenuScene.Tap(MenuTests.Dialog<DialogLanguage>("DialogLanguage"), "GERMAN");
+		UnityHost.RunSeconds(1.5f);
+		Assert.Equal(LocalizationManager.ELanguageID.GERMAN, TSingleton<LocalizationManager>.singleton.SelectedLanguage);
+		Assert.True(coOptions.Visible);
+
+		SaveGame.CurrentNumCollectedStars = 40;
+		PlayerPrefsWrapper.SetIntCloud("Stage2Status", 2);
+		MenuScene.Tap(coOptions, "BtnResetProgress");
+		UnityHost.RunFrames(2);
+		Assert.Equal(0, SaveGame.CurrentNumCollectedStars);
+		Assert.Equal(0, PlayerPrefsWrapper.GetInt("Stage2Status", 0));
+		Assert.Equal((int)LocalizationManager.ELanguageID.GERMAN, PlayerPrefs.GetInt("SelectedLanguage", -1));
+	}
+}
+
+public class StageUnlockRuleTests : GameTest
+{
+	static void Medal(int nStage, int nMission, EGameDifficulty eDifficulty)
+	{
+		PlayerPrefsWrapper.SetIntCloud(MissionsManager.GetNameForMission(nStage, nMission, eDifficulty, GameSettings.EStageType.NORMAL), 1);
+	}
+
+	[Fact]
+	public void TheNextStageUnlocksOnceItsMedalsAreWon()
+	{
+		// Stage 1 is completed with 2 medals; stage 2 asks for 3.
+		PlayerPrefsWrapper.SetIntCloud("Stage1Status", 2);
+		Medal(1, 0, EGameDifficulty.Default);
+		Medal(1, 1, EGameDifficulty.Default);
+		DialogSelectStage coSelect = MenuScene.StageSelect();
+		UnityHost.RunSeconds(1f);
+		Assert.False(coSelect._Stages[1].Unlocked);
+		MenuScene.Tap(coSelect, "btnstage_2");
+		Assert.Equal(ButtonStartGame.EState.NOT_AVAILABLE, coSelect._BtnStartStage.State);
+
+		Medal(1, 0, EGameDifficulty.Hard);
+		coSelect.SetVisible(false);
+		TSingleton<DialogManager>.singleton.ShowDialog("DialogSelectStage");
+		UnityHost.RunSeconds(1f);
+		Assert.True(coSelect._Stages[1].Unlocked);
+		Assert.Equal(1, PlayerPrefsWrapper.GetInt("Stage2Status", 0));
+		Assert.False(coSelect._Stages[2].Unlocked);
+		Assert.False(coSelect._BonusStages[0].Unlocked);
+		MenuScene.Tap(coSelect, "btnstage_2");
+		Assert.Equal(ButtonStartGame.EState.ACTIVE, coSelect._BtnStartStage.State);
+
+		// The completed stage 1 opens Hard: the next difficulty is chosen on it.
+		MenuScene.Tap(coSelect, "btnstage_1");
+		UnityHost.RunSeconds(1f);
+		MenuScene.Tap(coSelect, "BtnDificulty_R");
+		UnityHost.RunSeconds(1f);
+		Assert.Equal(EGameDifficulty.Hard, GameSettings.SelectedDifficulty);
+	}
+}
+
+public class HangarRuleTests : GameTest
+{
+	[Fact]
+	public void TheHangarRefillsOverTimeAndAcrossRuns()
+	{
+		DialogSelectStage coSelect = MenuScene.StageSelect();
+		UnityHost.RunSeconds(1f);
+		MenuScene.Tap(coSelect, "BtnGO");
+		Assert.Equal(19, TSingleton<Hangar>.singleton.NumPlanesInHangar);
+		UnityHost.SetPaused(true);
+		UnityHost.RunFrames(1);
+
+		// The next run opens on the news screen, whose Next leads to the stage select.
+		string sData = UnityHost.DataFolder;
+		UnityHost.Reset();
+		UnityHost.DataFolder = sData;
+		UnityHost.Reset();
+		coSelect = MenuScene.StageSelect();
+		UnityHost.RunSeconds(1f);
+		MenuScene.Tap(MenuTests.Dialog<DialogNews>("DialogNews"), "BtnNext");
+		UnityHost.RunSeconds(1f);
+		Assert.True(coSelect.Visible);
+		Hangar coHangar = TSingleton<Hangar>.singleton;
+		Assert.Equal(19, coHangar.NumPlanesInHangar);
+		Assert.InRange(coHangar.GetTimeLeft(), 590f, 600f);
+		UnityHost.RunSeconds(coHangar.GetTimeLeft() - 10f, 5f);
+		Assert.Equal(19, coHangar.NumPlanesInHangar);
+		UnityHost.RunSeconds(20f, 5f);
+		Assert.Equal(20, coHangar.NumPlanesInHangar);
+	}
+}
