@@ -15,12 +15,15 @@ public static class MenuScene
 
 	/// <summary>
 	/// What the title scene leaves behind (it stays across levels): SystemManager with the platform
-	/// managers, billing and the ads manager with its locations.
+	/// managers, billing and the ads manager with its locations, and the selection it resets.
 	/// </summary>
 	public static void Boot()
 	{
+		GameSettings.SelectedStage = 1;
+		GameSettings.SelectedDifficulty = EGameDifficulty.Default;
+		GameSettings.SelectedStageType = GameSettings.EStageType.NORMAL;
 		UnityHost.Place<SystemManager>(new GameObject("SystemManager"), s => s._InAppsData = new[] {
-			new IDInAppManager.InAppData { _InAppID = "pl.lorlarix.skyforcehd.stars.pack1", _Consumable = true, _Price = "0.99" } });
+			new IDInAppManager.InAppData { _InAppID = ServicesScene.STARS_PACK, _Consumable = true, _Price = "0.99" } });
 		UnityHost.Place<BillingManager>(new GameObject("BillingManager"));
 		UnityHost.Place<IDAdsManager>(new GameObject("IDAdsManager"), a => a._AdsLocations = new[] {
 			AdsLocation(a.gameObject, "UpgradeShop", IDAdsManager.eAdsAdapterType.AdMob, false),
