@@ -45,4 +45,37 @@ public class BootTests : GameTest
 			SystemManager.EventEndRefreshingInternetConnection -= handler;
 		}
 	}
+
+	[Fact]
+	public void QualityManagerPicksALowOptionForAnUnknownGpu()
+	{
+		UnityHost.Place<QualityManager>(new GameObject("QualityManager"), q =>
+		{
+			q._QualityOptions = new[] {
+				new QualityOption { _QualityLevel = CustomQualityLevel.VeryLow, _TargetFrameRate = 25 },
+				new QualityOption { _QualityLevel = CustomQualityLevel.Low, _TargetFrameRate = 30 },
+				new QualityOption { _QualityLevel = CustomQualityLevel.High, _TargetFrameRate = 60 } };
+			q._AndroidCustomShaders = new[] { new PlatformCustomMaterials { _GraphicsDeviceName = "adreno", _WaterMaterial = new Material("water") } };
+		});
+
+		bool bFewCores = SystemInfo.processorCount < 4;
+		Assert.Equal(bFewCores ? CustomQualityLevel.VeryLow : CustomQualityLevel.Low, QualityManager._CurrentQualityLevel);
+		Assert.Equal(bFewCores ? 25 : 30, Application.targetFrameRate);
+	}
+
+	[Fact]
+	public void SystemVersionMovesTheOldBestScoresToTheirNewKeys()
+	{
+		PlayerPrefsWrapper.SetIntSecure("Stage1_HiScore", 1200);
+		PlayerPrefsWrapper.SetIntSecure("Stage2_HiScore", 800);
+		PlayerPrefsWrapper.SetIntSecure("BonusStage1_HiScore", 300);
+
+		UnityHost.Place<SystemVersion>(new GameObject("SystemVersion"));
+
+		Assert.Equal(1200, PlayerPrefsWrapper.GetIntSecure("S1_HiS", 0));
+		Assert.Equal(800, PlayerPrefsWrapper.GetIntSecure("S2_HiS", 0));
+		Assert.Equal(300, PlayerPrefsWrapper.GetIntSecure("B1_HiS", 0));
+		Assert.False(PlayerPrefsWrapper.HasKeySecure("Stage1_HiScore"));
+		Assert.Equal(1.1f, PlayerPrefsWrapper.GetFloat("SystemVers", 0));
+	}
 }
