@@ -515,12 +515,33 @@ public static class StageScene
 		return go.AddComponent<Camera>();
 	}
 
-	// ================================================================ the tap
+	// ================================================================ the host's input
 
-	/// <summary>Where a HUD button lies on the screen, for a tap.</summary>
+	/// <summary>Where a HUD button lies on the screen.</summary>
 	public static Vector3 ScreenPointOf(string buttonName)
 	{
 		GameObject button = GameObject.Find(buttonName);
 		return GUICamera.singleton._GUICamera.WorldToScreenPoint(button.transform.position);
+	}
+
+	/// <summary>A finger down on the screen point for a frame, then lifted.</summary>
+	public static void Tap(Vector3 screenPoint)
+	{
+		UnityHost.SetTouches(new Touch(0, new Vector2(screenPoint.x, screenPoint.y)));
+		UnityHost.RunFrames(1);
+		UnityHost.SetTouches();
+		UnityHost.RunFrames(1);
+	}
+
+	/// <summary>A tap on a HUD button.</summary>
+	public static void Tap(string buttonName)
+	{
+		Tap(ScreenPointOf(buttonName));
+	}
+
+	/// <summary>Where a point of the play field lies on the screen.</summary>
+	public static Vector3 ScreenPointOfWorld(Vector3 world)
+	{
+		return Camera.main.WorldToScreenPoint(world);
 	}
 }
