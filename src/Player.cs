@@ -978,9 +978,7 @@ public class Player : MonoBehaviour {
 	//--------------------------------------------------------------------------------------------------------------------
 	private void EvInputVectorChanged(float fHorizontal, float fVertical, bool bMoved)
 	{
-		// The axes are swapped here: vertical input becomes x and horizontal becomes the value
-		// that later drives z.
-		EvInputVectorChanged(new Vector3(fVertical, fHorizontal, 0));
+		EvInputVectorChanged(new Vector3(fHorizontal, fVertical, 0));
 	}
 
 	//--------------------------------------------------------------------------------------------------------------------

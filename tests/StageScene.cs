@@ -52,7 +52,7 @@ public static class StageScene
 		bullets.transform.parent = rig.transform;
 		Camera fonts = NewCamera("CubeFontsCamera", main.transform.position, main.transform.rotation);
 		fonts.transform.parent = rig.transform;
-		GameCamera gameCamera = UnityHost.Place<GameCamera>(rig, c =>
+		UnityHost.Place<GameCamera>(rig, c =>
 		{
 			c.Speed = 5.5f;
 			c.LevelWidth = 1f;
@@ -445,14 +445,25 @@ public static class StageScene
 		return new DialogEquipShip.EquipmentSlot
 		{
 			_SlotRoot = Child<Transform>(dialog, name + "Slot").gameObject,
-			_Price = Child<ShipEqipmentPrice>(dialog, name + "Price"),
+			_Price = Price(dialog, name + "Price"),
 			_Bar = Child<Transform>(dialog, name + "Bar").gameObject,
 			_Quads = Renderers(dialog, name + "Quad", 5),
 			_BtnPlus = plus,
 			_IconLocked = Child<Transform>(dialog, name + "Locked").gameObject,
-			_PriceActiveRoot = Child<Transform>(dialog, name + "PriceActive").gameObject,
-			_PriceDisabledRoot = Child<Transform>(dialog, name + "PriceDisabled").gameObject,
+			_PriceActiveRoot = Child<TextMesh>(Child<Transform>(dialog, name + "PriceActive").gameObject, "Text").transform.parent.gameObject,
+			_PriceDisabledRoot = Child<TextMesh>(Child<Transform>(dialog, name + "PriceDisabled").gameObject, "Text").transform.parent.gameObject,
 		};
+	}
+
+	/// <summary>Charges cost 10, 20, 30... stars.</summary>
+	static ShipEqipmentPrice Price(GameObject dialog, string name)
+	{
+		return UnityHost.Place<ShipEqipmentPrice>(Child<Transform>(dialog, name).gameObject, p =>
+		{
+			p._ActivationPrice = 10;
+			p._LvlUpgradePrice = new int[] { 10, 20, 30, 40, 50 };
+			p._InterpolateValues = false;
+		});
 	}
 
 	static GameObject NewDialogObject(GameObject parent, string name, Vector3 localPosition)

@@ -53,6 +53,15 @@ public class StageTests : GameTest
 		Assert.False(log.Contains("Exception"), log);
 	}
 
+	/// <summary>A tap on the play field: lifting the finger slows the game and shows the power-up
+	/// buttons; then a tap on one of them.</summary>
+	static void SlowMotionThenTap(string buttonName)
+	{
+		StageScene.Tap(StageScene.ScreenPointOfWorld(Player.singleton.Position));
+		UnityHost.RunFrames(1);
+		StageScene.Tap(buttonName);
+	}
+
 	Bonus PutBonusOnShip(eBonusType type)
 	{
 		Bonus bonus = BonusManager.singleton.putBonus(type, Player.singleton.Position, false, 0f, false);
@@ -89,5 +98,241 @@ public class StageTests : GameTest
 		Assert.Equal(best.ToString(), GameObject.Find("TotalPointsCounterText").GetComponent<TextMesh>().text);
 		Assert.Equal(3, SaveGame.CurrentNumCollectedStars);
 		AssertNoExceptions();
+	}
+
+	// ================================================================ job 7: the ship
+
+	[Fact]
+	public void ShipFollowsTouchRelativeTouchAndJoystickAndStaysOnScreen()
+	{
+		StartFlying();
+		Transform ship = Player.singleton.transform;
+
+		// Touch: the ship flies under the finger.
+		UnityHost.SetTouches(new Touch(0, new Vector2(Screen.width * 0.8f, Screen.height * 0.3f)));
+		UnityHost.RunSeconds(1.5f);
+		Vector3 viewport = Camera.main.WorldToViewportPoint(Player.singleton.Position);
+		Assert.InRange(viewport.x, 0.7f, 0.9f);
+		// A finger past the screen's edge leaves the ship on screen.
+		UnityHost.SetTouches(new Touch(0, new Vector2(Screen.width * 3f, Screen.height * 0.3f)));
+		UnityHost.RunSeconds(1.5f);
+		viewport = Camera.main.WorldToViewportPoint(Player.singleton.Position);
+		Assert.InRange(viewport.x, 0.9f, 1f);
+		UnityHost.SetTouches();
+		UnityHost.RunFrames(2);
+
+		// Relative touch: the ship keeps its distance to the finger and moves as far as the finger.
+		GameSettings.ControlType = GameSettings.EControlType.RELATIVE_TOUCH;
+		float startX = ship.localPosition.x;
+		Vector3 finger = new Vector3(Screen.width * 0.5f, Screen.height * 0.2f, 0f);
+		UnityHost.SetTouches(new Touch(0, new Vector2(finger.x, finger.y)));
+		UnityHost.RunSeconds(0.5f);
+		Assert.InRange(ship.localPosition.x, startX - 0.1f, startX + 0.1f);
+		// The camera looks straight down, so the ground lies at its height.
+		float depth = Camera.main.transform.position.y;
+		float fingerStep = Camera.main.ScreenToWorldPoint(new Vector3(finger.x, finger.y, depth)).x
+			- Camera.main.ScreenToWorldPoint(new Vector3(finger.x - Screen.width * 0.2f, finger.y, depth)).x;
+		UnityHost.SetTouches(new Touch(0, new Vector2(finger.x - Screen.width * 0.2f, finger.y)));
+		UnityHost.RunSeconds(1.5f);
+		Assert.InRange(startX - ship.localPosition.x, fingerStep * 0.9f, fingerStep * 1.1f);
+		UnityHost.SetTouches();
+		UnityHost.RunFrames(2);
+
+		// Joystick: the stick pushed right moves the ship right, not forward.
+		GameSettings.ControlType = GameSettings.EControlType.JOYSTICK;
+		Vector3 before = ship.localPosition;
+		UnityHost.SetAxis("Horizontal", 1f);
+		UnityHost.RunSeconds(0.5f);
+		UnityHost.SetAxis("Horizontal", 0f);
+		Assert.True(ship.localPosition.x - before.x > 1f);
+		Assert.InRange(ship.localPosition.z - before.z, -0.2f, 0.2f);
+		AssertNoExceptions();
+	}
+
+	// ================================================================ job 8: player weapons
+
+	[Fact]
+	public void PlayerWeaponsFireShotsMissilesLaserAndMegaBomb()
+	{
+		SaveGame.UpgradeLevelMissileShotFrequency = 0;
+		SaveGame.UpgradeLevelLaserEnergy = 0;
+		SaveGame.UpgradeLevelMegaBomb = 0;
+		int nMissiles = 0, nWaves = 0;
+		Action<BulletWave> onWave = w => nWaves++;
+		BulletWave.EventBulletWaveCreated += onWave;
+		try
+		{
+			StartFlying();
+			// The wave comes in: the main gun and the missiles fire at it.
+			for (int i = 0; i < 60 && nMissiles == 0; i++)
+			{
+				UnityHost.RunFrames(1);
+				nMissiles = UnityEngine.Object.FindObjectsOfType(typeof(BulletMissile)).Length;
+			}
+			Assert.True(nMissiles > 0);
+			Assert.True(UnityEngine.Object.FindObjectsOfType(typeof(Bullet)).Length > nMissiles);
+
+			// Laser: a charge picked up, the button held burns it.
+			PutBonusOnShip(eBonusType.WeaponLaser);
+			Weapon_Laser laser = (Weapon_Laser)Player.singleton.GetWeaponOfType(eWeaponType.Laser);
+			Assert.True(laser.HaveEnergy);
+			SlowMotionThenTap("BtnLaser");
+			Assert.True(laser.IsFiring);
+			UnityHost.RunSeconds(1.5f);
+			Assert.False(laser.IsFiring);
+			Assert.False(laser.HaveEnergy);
+
+			// Mega bomb: a bomb picked up, the button (once slow motion may come back after the
+			// laser) sets off the growing wave.
+			PutBonusOnShip(eBonusType.MegaBomb);
+			Assert.Equal(1, SaveGame.CollectedNumMegaBomb);
+			UnityHost.RunSeconds(6f);
+			SlowMotionThenTap("BtnMagaBomb");
+			Assert.Equal(1, nWaves);
+			Assert.Equal(0, SaveGame.CollectedNumMegaBomb);
+		}
+		finally
+		{
+			BulletWave.EventBulletWaveCreated -= onWave;
+		}
+		AssertNoExceptions();
+	}
+
+	// ================================================================ job 10: bonuses and equipment
+
+	[Fact]
+	public void BonusesGiveStarsLivesShieldsWeaponsMagnetAndEnergyShield()
+	{
+		SaveGame.UpgradeLevelMissileShotFrequency = 0;
+		SaveGame.UpgradeLevelEnergyShield = 0;
+		SaveGame.UpgradeLevelMagnet = 0;
+		StartFlying();
+		Player player = Player.singleton;
+
+		int nStars = SaveGame.CurrentNumCollectedStarsNotSafe;
+		PutBonusOnShip(eBonusType.Star);
+		Assert.Equal(1, Stage.singleton._Stats_StarsCollected);
+		Assert.Equal(nStars + 1, SaveGame.CurrentNumCollectedStarsNotSafe);
+
+		PutBonusOnShip(eBonusType.Life);
+		Assert.Equal(2, Stage.singleton.Lifes);
+
+		player.Shield = 5f;
+		PutBonusOnShip(eBonusType.Shield);
+		Assert.Equal(6f, player.Shield);
+
+		PutBonusOnShip(eBonusType.WeaponSingleShoot);
+		Assert.Equal(0, player.GetWeaponOfType(eWeaponType.SingleShot).FireRateUpgradeLevel);
+		PutBonusOnShip(eBonusType.WeaponMissile);
+		Assert.Equal(0, player.GetWeaponOfType(eWeaponType.Missile).FireRateUpgradeLevel);
+
+		int nMagnets = 0;
+		Action onMagnet = () => nMagnets++;
+		ShipEquipment_Magnet.EventMagnetActivated += onMagnet;
+		try
+		{
+			PutBonusOnShip(eBonusType.Magnet);
+		}
+		finally
+		{
+			ShipEquipment_Magnet.EventMagnetActivated -= onMagnet;
+		}
+		Assert.Equal(1, nMagnets);
+
+		// The energy shield: a charge picked up, the button raises it and it takes the hits.
+		PutBonusOnShip(eBonusType.EnergyShield);
+		Assert.Equal(1, SaveGame.CollectedNumEnergyShield);
+		SlowMotionThenTap("BtnEnergyShield");
+		player.TakeDamage(3f, player.Position);
+		Assert.Equal(6f, player.Shield);
+		AssertNoExceptions();
+	}
+
+	// ================================================================ rules
+
+	[Fact]
+	public void KillsGivePointsAndTenInARowGiveTheComboBonusUntilTheShipIsHit()
+	{
+		StartFlying();
+		Stage.singleton._DistanceBonusScore = 0;
+		Player.singleton.god_mode = true;
+		GameObject enemyPrefab = GameObject.Find("Wave1").GetComponent<Wave>().EnemyPrefab;
+		int nStart = Stage.singleton.Points;
+		for (int i = 0; i < 10; i++)
+		{
+			UnityEngine.Object.Instantiate(enemyPrefab, Player.singleton.Position, Quaternion.identity);
+			UnityHost.RunFrames(2);
+		}
+		// Ten kills of 100 points (and their stars) and the first combo level's 100.
+		Assert.Equal(100, Stage.singleton.CollectedPornoPoints);
+		Assert.Equal(1000 + 100 + 10 * Stage.singleton._Stats_StarsCollected, Stage.singleton.Points - nStart);
+
+		// A hit by an enemy shot ends the combo: the next ten kills start from zero again.
+		int nLevels = 0;
+		Action<int, int, int, int> onCombo = (min, cur, max, level) => nLevels = level;
+		Stage.EventPornoPointsChanged += onCombo;
+		try
+		{
+			Bullet shot = NewEnemyShot(Player.singleton.Position);
+			UnityHost.RunFrames(2);
+			Assert.False(shot);
+			Assert.Equal(0, nLevels);
+		}
+		finally
+		{
+			Stage.EventPornoPointsChanged -= onCombo;
+		}
+		AssertNoExceptions();
+	}
+
+	/// <summary>A hostile shot of damage 1 at the point (the main gun's bullet, fired by an enemy).</summary>
+	static Bullet NewEnemyShot(Vector3 position)
+	{
+		Bullet prefab = ((Weapon_SingleShot)Player.singleton.GetWeaponOfType(eWeaponType.SingleShot))._WeaponLevels[0]._Prefab;
+		Bullet shot = (Bullet)UnityEngine.Object.Instantiate(prefab, position, Quaternion.identity);
+		shot.Damage = 1f;
+		shot.projectedByPlayer = false;
+		return shot;
+	}
+
+	[Fact]
+	public void LostLivesReviveTheShipUntilNoneIsLeftThenGameOver()
+	{
+		StartFlying();
+		GameObject enemyPrefab = GameObject.Find("Wave1").GetComponent<Wave>().EnemyPrefab;
+		PutBonusOnShip(eBonusType.Life);
+		bool bGameOver = false;
+		Action onGameOver = () => bGameOver = true;
+		Stage.EventGameOver += onGameOver;
+		try
+		{
+			Ram(enemyPrefab);
+			Assert.Equal(1, Stage.singleton.Lifes);
+			Assert.False(Player.singleton.ShipModel.gameObject.activeSelf);
+			// Back after a second, untouchable while it revives, then full shield.
+			UnityHost.RunSeconds(1.5f);
+			Assert.True(Player.singleton.ShipModel.gameObject.activeSelf);
+			Assert.Equal(Player.singleton.CurrentMaxShield, Player.singleton.Shield);
+			Ram(enemyPrefab);
+			Assert.Equal(Player.singleton.CurrentMaxShield, Player.singleton.Shield);
+			UnityHost.RunSeconds(3f);
+			Ram(enemyPrefab);
+			Assert.Equal(0, Stage.singleton.Lifes);
+			Assert.True(bGameOver);
+			Assert.True(Stage.singleton.isGameOver());
+		}
+		finally
+		{
+			Stage.EventGameOver -= onGameOver;
+		}
+		AssertNoExceptions();
+	}
+
+	/// <summary>An enemy that hits as hard as the whole shield flies into the ship.</summary>
+	static void Ram(GameObject enemyPrefab)
+	{
+		GameObject enemy = (GameObject)UnityEngine.Object.Instantiate(enemyPrefab, Player.singleton.Position, Quaternion.identity);
+		enemy.GetComponent<Enemy>()._Damage = 100f;
+		UnityHost.RunFrames(2);
 	}
 }
