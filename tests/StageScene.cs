@@ -343,6 +343,9 @@ public static class StageScene
 			}
 		});
 
+		// The collect button shows when the stage ends.
+		btnCollect.gameObject.SetActive(false);
+
 		// The pause dialog (named as the game panel opens it).
 		GameObject quit = NewDialogObject(hud, "DialogQuitGame", Vector3.zero);
 		TButton btnMainMenu = NewButton(quit, "BtnMainMenu", new Vector3(-2f, 0f, 0f));

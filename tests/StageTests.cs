@@ -335,4 +335,43 @@ public class StageTests : GameTest
 		enemy.GetComponent<Enemy>()._Damage = 100f;
 		UnityHost.RunFrames(2);
 	}
+
+	// ================================================================ job 12: pause
+
+	[Fact]
+	public void PauseStopsTheGameShowsMissionsAndResumesRestartsOrQuits()
+	{
+		UnityHost.RegisterLevel("Stage1", StageScene.Build);
+		StartFlying();
+		StageScene.Tap("BtnQuit");
+		UnityHost.RunSeconds(1f);
+		TDialog pause = DialogManager.singleton.GetDialog("DialogQuitGame");
+		Assert.True(pause.Visible);
+		Assert.Equal(0f, Time.timeScale);
+		// The stage's missions are listed.
+		Assert.Equal(MissionsManager.singleton._Missions[0].Description, GameObject.Find("MissionText0").GetComponent<TextMesh>().text);
+
+		// Resume: the pause closes and the game runs again.
+		StageScene.Tap("BtnResume");
+		UnityHost.RunSeconds(1f);
+		Assert.False(pause.Visible);
+		StageScene.Tap(StageScene.ScreenPointOfWorld(Player.singleton.Position + Vector3.forward));
+		UnityHost.SetTouches(new Touch(0, new Vector2(Screen.width * 0.5f, Screen.height * 0.3f)));
+		UnityHost.RunSeconds(1f);
+		Assert.Equal(1f, Time.timeScale);
+		UnityHost.SetTouches();
+
+		// Restart, confirmed: the stage level is loaded again.
+		Stage oldStage = Stage.singleton;
+		SlowMotionThenTap("BtnQuit");
+		UnityHost.RunSeconds(1f);
+		StageScene.Tap("BtnRestart");
+		UnityHost.RunSeconds(1f);
+		StageScene.Tap("BtnYes");
+		UnityHost.RunSeconds(2f);
+		Assert.False(oldStage);
+		Assert.True(Stage.singleton);
+		Assert.False(Stage.singleton.isStarted());
+		AssertNoExceptions();
+	}
 }
