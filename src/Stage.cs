@@ -497,7 +497,7 @@ public class Stage : MonoBehaviour
     {
         // Only the part of the bonus not yet paid is added. For example, with 350 earned and 240
         // already paid, score is 110.
-        int score = Mathf.FloorToInt(DistanceBonusScore - m_nCurrentDistanceBonusScore);
+        int score = Mathf.FloorToInt(nBonusScore - m_nCurrentDistanceBonusScore);
         // Points are paid in steps of at least 100 to limit score events. Once the full bonus is
         // reached, the last smaller remainder is also paid.
         if (score >= 100 || nBonusScore >= _DistanceBonusScore)

@@ -22,6 +22,8 @@ public class StageTests : GameTest
 		GameSettings.ControlType = GameSettings.EControlType.TOUCH;
 		// The player has seen the intro, and the boot scene's ads manager stays across levels.
 		SaveGame.IsIntroPlayed = true;
+		// No stars of an earlier run are waiting to be saved.
+		SaveGame.CurrentNumCollectedStarsNotSafe = SaveGame.CurrentNumCollectedStars;
 		UnityHost.Place<IDAdsManager>(new GameObject("IDAdsManager"));
 	}
 
@@ -45,6 +47,16 @@ public class StageTests : GameTest
 	{
 		StartStage();
 		UnityHost.RunSeconds(2.5f);
+	}
+
+	/// <summary>The game panel's collect button, then a tap while the summary fades in (the
+	/// medals' animation, which would end the counting, carries no events here).</summary>
+	static void CollectAndSkipSummary()
+	{
+		StageScene.Tap("BtnCollect");
+		UnityHost.RunSeconds(0.4f);
+		StageScene.Tap(new Vector3(10f, 10f, 0f));
+		UnityHost.RunSeconds(3f);
 	}
 
 	void AssertNoExceptions()
@@ -86,11 +98,8 @@ public class StageTests : GameTest
 		Assert.True(Stage.singleton.isGameCompleted());
 		Assert.Equal(2, PlayerPrefsWrapper.GetIntCloud("Stage1Status", 0));
 
-		// Collect, then the summary; a tap skips its counting.
-		StageScene.Tap("BtnCollect");
-		UnityHost.RunSeconds(1f);
-		StageScene.Tap(new Vector3(10f, 10f, 0f));
-		UnityHost.RunSeconds(3f);
+		// Collect, then the summary; a tap as it fades in skips its counting.
+		CollectAndSkipSummary();
 
 		Assert.True(DialogManager.singleton.GetDialog("DialogSummaryStage").Visible);
 		int best = PlayerPrefsWrapper.GetIntSecure("S1_HiS", 0);
@@ -372,6 +381,150 @@ public class StageTests : GameTest
 		Assert.False(oldStage);
 		Assert.True(Stage.singleton);
 		Assert.False(Stage.singleton.isStarted());
+		AssertNoExceptions();
+	}
+
+	// ================================================================ job 13: game over and summary
+
+	[Fact]
+	public void GameOverLeadsToTheSummaryWithItsCountersBonusesAndNewBest()
+	{
+		PlayerPrefsWrapper.SetIntSecure("S1_HiS", 100000);
+		StartFlying();
+		Ram(GameObject.Find("Wave1").GetComponent<Wave>().EnemyPrefab);
+		Assert.True(Stage.singleton.isGameOver());
+		int nPoints = Stage.singleton.Points;
+
+		CollectAndSkipSummary();
+		Assert.False(DialogManager.singleton.GetDialog("DialogGamePanel").Visible);
+		Assert.True(DialogManager.singleton.GetDialog("DialogSummaryStage").Visible);
+		// A normal stage's summary names its stage number.
+		Assert.EndsWith(" 01", GameObject.Find("_TextCurrentStage").GetComponent<TextMesh>().text);
+
+		// Hit once, no stars and no kills: no bonus; the score is the base points; no new best.
+		Assert.Equal(nPoints.ToString(), GameObject.Find("BasePointsCounterText").GetComponent<TextMesh>().text);
+		Assert.Equal("0%", GameObject.Find("DestroyedObjectsPointsCounterText").GetComponent<TextMesh>().text);
+		Assert.False(GameObject.Find("DestroyedObjectsBonusSlot"));
+		Assert.Equal(100000, PlayerPrefsWrapper.GetIntSecure("S1_HiS", 0));
+		Assert.True(GameObject.Find("BtnNextStage"));
+		AssertNoExceptions();
+	}
+
+	// ================================================================ rules
+
+	[Fact]
+	public void DistanceBonusIsPaidAlongTheWayAndInFullWhenABonusStageIsWonByKills()
+	{
+		StartStage();
+		Stage stage = Stage.singleton;
+		UnityHost.RunSeconds(3f);
+		// Paid in steps of at least 100 as the camera flies toward the level end at z 80.
+		int nDistance = stage.Points - 100 * stage._Stats_UnitsDestroyed - 10 * stage._Stats_StarsCollected;
+		Assert.InRange(nDistance, stage.DistanceBonusScore - 100, stage.DistanceBonusScore);
+		Assert.InRange(nDistance, 100, 300);
+
+		// A bonus stage ends when its units are all down, short of the level end: the rest of the
+		// bonus is paid then.
+		stage._BonusStage = true;
+		UnityHost.RunSeconds(6f);
+		Assert.True(stage.isGameCompleted());
+		Assert.True(GameCamera.singleton.Position.z < 80f);
+		Assert.Equal(1000, stage.Points - 100 * stage._Stats_UnitsDestroyed - 10 * stage._Stats_StarsCollected);
+		AssertNoExceptions();
+	}
+
+	[Fact]
+	public void ShieldTakesContactAndShotDamageAndRegeneratesWithTheCard()
+	{
+		PlayerPrefsWrapper.SetIntSecure("CCard10", 1);
+		StartFlying();
+		Player player = Player.singleton;
+		Assert.Equal(10f, player.CurrentMaxShield);
+
+		// Contact: the enemy's damage 30 times a second, for the frame it touches (it dies at once).
+		GameObject enemy = (GameObject)UnityEngine.Object.Instantiate(GameObject.Find("Wave1").GetComponent<Wave>().EnemyPrefab, player.Position, Quaternion.identity);
+		UnityHost.RunFrames(2);
+		Assert.False(enemy);
+		Assert.InRange(player.Shield, 9f, 9.2f);
+		Assert.True(Stage.singleton._Stats_ShipTookDamage);
+
+		// A shot takes its damage.
+		NewEnemyShot(player.Position);
+		UnityHost.RunFrames(2);
+		Assert.InRange(player.Shield, 8f, 8.6f);
+
+		// The regeneration card gives back half the shield a second, up to the full shield.
+		float fHit = player.Shield;
+		UnityHost.RunSeconds(0.2f);
+		Assert.True(player.Shield > fHit);
+		UnityHost.RunSeconds(1f);
+		Assert.Equal(10f, player.Shield);
+		AssertNoExceptions();
+	}
+
+	[Fact]
+	public void MagnetPullsNearbyBonusesToTheShip()
+	{
+		SaveGame.UpgradeLevelMagnet = 0;
+		StartFlying();
+		Stage.singleton._DistanceBonusScore = 0;
+		Bonus star = BonusManager.singleton.putBonus(eBonusType.Star, Player.singleton.Position + new Vector3(2.5f, 0f, 3f), false, 0f, false);
+		UnityHost.RunFrames(3);
+		float fStartX = star.Position.x;
+		UnityHost.RunFrames(3);
+		Assert.True(star.Position.x < fStartX);
+		bool bCollected = false;
+		Action<BonusStar> onStar = b => bCollected |= b == star;
+		BonusStar.EventStarCollected += onStar;
+		try
+		{
+			UnityHost.RunSeconds(2f);
+		}
+		finally
+		{
+			BonusStar.EventStarCollected -= onStar;
+		}
+		Assert.True(bCollected);
+		AssertNoExceptions();
+	}
+
+	[Fact]
+	public void FireRateRisesWithEachPickUpAndTheLevelsDropWhenTheShipIsLost()
+	{
+		StartFlying();
+		Player player = Player.singleton;
+		WeaponPlayer gun = player.GetWeaponOfType(eWeaponType.SingleShot);
+		int nFired = Stage.singleton._Stats_ShotsFired;
+		UnityHost.RunSeconds(2f);
+		int nSlow = Stage.singleton._Stats_ShotsFired - nFired;
+
+		for (int i = 0; i < 10; i++)
+		{
+			PutBonusOnShip(eBonusType.WeaponSingleShoot);
+		}
+		// Ten pick-ups: the top level, which fires 1.5 times as fast.
+		Assert.Equal(9, gun.FireRateUpgradeLevel);
+		Assert.Equal(10, player.GetSingleShotFireRate());
+		nFired = Stage.singleton._Stats_ShotsFired;
+		UnityHost.RunSeconds(2f);
+		int nFast = Stage.singleton._Stats_ShotsFired - nFired;
+		Assert.InRange(nFast, nSlow * 1.4f, nSlow * 1.6f + 1);
+
+		// Lost with the ship: dropped where it was, one pick-up for each level.
+		PutBonusOnShip(eBonusType.Life);
+		int nBonuses = 0;
+		Action<Bonus> onCreated = b => { if (b.Type == eBonusType.WeaponSingleShoot) nBonuses++; };
+		Bonus.EventCreated += onCreated;
+		try
+		{
+			Ram(GameObject.Find("Wave1").GetComponent<Wave>().EnemyPrefab);
+		}
+		finally
+		{
+			Bonus.EventCreated -= onCreated;
+		}
+		Assert.Equal(10, nBonuses);
+		Assert.Equal(-1, gun.FireRateUpgradeLevel);
 		AssertNoExceptions();
 	}
 }
