@@ -16,7 +16,7 @@ public static class StageScene
 	{
 		// ---- managers ----
 		GameObject managers = new GameObject("Managers");
-		UnityHost.Place<DialogManager>(managers);
+		UnityHost.Place<DialogManager>(new GameObject("DialogManager"));
 		UnityHost.Place<GlobalGameData>(managers);
 		UnityHost.Place<FXManager>(managers);
 		UnityHost.Place<WrecksManager>(managers);
@@ -54,7 +54,8 @@ public static class StageScene
 		fonts.transform.parent = rig.transform;
 		UnityHost.Place<GameCamera>(rig, c =>
 		{
-			c.Speed = 5.5f;
+			// Scroll speed in units a second; laps of an endless stage raise it up to 2.
+			c.Speed = 1.5f;
 			c.LevelWidth = 1f;
 			c._Pivot = pivot;
 			c._BulletsCamera = bullets;
@@ -74,16 +75,16 @@ public static class StageScene
 		GameObject waves = new GameObject("Wave");
 		GameObject waveObject = new GameObject("Wave1");
 		waveObject.transform.parent = waves.transform;
-		waveObject.transform.position = new Vector3(0f, 0f, 25f);
+		waveObject.transform.position = new Vector3(0f, 0f, 14f);
 		UnityHost.Place<Wave>(waveObject, w =>
 		{
 			w.EnemyPrefab = NewEnemy("Enemy");
 			w.EnemiesNo = 3;
 			w._SpawnInterval = 0.4f;
-			w._UnitVelocity = new Vector3(0f, 0f, 3f);
+			w._UnitVelocity = new Vector3(0f, 0f, -1f);
 		});
 		GameObject levelEnder = new GameObject("LevelEnder");
-		levelEnder.transform.position = new Vector3(0f, 0f, 80f);
+		levelEnder.transform.position = new Vector3(0f, 0f, 30f);
 
 		// ---- HUD ----
 		BuildDialogs();

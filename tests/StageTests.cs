@@ -88,10 +88,10 @@ public class StageTests : GameTest
 	{
 		StartStage();
 		float startZ = GameCamera.singleton.Position.z;
-		UnityHost.RunSeconds(20f);
+		UnityHost.RunSeconds(22f);
 
 		// The camera scrolled to the level end with the ship under it; the wave was shot down.
-		Assert.True(GameCamera.singleton.Position.z > 80f && startZ < 1f);
+		Assert.True(GameCamera.singleton.Position.z > 30f && startZ < 1f);
 		Assert.InRange(Player.singleton.Position.z - GameCamera.singleton.Position.z, -25f, 25f);
 		Assert.Equal(3, Stage.singleton._Stats_UnitsDestroyed);
 		Assert.Equal(3, Stage.singleton._Stats_StarsCollected);
@@ -428,7 +428,7 @@ public class StageTests : GameTest
 		stage._BonusStage = true;
 		UnityHost.RunSeconds(6f);
 		Assert.True(stage.isGameCompleted());
-		Assert.True(GameCamera.singleton.Position.z < 80f);
+		Assert.True(GameCamera.singleton.Position.z < 30f);
 		Assert.Equal(1000, stage.Points - 100 * stage._Stats_UnitsDestroyed - 10 * stage._Stats_StarsCollected);
 		AssertNoExceptions();
 	}
@@ -525,6 +525,175 @@ public class StageTests : GameTest
 		}
 		Assert.Equal(10, nBonuses);
 		Assert.Equal(-1, gun.FireRateUpgradeLevel);
+		AssertNoExceptions();
+	}
+
+	// ================================================================ job 9: enemy weapons
+
+	[Fact]
+	public void EnemyWeaponsFireSingleShotsBurstsShowersAndAWaveOnDeath()
+	{
+		StartFlying();
+		Player.singleton.god_mode = true;
+		Bullet shot = ((Weapon_SingleShot)Player.singleton.GetWeaponOfType(eWeaponType.SingleShot))._WeaponLevels[0]._Prefab;
+		Bullet wave = ((Weapon_MegaBomb)Player.singleton.GetWeaponOfType(eWeaponType.MegaBomb))._WeaponLevels[0]._Prefab;
+
+		Assert.Equal(1, HostileShotsOf<Weapon_HostileSingleShot>(shot, w => w._FireRate = 5f));
+		Assert.InRange(HostileShotsOf<Weapon_HostileSikacz>(shot, w => { w._Rounds = 3; w._FireDeltaTime = 0.05f; w._FireRate = 5f; }), 3, 4);
+		Assert.InRange(HostileShotsOf<Weapon_HostilePrysznic>(shot, w => { w._Rounds = 1; w._Bullets = 5; w._FireDeltaAngle = 10f; w._FireRate = 5f; w._OnFireParticleFX = null; }), 5, 10);
+
+		// The wave weapon fires when its unit is destroyed.
+		int nWaves = 0;
+		Action<BulletWave> onWave = b => nWaves++;
+		BulletWave.EventBulletWaveCreated += onWave;
+		try
+		{
+			GameObject unit = (GameObject)UnityEngine.Object.Instantiate(GameObject.Find("Wave1").GetComponent<Wave>().EnemyPrefab, Player.singleton.Position + new Vector3(0f, 0f, 8f), Quaternion.identity);
+			UnityHost.Place<Weapon_HostileWave>(unit, w => { w._BulletPrefab = wave; w._FireFxSequence = null; w._FireFx = null; });
+			UnityHost.RunFrames(1);
+			unit.GetComponent<Enemy>().TakeDamage(100f);
+			UnityHost.RunFrames(1);
+		}
+		finally
+		{
+			BulletWave.EventBulletWaveCreated -= onWave;
+		}
+		Assert.Equal(1, nWaves);
+		AssertNoExceptions();
+	}
+
+	/// <summary>An enemy weapon ahead of the ship, aimed at it: the shots in flight half a second after its first round.</summary>
+	static int HostileShotsOf<T>(Bullet prefab, Action<T> init) where T : WeaponHostile
+	{
+		GameObject go = new GameObject(typeof(T).Name);
+		go.transform.position = Player.singleton.Position + new Vector3(0f, 0f, 8f);
+		go.transform.rotation = Quaternion.Euler(0f, 180f, 0f);
+		UnityHost.Place<T>(go, w =>
+		{
+			w._BulletPrefab = prefab;
+			w._BulletSpeed = 4f;
+			w._FireFxSequence = null;
+			w._FireFx = null;
+			init(w);
+		});
+		UnityHost.RunSeconds(0.5f);
+		int nShots = 0;
+		foreach (Bullet b in UnityEngine.Object.FindObjectsOfType(typeof(Bullet)))
+		{
+			if (!b.projectedByPlayer) nShots++;
+		}
+		UnityEngine.Object.Destroy(go);
+		foreach (Bullet b in UnityEngine.Object.FindObjectsOfType(typeof(Bullet)))
+		{
+			UnityEngine.Object.Destroy(b.gameObject);
+		}
+		UnityHost.RunFrames(1);
+		return nShots;
+	}
+
+	// ================================================================ job 14: endless stage and boss outro
+
+	/// <summary>An endless loop of the given length holding one wave of one unit ahead.</summary>
+	static WaveLooper NewEndlessLoop(float length)
+	{
+		Stage.singleton._Endless = true;
+		GameObject loop = new GameObject("Endless");
+		MapLooper map = UnityHost.Place<MapLooper>(loop, m => m._StageLength = length);
+		GameObject waveObject = new GameObject("LoopWave");
+		waveObject.transform.parent = loop.transform;
+		waveObject.transform.position = new Vector3(0f, 0f, 8f);
+		UnityHost.Place<Wave>(waveObject, w =>
+		{
+			w.EnemyPrefab = GameObject.Find("Wave1").GetComponent<Wave>().EnemyPrefab;
+			w.EnemiesNo = 1;
+			w._UnitVelocity = Vector3.zero;
+		});
+		WaveLooper looper = UnityHost.Place<WaveLooper>(loop, w =>
+		{
+			w._Map = map;
+			w._CameraPivot = GameCamera.singleton._Pivot;
+		});
+		DropPlaceholder(loop, "_Map");
+		return looper;
+	}
+
+	/// <summary>The blank object the host made for a field the test then set: a live Wave or
+	/// MapLooper of its own would play a part.</summary>
+	static void DropPlaceholder(GameObject owner, string field)
+	{
+		UnityEngine.Object.Destroy(owner.transform.Find(field).gameObject);
+	}
+
+	[Fact]
+	public void BossOutroPlaysItsCutsceneThenOpensTheLevelEnd()
+	{
+		StageScene.Build();
+		GameObject levelEnder = GameObject.Find("LevelEnder");
+		GameObject cutscene = new GameObject("OutroCutscene");
+		cutscene.SetActive(false);
+		GameObject outro = new GameObject("Outro");
+		UnityHost.Place<OutroSequence>(outro, o =>
+		{
+			o._BossWave = GameObject.Find("Wave1").GetComponent<Wave>();
+			o._LevelEnder = levelEnder;
+			o._OutroCutscene = cutscene;
+			o._OutroStartDelay = 0.5f;
+			o._FadeTime = 0.5f;
+			o._OutroTime = 1f;
+		});
+		DropPlaceholder(outro, "_BossWave");
+		Assert.False(levelEnder.activeSelf);
+		UnityHost.RunSeconds(1f);
+		StageScene.Tap("BtnClose");
+
+		// The boss wave down, the outro plays its cutscene, then the level end is back.
+		bool bCutscene = false;
+		for (int i = 0; i < 30 * 20 && !levelEnder.activeSelf; i++)
+		{
+			UnityHost.RunFrames(1);
+			bCutscene |= cutscene.activeSelf;
+		}
+		Assert.True(o_BossDown());
+		Assert.True(bCutscene);
+		Assert.True(levelEnder.activeSelf);
+		Assert.True(Player.singleton.gameObject.activeSelf);
+
+		UnityHost.RunSeconds(25f);
+		Assert.True(Stage.singleton.isGameCompleted());
+		AssertNoExceptions();
+	}
+
+	static bool o_BossDown()
+	{
+		return GameObject.Find("Wave1") == null || !GameObject.Find("Wave1").activeInHierarchy;
+	}
+
+	/// <summary>Job 14's endless stage: WaveLooper hears each lap of its map.</summary>
+	[Fact]
+	public void EachEndlessLapMakesTheStageHarder()
+	{
+		StageScene.Build();
+		WaveLooper looper = NewEndlessLoop(8f);
+		UnityHost.RunSeconds(1f);
+		StageScene.Tap("BtnClose");
+		int nLaps = 0;
+		Action onLap = () => nLaps++;
+		Stage.EventEndlessLap += onLap;
+		try
+		{
+			UnityHost.RunSeconds(12f);
+		}
+		finally
+		{
+			Stage.EventEndlessLap -= onLap;
+		}
+		Assert.Equal(2, nLaps);
+		Assert.Equal(GameCamera.singleton.Speed + 2f * looper._ScrollInc, GameCamera.singleton.m_fTargetSpeed, 3);
+		Assert.Equal(1f + 2f * looper._DurabilityMultiplierNormalInc, Stage.singleton._DurabilityMultiplierNormal);
+		Assert.Equal(1f + 2f * looper._BulletsSpeedMultipierInc, Stage.singleton._BulletsSpeedMultipier);
+		Assert.Equal(2f * looper._AggressivityScaleInc, WaveLooper._FireRateLerp, 3);
+		DifficultyLevel normal = GlobalGameData.singleton.difficultyNormal;
+		Assert.Equal(1f + 2f * looper._ScoreMultiplierInc, normal.scoreMultiplier);
 		AssertNoExceptions();
 	}
 }
