@@ -696,4 +696,109 @@ public class StageTests : GameTest
 		Assert.Equal(1f + 2f * looper._ScoreMultiplierInc, normal.scoreMultiplier);
 		AssertNoExceptions();
 	}
+
+	// ================================================================ job 11: HUD
+
+	[Fact]
+	public void HudShowsComboSlowMotionShipHealthAndPopUps()
+	{
+		StageScene.Build();
+		ShipPanel shipPanel = UnityHost.Place<ShipPanel>(new GameObject("ShipPanel"), p => p._SfxHealthLow = null);
+		UnityHost.RunSeconds(1f);
+		StageScene.Tap("BtnClose");
+		UnityHost.RunSeconds(2.5f);
+		DialogGamePanel panel = (DialogGamePanel)DialogManager.singleton.GetDialog("DialogGamePanel");
+
+		// Ten kills in a row: the combo's first level is named.
+		Player.singleton.god_mode = true;
+		GameObject enemyPrefab = GameObject.Find("Wave1").GetComponent<Wave>().EnemyPrefab;
+		for (int i = 0; i < 10; i++)
+		{
+			UnityEngine.Object.Instantiate(enemyPrefab, Player.singleton.Position, Quaternion.identity);
+			UnityHost.RunFrames(2);
+		}
+		Assert.Equal("NICE", panel._PornoLevel.text);
+
+		// Lifting the finger slows the game down and shows the pause button; a finger down again
+		// brings it back to speed.
+		StageScene.Tap(StageScene.ScreenPointOfWorld(Player.singleton.Position));
+		UnityHost.RunSeconds(1f);
+		Assert.InRange(Time.timeScale, 0.09f, 0.11f);
+		Assert.True(panel._BtnPause.Visible);
+		UnityHost.SetTouches(new Touch(0, new Vector2(Screen.width * 0.5f, Screen.height * 0.4f)));
+		UnityHost.RunSeconds(1f);
+		Assert.Equal(1f, Time.timeScale);
+
+		// The ship panel shows the shield left.
+		Player.singleton.god_mode = false;
+		Player.singleton.TakeDamage(1f, Player.singleton.Position);
+		Assert.Equal("90%", shipPanel._TextHealthPercent.text);
+
+		// A pop-up shows its text for its time, then goes.
+		GameObject popUpObject = new GameObject("PopUp");
+		DialogFadeInOut fade = UnityHost.Place<DialogFadeInOut>(popUpObject, f =>
+		{
+			f._FadeTime = 0.2f;
+			f._HideOnAction = DialogInOut.EHideType.ON_AWAKE;
+		});
+		TextPopUp popUp = UnityHost.Place<TextPopUp>(popUpObject, t => { t._DialogInOut = fade; t._TimeActive = 1f; });
+		popUp.SetText("+500");
+		popUpObject.SetActive(true);
+		UnityHost.RunSeconds(0.5f);
+		Assert.True(fade.Visible);
+		Assert.Equal("+500", popUp._Text.text);
+		UnityHost.RunSeconds(1.5f);
+		Assert.False(popUpObject);
+		UnityHost.SetTouches();
+		AssertNoExceptions();
+	}
+
+	// ================================================================ job 15: tutorial
+
+	[Fact]
+	public void TutorialTimerCountsDownAndItsButtonSpeedsItUpAndTheTouchHintBlinks()
+	{
+		StageScene.Build();
+		bool bFinished = false;
+		Action onFinished = () => bFinished = true;
+		TutorialDialogTimer.EventCounterFinished += onFinished;
+		try
+		{
+			GameObject timerObject = new GameObject("TutorialTimer");
+			timerObject.transform.position = StageScene.GuiOrigin;
+			BoxCollider speedUpCollider = timerObject.AddComponent<BoxCollider>();
+			TutorialDialogTimer timer = UnityHost.Place<TutorialDialogTimer>(timerObject, t =>
+			{
+				t._Seconds = 15f;
+				t._SpeedUpBtn._Collider = speedUpCollider;
+			});
+			UnityHost.RunSeconds(3f);
+			Assert.Equal("00:12", timer._TextMesh.text);
+			Assert.True(timer._Info2.activeSelf);
+			Assert.True(timer._BlinkBtnSpeedUp.activeSelf);
+
+			// A click on the speed-up button ends the count at once.
+			UnityHost.SetMousePosition(GUICamera.singleton._GUICamera.WorldToScreenPoint(StageScene.GuiOrigin));
+			UnityHost.SetMouseButton(0, true);
+			UnityHost.RunFrames(1);
+			UnityHost.SetMouseButton(0, false);
+			UnityHost.RunSeconds(1f);
+			Assert.Equal("00:00", timer._TextMesh.text);
+			Assert.True(timer._Info3.activeSelf);
+			Assert.True(bFinished);
+		}
+		finally
+		{
+			TutorialDialogTimer.EventCounterFinished -= onFinished;
+		}
+
+		GameObject hint = new GameObject("TouchHint");
+		MeshRenderer hintRenderer = hint.AddComponent<MeshRenderer>();
+		UnityHost.Place<TutorialTouchScreen>(hint, t => t._TimeBtwFrames = 0.5f);
+		UnityHost.RunSeconds(0.55f);
+		Assert.Equal(new Vector2(0.5f, 0f), hintRenderer.material.GetTextureOffset("_MainTex"));
+		UnityHost.RunSeconds(0.5f);
+		Assert.Equal(Vector2.zero, hintRenderer.material.GetTextureOffset("_MainTex"));
+		AssertNoExceptions();
+	}
 }
