@@ -801,4 +801,95 @@ public class StageTests : GameTest
 		Assert.Equal(Vector2.zero, hintRenderer.material.GetTextureOffset("_MainTex"));
 		AssertNoExceptions();
 	}
+
+	// ================================================================ job 22: effects and sounds
+
+	static Material Named(string name)
+	{
+		Material material = new Material(Shader.Find("Diffuse"));
+		material.name = name;
+		return material;
+	}
+
+	[Fact]
+	public void EffectsAndSoundsDoTheirPartOnRenderersParticlesAndSounds()
+	{
+		// Render queue and the platform's material.
+		GameObject quad = new GameObject("Quad");
+		MeshRenderer quadRenderer = quad.AddComponent<MeshRenderer>();
+		UnityHost.Place<RenderQueue>(quad, r => { r._Type = RenderQueue.RenderQueueType.Transparent; r._Offset = 5; });
+		GameObject logo = new GameObject("Logo");
+		MeshRenderer logoRenderer = logo.AddComponent<MeshRenderer>();
+		UnityHost.Place<PlatformMaterial>(logo, m => m._Android = Named("Android"));
+		// A transition runs its shader value from 0 to 1, then takes its target material.
+		GameObject fader = new GameObject("Fader");
+		MeshRenderer faderRenderer = fader.AddComponent<MeshRenderer>();
+		UnityHost.Place<TransitionShader>(fader, t => { t._TargetMaterial = Named("Target"); t._TransitionTime = 1f; });
+		// Particles: one a button press frame, one an interval with its start rotation, and
+		// emission stopped once the emitter stands still.
+		GameObject sparks = new GameObject("Sparks");
+		ParticleSystem sparksSystem = sparks.AddComponent<ParticleSystem>();
+		sparksSystem.emissionRate = 0f;
+		UnityHost.Place<ParticleEmitByButton>(sparks);
+		GameObject rotor = new GameObject("Rotor");
+		ParticleSystem rotorSystem = rotor.AddComponent<ParticleSystem>();
+		rotorSystem.emissionRate = 0f;
+		UnityHost.Place<ParticleSystemStartRotation>(rotor, r => { r._Angles = new float[] { 0f, 90f }; r._TimeInterval = 0.5f; });
+		GameObject trail = new GameObject("Trail");
+		ParticleSystem trailSystem = trail.AddComponent<ParticleSystem>();
+		UnityHost.Place<ParticleEmissionStop>(trail);
+		// A piston's ends face each other.
+		GameObject piston = new GameObject("Piston");
+		Transform top = new GameObject("Top").transform;
+		top.position = new Vector3(0f, 2f, 0f);
+		Transform bottom = new GameObject("Bottom").transform;
+		UnityHost.Place<Piston>(piston, p => { p._Top = top; p._Bottom = bottom; });
+		// Shadow casters report themselves.
+		int nShadows = 0;
+		Action<ShadowCaster> onShadow = c => nShadows++;
+		ShadowCaster.EventCreated += onShadow;
+		// Sounds: one at once, and a one-shot that removes itself after its clip.
+		GameObject sfxPrefab = UnityHost.NewPrefab("Sfx");
+		sfxPrefab.AddComponent<AudioSource>().clip = AudioClip.Create("Boom", 44100, 1, 44100, false, false);
+		UnityHost.Place<PlayManagedSound>(new GameObject("Jingle"), s => s._SfxPrefab = sfxPrefab);
+		GameObject oneShot = new GameObject("OneShot");
+		AudioSource oneShotSource = oneShot.AddComponent<AudioSource>();
+		oneShotSource.clip = AudioClip.Create("Bang", 44100, 1, 44100, false, false);
+		UnityHost.Place<SfxDontDestroyOnLoad>(oneShot, s => s._AuiodSource = oneShotSource);
+		try
+		{
+			UnityHost.Place<ShadowCaster>(new GameObject("Shadow"));
+			UnityHost.SetMouseButton(0, true);
+			UnityHost.RunFrames(3);
+			UnityHost.SetMouseButton(0, false);
+			UnityHost.RunSeconds(0.6f);
+		}
+		finally
+		{
+			ShadowCaster.EventCreated -= onShadow;
+		}
+
+		Assert.Equal(3005, quadRenderer.material.renderQueue);
+		Assert.Equal("Android", logoRenderer.sharedMaterial.name.Replace(" (Instance)", ""));
+		Assert.InRange(faderRenderer.material.GetFloat("_Transition"), 0.5f, 0.8f);
+		Assert.Equal(3, sparksSystem.particleCount);
+		Assert.Equal(2, rotorSystem.particleCount);
+		Assert.Equal(90f * Mathf.Deg2Rad, rotorSystem.startRotation, 3);
+		Assert.False(trailSystem.enableEmission);
+		Assert.True(Vector3.Dot(bottom.forward, Vector3.up) > 0.99f && Vector3.Dot(top.forward, Vector3.down) > 0.99f);
+		Assert.Equal(1, nShadows);
+		Assert.True(GameObject.Find("Sfx(Clone)"));
+
+		UnityHost.RunSeconds(1.5f);
+		Assert.Equal("Target", faderRenderer.sharedMaterial.name.Replace(" (Instance)", ""));
+		Assert.False(GameObject.Find("Sfx(Clone)"));
+		Assert.False(oneShot);
+
+		// A flight path through its nodes: from the first, past the middle ones, to the last.
+		Trajektoria path = new Trajektoria(new System.Collections.Generic.List<Vector3> { Vector3.zero, new Vector3(0f, 0f, 10f), new Vector3(10f, 0f, 10f), new Vector3(10f, 0f, 20f) });
+		Assert.True((path.GetPosition(0f) - Vector3.zero).magnitude < 0.01f);
+		Assert.True((path.GetPosition(1f / 3f) - new Vector3(0f, 0f, 10f)).magnitude < 0.01f);
+		Assert.True((path.GetPosition(1f) - new Vector3(10f, 0f, 20f)).magnitude < 0.01f);
+		AssertNoExceptions();
+	}
 }
