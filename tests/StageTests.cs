@@ -348,7 +348,7 @@ public class StageTests : GameTest
 	// ================================================================ job 12: pause
 
 	[Fact]
-	public void PauseStopsTheGameShowsMissionsAndResumesRestartsOrQuits()
+	public void PauseStopsTheGameShowsMissionsResumesAndRestarts()
 	{
 		UnityHost.RegisterLevel("Stage1", StageScene.Build);
 		StartFlying();
