@@ -1,0 +1,895 @@
+using System;
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// A stage played as the level holds it (StageScene): the equipment dialog is closed with a tap,
+/// Stage spawns the ship, the wave comes in, the weapons fire on their own, the HUD takes taps.
+/// The console is watched: an exception in a game message is a fault.
+/// </summary>
+public class StageTests : GameTest
+{
+	readonly StringWriter m_Log = new StringWriter();
+	readonly TextWriter m_OldOut = Console.Out;
+
+	public StageTests()
+	{
+		Console.SetOut(m_Log);
+		GameSettings.SelectedStage = 1;
+		GameSettings.SelectedStageType = GameSettings.EStageType.NORMAL;
+		GameSettings.SelectedDifficulty = EGameDifficulty.Default;
+		GameSettings.ControlType = GameSettings.EControlType.TOUCH;
+		// The player has seen the intro, and the boot scene's ads manager stays across levels.
+		SaveGame.IsIntroPlayed = true;
+		// No stars of an earlier run are waiting to be saved.
+		SaveGame.CurrentNumCollectedStarsNotSafe = SaveGame.CurrentNumCollectedStars;
+		UnityHost.Place<IDAdsManager>(new GameObject("IDAdsManager"));
+	}
+
+	public new void Dispose()
+	{
+		Console.SetOut(m_OldOut);
+		base.Dispose();
+	}
+
+	/// <summary>Builds the level, lets the fade end, and closes the equipment dialog.</summary>
+	void StartStage()
+	{
+		StageScene.Build();
+		UnityHost.RunSeconds(1f);
+		StageScene.Tap("BtnClose");
+		Assert.True(Stage.singleton.isStarted());
+	}
+
+	/// <summary>Past the ship's fly-in: the player steers and the weapons fire.</summary>
+	void StartFlying()
+	{
+		StartStage();
+		UnityHost.RunSeconds(2.5f);
+	}
+
+	/// <summary>The game panel's collect button, then a tap while the summary fades in (the
+	/// medals' animation, which would end the counting, carries no events here).</summary>
+	static void CollectAndSkipSummary()
+	{
+		StageScene.Tap("BtnCollect");
+		UnityHost.RunSeconds(0.4f);
+		StageScene.Tap(new Vector3(10f, 10f, 0f));
+		UnityHost.RunSeconds(3f);
+	}
+
+	void AssertNoExceptions()
+	{
+		string log = m_Log.ToString();
+		Assert.False(log.Contains("Exception"), log);
+	}
+
+	/// <summary>A tap on the play field: lifting the finger slows the game and shows the power-up
+	/// buttons; then a tap on one of them.</summary>
+	static void SlowMotionThenTap(string buttonName)
+	{
+		StageScene.Tap(StageScene.ScreenPointOfWorld(Player.singleton.Position));
+		UnityHost.RunFrames(1);
+		StageScene.Tap(buttonName);
+	}
+
+	Bonus PutBonusOnShip(eBonusType type)
+	{
+		Bonus bonus = BonusManager.singleton.putBonus(type, Player.singleton.Position, false, 0f, false);
+		UnityHost.RunFrames(2);
+		return bonus;
+	}
+
+	// ================================================================ job 6: the stage
+
+	[Fact]
+	public void StageIsPlayedFromTheEquipDialogToTheLevelEndAndSavesBestScoreAndStars()
+	{
+		StartStage();
+		float startZ = GameCamera.singleton.Position.z;
+		UnityHost.RunSeconds(22f);
+
+		// The camera scrolled to the level end with the ship under it; the wave was shot down.
+		Assert.True(GameCamera.singleton.Position.z > 30f && startZ < 1f);
+		Assert.InRange(Player.singleton.Position.z - GameCamera.singleton.Position.z, -25f, 25f);
+		Assert.Equal(3, Stage.singleton._Stats_UnitsDestroyed);
+		Assert.Equal(3, Stage.singleton._Stats_StarsCollected);
+		Assert.True(Stage.singleton.isGameCompleted());
+		Assert.Equal(2, PlayerPrefsWrapper.GetIntCloud("Stage1Status", 0));
+
+		// Collect, then the summary; a tap as it fades in skips its counting.
+		CollectAndSkipSummary();
+
+		Assert.True(DialogManager.singleton.GetDialog("DialogSummaryStage").Visible);
+		int best = PlayerPrefsWrapper.GetIntSecure("S1_HiS", 0);
+		Assert.True(best > Stage.singleton.Points);
+		Assert.Equal(best.ToString(), GameObject.Find("TotalPointsCounterText").GetComponent<TextMesh>().text);
+		Assert.Equal(3, SaveGame.CurrentNumCollectedStars);
+		AssertNoExceptions();
+	}
+
+	// ================================================================ job 7: the ship
+
+	[Fact]
+	public void ShipFollowsTouchRelativeTouchAndJoystickAndStaysOnScreen()
+	{
+		StartFlying();
+		Transform ship = Player.singleton.transform;
+
+		// Touch: the ship flies under the finger.
+		UnityHost.SetTouches(new Touch(0, new Vector2(Screen.width * 0.8f, Screen.height * 0.3f)));
+		UnityHost.RunSeconds(1.5f);
+		Vector3 viewport = Camera.main.WorldToViewportPoint(Player.singleton.Position);
+		Assert.InRange(viewport.x, 0.7f, 0.9f);
+		// A finger past the screen's edge leaves the ship on screen.
+		UnityHost.SetTouches(new Touch(0, new Vector2(Screen.width * 3f, Screen.height * 0.3f)));
+		UnityHost.RunSeconds(1.5f);
+		viewport = Camera.main.WorldToViewportPoint(Player.singleton.Position);
+		Assert.InRange(viewport.x, 0.9f, 1f);
+		UnityHost.SetTouches();
+		UnityHost.RunFrames(2);
+
+		// Relative touch: the ship keeps its distance to the finger and moves as far as the finger.
+		GameSettings.ControlType = GameSettings.EControlType.RELATIVE_TOUCH;
+		float startX = ship.localPosition.x;
+		Vector3 finger = new Vector3(Screen.width * 0.5f, Screen.height * 0.2f, 0f);
+		UnityHost.SetTouches(new Touch(0, new Vector2(finger.x, finger.y)));
+		UnityHost.RunSeconds(0.5f);
+		Assert.InRange(ship.localPosition.x, startX - 0.1f, startX + 0.1f);
+		// The camera looks straight down, so the ground lies at its height.
+		float depth = Camera.main.transform.position.y;
+		float fingerStep = Camera.main.ScreenToWorldPoint(new Vector3(finger.x, finger.y, depth)).x
+			- Camera.main.ScreenToWorldPoint(new Vector3(finger.x - Screen.width * 0.2f, finger.y, depth)).x;
+		UnityHost.SetTouches(new Touch(0, new Vector2(finger.x - Screen.width * 0.2f, finger.y)));
+		UnityHost.RunSeconds(1.5f);
+		Assert.InRange(startX - ship.localPosition.x, fingerStep * 0.9f, fingerStep * 1.1f);
+		UnityHost.SetTouches();
+		UnityHost.RunFrames(2);
+
+		// Joystick: the stick pushed right moves the ship right, not forward.
+		GameSettings.ControlType = GameSettings.EControlType.JOYSTICK;
+		Vector3 before = ship.localPosition;
+		UnityHost.SetAxis("Horizontal", 1f);
+		UnityHost.RunSeconds(0.5f);
+		UnityHost.SetAxis("Horizontal", 0f);
+		Assert.True(ship.localPosition.x - before.x > 1f);
+		Assert.InRange(ship.localPosition.z - before.z, -0.2f, 0.2f);
+		AssertNoExceptions();
+	}
+
+	// ================================================================ job 8: player weapons
+
+	[Fact]
+	public void PlayerWeaponsFireShotsMissilesLaserAndMegaBomb()
+	{
+		SaveGame.UpgradeLevelMissileShotFrequency = 0;
+		SaveGame.UpgradeLevelLaserEnergy = 0;
+		SaveGame.UpgradeLevelMegaBomb = 0;
+		int nMissiles = 0, nWaves = 0;
+		Action<BulletWave> onWave = w => nWaves++;
+		BulletWave.EventBulletWaveCreated += onWave;
+		try
+		{
+			StartFlying();
+			// The wave comes in: the main gun and the missiles fire at it.
+			for (int i = 0; i < 60 && nMissiles == 0; i++)
+			{
+				UnityHost.RunFrames(1);
+				nMissiles = UnityEngine.Object.FindObjectsOfType(typeof(BulletMissile)).Length;
+			}
+			Assert.True(nMissiles > 0);
+			Assert.True(UnityEngine.Object.FindObjectsOfType(typeof(Bullet)).Length > nMissiles);
+
+			// Laser: a charge picked up, the button held burns it.
+			PutBonusOnShip(eBonusType.WeaponLaser);
+			Weapon_Laser laser = (Weapon_Laser)Player.singleton.GetWeaponOfType(eWeaponType.Laser);
+			Assert.True(laser.HaveEnergy);
+			SlowMotionThenTap("BtnLaser");
+			Assert.True(laser.IsFiring);
+			UnityHost.RunSeconds(1.5f);
+			Assert.False(laser.IsFiring);
+			Assert.False(laser.HaveEnergy);
+
+			// Mega bomb: a bomb picked up, the button (once slow motion may come back after the
+			// laser) sets off the growing wave.
+			PutBonusOnShip(eBonusType.MegaBomb);
+			Assert.Equal(1, SaveGame.CollectedNumMegaBomb);
+			UnityHost.RunSeconds(6f);
+			SlowMotionThenTap("BtnMagaBomb");
+			Assert.Equal(1, nWaves);
+			Assert.Equal(0, SaveGame.CollectedNumMegaBomb);
+		}
+		finally
+		{
+			BulletWave.EventBulletWaveCreated -= onWave;
+		}
+		AssertNoExceptions();
+	}
+
+	// ================================================================ job 10: bonuses and equipment
+
+	[Fact]
+	public void BonusesGiveStarsLivesShieldsWeaponsMagnetAndEnergyShield()
+	{
+		SaveGame.UpgradeLevelMissileShotFrequency = 0;
+		SaveGame.UpgradeLevelEnergyShield = 0;
+		SaveGame.UpgradeLevelMagnet = 0;
+		StartFlying();
+		Player player = Player.singleton;
+
+		int nStars = SaveGame.CurrentNumCollectedStarsNotSafe;
+		PutBonusOnShip(eBonusType.Star);
+		Assert.Equal(1, Stage.singleton._Stats_StarsCollected);
+		Assert.Equal(nStars + 1, SaveGame.CurrentNumCollectedStarsNotSafe);
+
+		PutBonusOnShip(eBonusType.Life);
+		Assert.Equal(2, Stage.singleton.Lifes);
+
+		player.Shield = 5f;
+		PutBonusOnShip(eBonusType.Shield);
+		Assert.Equal(6f, player.Shield);
+
+		PutBonusOnShip(eBonusType.WeaponSingleShoot);
+		Assert.Equal(0, player.GetWeaponOfType(eWeaponType.SingleShot).FireRateUpgradeLevel);
+		PutBonusOnShip(eBonusType.WeaponMissile);
+		Assert.Equal(0, player.GetWeaponOfType(eWeaponType.Missile).FireRateUpgradeLevel);
+
+		int nMagnets = 0;
+		Action onMagnet = () => nMagnets++;
+		ShipEquipment_Magnet.EventMagnetActivated += onMagnet;
+		try
+		{
+			PutBonusOnShip(eBonusType.Magnet);
+		}
+		finally
+		{
+			ShipEquipment_Magnet.EventMagnetActivated -= onMagnet;
+		}
+		Assert.Equal(1, nMagnets);
+
+		// The energy shield: a charge picked up, the button raises it and it takes the hits.
+		PutBonusOnShip(eBonusType.EnergyShield);
+		Assert.Equal(1, SaveGame.CollectedNumEnergyShield);
+		SlowMotionThenTap("BtnEnergyShield");
+		player.TakeDamage(3f, player.Position);
+		Assert.Equal(6f, player.Shield);
+		AssertNoExceptions();
+	}
+
+	// ================================================================ rules
+
+	[Fact]
+	public void KillsGivePointsAndTenInARowGiveTheComboBonusUntilTheShipIsHit()
+	{
+		StartFlying();
+		Stage.singleton._DistanceBonusScore = 0;
+		Player.singleton.god_mode = true;
+		GameObject enemyPrefab = GameObject.Find("Wave1").GetComponent<Wave>().EnemyPrefab;
+		int nStart = Stage.singleton.Points;
+		for (int i = 0; i < 10; i++)
+		{
+			UnityEngine.Object.Instantiate(enemyPrefab, Player.singleton.Position, Quaternion.identity);
+			UnityHost.RunFrames(2);
+		}
+		// Ten kills of 100 points (and their stars) and the first combo level's 100.
+		Assert.Equal(100, Stage.singleton.CollectedPornoPoints);
+		Assert.Equal(1000 + 100 + 10 * Stage.singleton._Stats_StarsCollected, Stage.singleton.Points - nStart);
+
+		// A hit by an enemy shot ends the combo: the next ten kills start from zero again.
+		int nLevels = 0;
+		Action<int, int, int, int> onCombo = (min, cur, max, level) => nLevels = level;
+		Stage.EventPornoPointsChanged += onCombo;
+		try
+		{
+			Bullet shot = NewEnemyShot(Player.singleton.Position);
+			UnityHost.RunFrames(2);
+			Assert.False(shot);
+			Assert.Equal(0, nLevels);
+		}
+		finally
+		{
+			Stage.EventPornoPointsChanged -= onCombo;
+		}
+		AssertNoExceptions();
+	}
+
+	/// <summary>A hostile shot of damage 1 at the point (the main gun's bullet, fired by an enemy).</summary>
+	static Bullet NewEnemyShot(Vector3 position)
+	{
+		Bullet prefab = ((Weapon_SingleShot)Player.singleton.GetWeaponOfType(eWeaponType.SingleShot))._WeaponLevels[0]._Prefab;
+		Bullet shot = (Bullet)UnityEngine.Object.Instantiate(prefab, position, Quaternion.identity);
+		shot.Damage = 1f;
+		shot.projectedByPlayer = false;
+		return shot;
+	}
+
+	[Fact]
+	public void LostLivesReviveTheShipUntilNoneIsLeftThenGameOver()
+	{
+		StartFlying();
+		GameObject enemyPrefab = GameObject.Find("Wave1").GetComponent<Wave>().EnemyPrefab;
+		PutBonusOnShip(eBonusType.Life);
+		bool bGameOver = false;
+		Action onGameOver = () => bGameOver = true;
+		Stage.EventGameOver += onGameOver;
+		try
+		{
+			Ram(enemyPrefab);
+			Assert.Equal(1, Stage.singleton.Lifes);
+			Assert.False(Player.singleton.ShipModel.gameObject.activeSelf);
+			// Back after a second, untouchable while it revives, then full shield.
+			UnityHost.RunSeconds(1.5f);
+			Assert.True(Player.singleton.ShipModel.gameObject.activeSelf);
+			Assert.Equal(Player.singleton.CurrentMaxShield, Player.singleton.Shield);
+			Ram(enemyPrefab);
+			Assert.Equal(Player.singleton.CurrentMaxShield, Player.singleton.Shield);
+			UnityHost.RunSeconds(3f);
+			Ram(enemyPrefab);
+			Assert.Equal(0, Stage.singleton.Lifes);
+			Assert.True(bGameOver);
+			Assert.True(Stage.singleton.isGameOver());
+		}
+		finally
+		{
+			Stage.EventGameOver -= onGameOver;
+		}
+		AssertNoExceptions();
+	}
+
+	/// <summary>An enemy that hits as hard as the whole shield flies into the ship.</summary>
+	static void Ram(GameObject enemyPrefab)
+	{
+		GameObject enemy = (GameObject)UnityEngine.Object.Instantiate(enemyPrefab, Player.singleton.Position, Quaternion.identity);
+		enemy.GetComponent<Enemy>()._Damage = 100f;
+		UnityHost.RunFrames(2);
+	}
+
+	// ================================================================ job 12: pause
+
+	[Fact]
+	public void PauseStopsTheGameShowsMissionsResumesAndRestarts()
+	{
+		UnityHost.RegisterLevel("Stage1", StageScene.Build);
+		StartFlying();
+		StageScene.Tap("BtnQuit");
+		UnityHost.RunSeconds(1f);
+		TDialog pause = DialogManager.singleton.GetDialog("DialogQuitGame");
+		Assert.True(pause.Visible);
+		Assert.Equal(0f, Time.timeScale);
+		// The stage's missions are listed.
+		Assert.Equal(MissionsManager.singleton._Missions[0].Description, GameObject.Find("MissionText0").GetComponent<TextMesh>().text);
+
+		// Resume: the pause closes and the game runs again.
+		StageScene.Tap("BtnResume");
+		UnityHost.RunSeconds(1f);
+		Assert.False(pause.Visible);
+		StageScene.Tap(StageScene.ScreenPointOfWorld(Player.singleton.Position + Vector3.forward));
+		UnityHost.SetTouches(new Touch(0, new Vector2(Screen.width * 0.5f, Screen.height * 0.3f)));
+		UnityHost.RunSeconds(1f);
+		Assert.Equal(1f, Time.timeScale);
+		UnityHost.SetTouches();
+
+		// Restart, confirmed: the stage level is loaded again.
+		Stage oldStage = Stage.singleton;
+		SlowMotionThenTap("BtnQuit");
+		UnityHost.RunSeconds(1f);
+		StageScene.Tap("BtnRestart");
+		UnityHost.RunSeconds(1f);
+		StageScene.Tap("BtnYes");
+		UnityHost.RunSeconds(2f);
+		Assert.False(oldStage);
+		Assert.True(Stage.singleton);
+		Assert.False(Stage.singleton.isStarted());
+		AssertNoExceptions();
+	}
+
+	// ================================================================ job 13: game over and summary
+
+	[Fact]
+	public void GameOverLeadsToTheSummaryWithItsCountersBonusesAndNewBest()
+	{
+		PlayerPrefsWrapper.SetIntSecure("S1_HiS", 100000);
+		StartFlying();
+		Ram(GameObject.Find("Wave1").GetComponent<Wave>().EnemyPrefab);
+		Assert.True(Stage.singleton.isGameOver());
+		int nPoints = Stage.singleton.Points;
+
+		CollectAndSkipSummary();
+		Assert.False(DialogManager.singleton.GetDialog("DialogGamePanel").Visible);
+		Assert.True(DialogManager.singleton.GetDialog("DialogSummaryStage").Visible);
+		// A normal stage's summary names its stage number.
+		Assert.EndsWith(" 01", GameObject.Find("_TextCurrentStage").GetComponent<TextMesh>().text);
+
+		// Hit once, no stars and no kills: no bonus; the score is the base points; no new best.
+		Assert.Equal(nPoints.ToString(), GameObject.Find("BasePointsCounterText").GetComponent<TextMesh>().text);
+		Assert.Equal("0%", GameObject.Find("DestroyedObjectsPointsCounterText").GetComponent<TextMesh>().text);
+		Assert.False(GameObject.Find("DestroyedObjectsBonusSlot"));
+		Assert.Equal(100000, PlayerPrefsWrapper.GetIntSecure("S1_HiS", 0));
+		Assert.True(GameObject.Find("BtnNextStage"));
+		AssertNoExceptions();
+	}
+
+	// ================================================================ rules
+
+	[Fact]
+	public void DistanceBonusIsPaidAlongTheWayAndInFullWhenABonusStageIsWonByKills()
+	{
+		StartStage();
+		Stage stage = Stage.singleton;
+		UnityHost.RunSeconds(3f);
+		// Paid in steps of at least 100 as the camera flies toward the level end at z 80.
+		int nDistance = stage.Points - 100 * stage._Stats_UnitsDestroyed - 10 * stage._Stats_StarsCollected;
+		Assert.InRange(nDistance, stage.DistanceBonusScore - 100, stage.DistanceBonusScore);
+		Assert.InRange(nDistance, 100, 300);
+
+		// A bonus stage ends when its units are all down, short of the level end: the rest of the
+		// bonus is paid then.
+		stage._BonusStage = true;
+		UnityHost.RunSeconds(6f);
+		Assert.True(stage.isGameCompleted());
+		Assert.True(GameCamera.singleton.Position.z < 30f);
+		Assert.Equal(1000, stage.Points - 100 * stage._Stats_UnitsDestroyed - 10 * stage._Stats_StarsCollected);
+		AssertNoExceptions();
+	}
+
+	[Fact]
+	public void ShieldTakesContactAndShotDamageAndRegeneratesWithTheCard()
+	{
+		PlayerPrefsWrapper.SetIntSecure("CCard10", 1);
+		StartFlying();
+		Player player = Player.singleton;
+		Assert.Equal(10f, player.CurrentMaxShield);
+
+		// Contact: the enemy's damage 30 times a second, for the frame it touches (it dies at once).
+		GameObject enemy = (GameObject)UnityEngine.Object.Instantiate(GameObject.Find("Wave1").GetComponent<Wave>().EnemyPrefab, player.Position, Quaternion.identity);
+		UnityHost.RunFrames(2);
+		Assert.False(enemy);
+		Assert.InRange(player.Shield, 9f, 9.2f);
+		Assert.True(Stage.singleton._Stats_ShipTookDamage);
+
+		// A shot takes its damage.
+		NewEnemyShot(player.Position);
+		UnityHost.RunFrames(2);
+		Assert.InRange(player.Shield, 8f, 8.6f);
+
+		// The regeneration card gives back half the shield a second, up to the full shield.
+		float fHit = player.Shield;
+		UnityHost.RunSeconds(0.2f);
+		Assert.True(player.Shield > fHit);
+		UnityHost.RunSeconds(1f);
+		Assert.Equal(10f, player.Shield);
+		AssertNoExceptions();
+	}
+
+	[Fact]
+	public void MagnetPullsNearbyBonusesToTheShip()
+	{
+		SaveGame.UpgradeLevelMagnet = 0;
+		StartFlying();
+		Stage.singleton._DistanceBonusScore = 0;
+		Bonus star = BonusManager.singleton.putBonus(eBonusType.Star, Player.singleton.Position + new Vector3(2.5f, 0f, 3f), false, 0f, false);
+		UnityHost.RunFrames(3);
+		float fStartX = star.Position.x;
+		UnityHost.RunFrames(3);
+		Assert.True(star.Position.x < fStartX);
+		bool bCollected = false;
+		Action<BonusStar> onStar = b => bCollected |= b == star;
+		BonusStar.EventStarCollected += onStar;
+		try
+		{
+			UnityHost.RunSeconds(2f);
+		}
+		finally
+		{
+			BonusStar.EventStarCollected -= onStar;
+		}
+		Assert.True(bCollected);
+		AssertNoExceptions();
+	}
+
+	[Fact]
+	public void FireRateRisesWithEachPickUpAndTheLevelsDropWhenTheShipIsLost()
+	{
+		StartFlying();
+		Player player = Player.singleton;
+		WeaponPlayer gun = player.GetWeaponOfType(eWeaponType.SingleShot);
+		int nFired = Stage.singleton._Stats_ShotsFired;
+		UnityHost.RunSeconds(2f);
+		int nSlow = Stage.singleton._Stats_ShotsFired - nFired;
+
+		for (int i = 0; i < 10; i++)
+		{
+			PutBonusOnShip(eBonusType.WeaponSingleShoot);
+		}
+		// Ten pick-ups: the top level, which fires 1.5 times as fast.
+		Assert.Equal(9, gun.FireRateUpgradeLevel);
+		Assert.Equal(10, player.GetSingleShotFireRate());
+		nFired = Stage.singleton._Stats_ShotsFired;
+		UnityHost.RunSeconds(2f);
+		int nFast = Stage.singleton._Stats_ShotsFired - nFired;
+		Assert.InRange(nFast, nSlow * 1.4f, nSlow * 1.6f + 1);
+
+		// Lost with the ship: dropped where it was, one pick-up for each level.
+		PutBonusOnShip(eBonusType.Life);
+		int nBonuses = 0;
+		Action<Bonus> onCreated = b => { if (b.Type == eBonusType.WeaponSingleShoot) nBonuses++; };
+		Bonus.EventCreated += onCreated;
+		try
+		{
+			Ram(GameObject.Find("Wave1").GetComponent<Wave>().EnemyPrefab);
+		}
+		finally
+		{
+			Bonus.EventCreated -= onCreated;
+		}
+		Assert.Equal(10, nBonuses);
+		Assert.Equal(-1, gun.FireRateUpgradeLevel);
+		AssertNoExceptions();
+	}
+
+	// ================================================================ job 9: enemy weapons
+
+	[Fact]
+	public void EnemyWeaponsFireSingleShotsBurstsShowersAndAWaveOnDeath()
+	{
+		StartFlying();
+		Player.singleton.god_mode = true;
+		Bullet shot = ((Weapon_SingleShot)Player.singleton.GetWeaponOfType(eWeaponType.SingleShot))._WeaponLevels[0]._Prefab;
+		Bullet wave = ((Weapon_MegaBomb)Player.singleton.GetWeaponOfType(eWeaponType.MegaBomb))._WeaponLevels[0]._Prefab;
+
+		Assert.Equal(1, HostileShotsOf<Weapon_HostileSingleShot>(shot, w => w._FireRate = 5f));
+		Assert.InRange(HostileShotsOf<Weapon_HostileSikacz>(shot, w => { w._Rounds = 3; w._FireDeltaTime = 0.05f; w._FireRate = 5f; }), 3, 4);
+		Assert.InRange(HostileShotsOf<Weapon_HostilePrysznic>(shot, w => { w._Rounds = 1; w._Bullets = 5; w._FireDeltaAngle = 10f; w._FireRate = 5f; w._OnFireParticleFX = null; }), 5, 10);
+
+		// The wave weapon fires when its unit is destroyed.
+		int nWaves = 0;
+		Action<BulletWave> onWave = b => nWaves++;
+		BulletWave.EventBulletWaveCreated += onWave;
+		try
+		{
+			GameObject unit = (GameObject)UnityEngine.Object.Instantiate(GameObject.Find("Wave1").GetComponent<Wave>().EnemyPrefab, Player.singleton.Position + new Vector3(0f, 0f, 8f), Quaternion.identity);
+			UnityHost.Place<Weapon_HostileWave>(unit, w => { w._BulletPrefab = wave; w._FireFxSequence = null; w._FireFx = null; });
+			UnityHost.RunFrames(1);
+			unit.GetComponent<Enemy>().TakeDamage(100f);
+			UnityHost.RunFrames(1);
+		}
+		finally
+		{
+			BulletWave.EventBulletWaveCreated -= onWave;
+		}
+		Assert.Equal(1, nWaves);
+		AssertNoExceptions();
+	}
+
+	/// <summary>An enemy weapon ahead of the ship, aimed at it: the shots in flight half a second after its first round.</summary>
+	static int HostileShotsOf<T>(Bullet prefab, Action<T> init) where T : WeaponHostile
+	{
+		GameObject go = new GameObject(typeof(T).Name);
+		go.transform.position = Player.singleton.Position + new Vector3(0f, 0f, 8f);
+		go.transform.rotation = Quaternion.Euler(0f, 180f, 0f);
+		UnityHost.Place<T>(go, w =>
+		{
+			w._BulletPrefab = prefab;
+			w._BulletSpeed = 4f;
+			w._FireFxSequence = null;
+			w._FireFx = null;
+			init(w);
+		});
+		UnityHost.RunSeconds(0.5f);
+		int nShots = 0;
+		foreach (Bullet b in UnityEngine.Object.FindObjectsOfType(typeof(Bullet)))
+		{
+			if (!b.projectedByPlayer) nShots++;
+		}
+		UnityEngine.Object.Destroy(go);
+		foreach (Bullet b in UnityEngine.Object.FindObjectsOfType(typeof(Bullet)))
+		{
+			UnityEngine.Object.Destroy(b.gameObject);
+		}
+		UnityHost.RunFrames(1);
+		return nShots;
+	}
+
+	// ================================================================ job 14: endless stage and boss outro
+
+	/// <summary>An endless loop of the given length holding one wave of one unit ahead.</summary>
+	static WaveLooper NewEndlessLoop(float length)
+	{
+		Stage.singleton._Endless = true;
+		GameObject loop = new GameObject("Endless");
+		MapLooper map = UnityHost.Place<MapLooper>(loop, m => m._StageLength = length);
+		GameObject waveObject = new GameObject("LoopWave");
+		waveObject.transform.parent = loop.transform;
+		waveObject.transform.position = new Vector3(0f, 0f, 8f);
+		UnityHost.Place<Wave>(waveObject, w =>
+		{
+			w.EnemyPrefab = GameObject.Find("Wave1").GetComponent<Wave>().EnemyPrefab;
+			w.EnemiesNo = 1;
+			w._UnitVelocity = Vector3.zero;
+		});
+		WaveLooper looper = UnityHost.Place<WaveLooper>(loop, w =>
+		{
+			w._Map = map;
+			w._CameraPivot = GameCamera.singleton._Pivot;
+		});
+		DropPlaceholder(loop, "_Map");
+		return looper;
+	}
+
+	/// <summary>The blank object the host made for a field the test then set: a live Wave or
+	/// MapLooper of its own would play a part.</summary>
+	static void DropPlaceholder(GameObject owner, string field)
+	{
+		UnityEngine.Object.Destroy(owner.transform.Find(field).gameObject);
+	}
+
+	[Fact]
+	public void BossOutroPlaysItsCutsceneThenOpensTheLevelEnd()
+	{
+		StageScene.Build();
+		GameObject levelEnder = GameObject.Find("LevelEnder");
+		GameObject cutscene = new GameObject("OutroCutscene");
+		cutscene.SetActive(false);
+		GameObject outro = new GameObject("Outro");
+		UnityHost.Place<OutroSequence>(outro, o =>
+		{
+			o._BossWave = GameObject.Find("Wave1").GetComponent<Wave>();
+			o._LevelEnder = levelEnder;
+			o._OutroCutscene = cutscene;
+			o._OutroStartDelay = 0.5f;
+			o._FadeTime = 0.5f;
+			o._OutroTime = 1f;
+		});
+		DropPlaceholder(outro, "_BossWave");
+		Assert.False(levelEnder.activeSelf);
+		UnityHost.RunSeconds(1f);
+		StageScene.Tap("BtnClose");
+
+		// The boss wave down, the outro plays its cutscene, then the level end is back.
+		bool bCutscene = false;
+		for (int i = 0; i < 30 * 20 && !levelEnder.activeSelf; i++)
+		{
+			UnityHost.RunFrames(1);
+			bCutscene |= cutscene.activeSelf;
+		}
+		Assert.True(o_BossDown());
+		Assert.True(bCutscene);
+		Assert.True(levelEnder.activeSelf);
+		Assert.True(Player.singleton.gameObject.activeSelf);
+
+		UnityHost.RunSeconds(25f);
+		Assert.True(Stage.singleton.isGameCompleted());
+		AssertNoExceptions();
+	}
+
+	static bool o_BossDown()
+	{
+		return GameObject.Find("Wave1") == null || !GameObject.Find("Wave1").activeInHierarchy;
+	}
+
+	/// <summary>Job 14's endless stage: WaveLooper hears each lap of its map.</summary>
+	[Fact]
+	public void EachEndlessLapMakesTheStageHarder()
+	{
+		StageScene.Build();
+		WaveLooper looper = NewEndlessLoop(8f);
+		UnityHost.RunSeconds(1f);
+		StageScene.Tap("BtnClose");
+		int nLaps = 0;
+		Action onLap = () => nLaps++;
+		Stage.EventEndlessLap += onLap;
+		try
+		{
+			UnityHost.RunSeconds(12f);
+		}
+		finally
+		{
+			Stage.EventEndlessLap -= onLap;
+		}
+		Assert.Equal(2, nLaps);
+		Assert.Equal(GameCamera.singleton.Speed + 2f * looper._ScrollInc, GameCamera.singleton.m_fTargetSpeed, 3);
+		Assert.Equal(1f + 2f * looper._DurabilityMultiplierNormalInc, Stage.singleton._DurabilityMultiplierNormal);
+		Assert.Equal(1f + 2f * looper._BulletsSpeedMultipierInc, Stage.singleton._BulletsSpeedMultipier);
+		Assert.Equal(2f * looper._AggressivityScaleInc, WaveLooper._FireRateLerp, 3);
+		DifficultyLevel normal = GlobalGameData.singleton.difficultyNormal;
+		Assert.Equal(1f + 2f * looper._ScoreMultiplierInc, normal.scoreMultiplier);
+		AssertNoExceptions();
+	}
+
+	// ================================================================ job 11: HUD
+
+	[Fact]
+	public void HudShowsComboSlowMotionShipHealthAndPopUps()
+	{
+		StageScene.Build();
+		ShipPanel shipPanel = UnityHost.Place<ShipPanel>(new GameObject("ShipPanel"), p => p._SfxHealthLow = null);
+		UnityHost.RunSeconds(1f);
+		StageScene.Tap("BtnClose");
+		UnityHost.RunSeconds(2.5f);
+		DialogGamePanel panel = (DialogGamePanel)DialogManager.singleton.GetDialog("DialogGamePanel");
+
+		// Ten kills in a row: the combo's first level is named.
+		Player.singleton.god_mode = true;
+		GameObject enemyPrefab = GameObject.Find("Wave1").GetComponent<Wave>().EnemyPrefab;
+		for (int i = 0; i < 10; i++)
+		{
+			UnityEngine.Object.Instantiate(enemyPrefab, Player.singleton.Position, Quaternion.identity);
+			UnityHost.RunFrames(2);
+		}
+		Assert.Equal("NICE", panel._PornoLevel.text);
+
+		// Lifting the finger slows the game down and shows the pause button; a finger down again
+		// brings it back to speed.
+		StageScene.Tap(StageScene.ScreenPointOfWorld(Player.singleton.Position));
+		UnityHost.RunSeconds(1f);
+		Assert.InRange(Time.timeScale, 0.09f, 0.11f);
+		Assert.True(panel._BtnPause.Visible);
+		UnityHost.SetTouches(new Touch(0, new Vector2(Screen.width * 0.5f, Screen.height * 0.4f)));
+		UnityHost.RunSeconds(1f);
+		Assert.Equal(1f, Time.timeScale);
+
+		// The ship panel shows the shield left.
+		Player.singleton.god_mode = false;
+		Player.singleton.TakeDamage(1f, Player.singleton.Position);
+		Assert.Equal("90%", shipPanel._TextHealthPercent.text);
+
+		// A pop-up shows its text for its time, then goes.
+		GameObject popUpObject = new GameObject("PopUp");
+		DialogFadeInOut fade = UnityHost.Place<DialogFadeInOut>(popUpObject, f =>
+		{
+			f._FadeTime = 0.2f;
+			f._HideOnAction = DialogInOut.EHideType.ON_AWAKE;
+		});
+		TextPopUp popUp = UnityHost.Place<TextPopUp>(popUpObject, t => { t._DialogInOut = fade; t._TimeActive = 1f; });
+		popUp.SetText("+500");
+		popUpObject.SetActive(true);
+		UnityHost.RunSeconds(0.5f);
+		Assert.True(fade.Visible);
+		Assert.Equal("+500", popUp._Text.text);
+		UnityHost.RunSeconds(1.5f);
+		Assert.False(popUpObject);
+		UnityHost.SetTouches();
+		AssertNoExceptions();
+	}
+
+	// ================================================================ job 15: tutorial
+
+	[Fact]
+	public void TutorialTimerCountsDownAndItsButtonSpeedsItUpAndTheTouchHintBlinks()
+	{
+		StageScene.Build();
+		bool bFinished = false;
+		Action onFinished = () => bFinished = true;
+		TutorialDialogTimer.EventCounterFinished += onFinished;
+		try
+		{
+			GameObject timerObject = new GameObject("TutorialTimer");
+			timerObject.transform.position = StageScene.GuiOrigin;
+			BoxCollider speedUpCollider = timerObject.AddComponent<BoxCollider>();
+			TutorialDialogTimer timer = UnityHost.Place<TutorialDialogTimer>(timerObject, t =>
+			{
+				t._Seconds = 15f;
+				t._SpeedUpBtn._Collider = speedUpCollider;
+			});
+			UnityHost.RunSeconds(3f);
+			Assert.Equal("00:12", timer._TextMesh.text);
+			Assert.True(timer._Info2.activeSelf);
+			Assert.True(timer._BlinkBtnSpeedUp.activeSelf);
+
+			// A click on the speed-up button ends the count at once.
+			UnityHost.SetMousePosition(GUICamera.singleton._GUICamera.WorldToScreenPoint(StageScene.GuiOrigin));
+			UnityHost.SetMouseButton(0, true);
+			UnityHost.RunFrames(1);
+			UnityHost.SetMouseButton(0, false);
+			UnityHost.RunSeconds(1f);
+			Assert.Equal("00:00", timer._TextMesh.text);
+			Assert.True(timer._Info3.activeSelf);
+			Assert.True(bFinished);
+		}
+		finally
+		{
+			TutorialDialogTimer.EventCounterFinished -= onFinished;
+		}
+
+		GameObject hint = new GameObject("TouchHint");
+		MeshRenderer hintRenderer = hint.AddComponent<MeshRenderer>();
+		UnityHost.Place<TutorialTouchScreen>(hint, t => t._TimeBtwFrames = 0.5f);
+		UnityHost.RunSeconds(0.55f);
+		Assert.Equal(new Vector2(0.5f, 0f), hintRenderer.material.GetTextureOffset("_MainTex"));
+		UnityHost.RunSeconds(0.5f);
+		Assert.Equal(Vector2.zero, hintRenderer.material.GetTextureOffset("_MainTex"));
+		AssertNoExceptions();
+	}
+
+	// ================================================================ job 22: effects and sounds
+
+	static Material Named(string name)
+	{
+		Material material = new Material(Shader.Find("Diffuse"));
+		material.name = name;
+		return material;
+	}
+
+	[Fact]
+	public void EffectsAndSoundsDoTheirPartOnRenderersParticlesAndSounds()
+	{
+		// Render queue and the platform's material.
+		GameObject quad = new GameObject("Quad");
+		MeshRenderer quadRenderer = quad.AddComponent<MeshRenderer>();
+		UnityHost.Place<RenderQueue>(quad, r => { r._Type = RenderQueue.RenderQueueType.Transparent; r._Offset = 5; });
+		GameObject logo = new GameObject("Logo");
+		MeshRenderer logoRenderer = logo.AddComponent<MeshRenderer>();
+		UnityHost.Place<PlatformMaterial>(logo, m => m._Android = Named("Android"));
+		// A transition runs its shader value from 0 to 1, then takes its target material.
+		GameObject fader = new GameObject("Fader");
+		MeshRenderer faderRenderer = fader.AddComponent<MeshRenderer>();
+		UnityHost.Place<TransitionShader>(fader, t => { t._TargetMaterial = Named("Target"); t._TransitionTime = 1f; });
+		// Particles: one a button press frame, one an interval with its start rotation, and
+		// emission stopped once the emitter stands still.
+		GameObject sparks = new GameObject("Sparks");
+		ParticleSystem sparksSystem = sparks.AddComponent<ParticleSystem>();
+		sparksSystem.emissionRate = 0f;
+		UnityHost.Place<ParticleEmitByButton>(sparks);
+		GameObject rotor = new GameObject("Rotor");
+		ParticleSystem rotorSystem = rotor.AddComponent<ParticleSystem>();
+		rotorSystem.emissionRate = 0f;
+		UnityHost.Place<ParticleSystemStartRotation>(rotor, r => { r._Angles = new float[] { 0f, 90f }; r._TimeInterval = 0.5f; });
+		GameObject trail = new GameObject("Trail");
+		ParticleSystem trailSystem = trail.AddComponent<ParticleSystem>();
+		UnityHost.Place<ParticleEmissionStop>(trail);
+		// A piston's ends face each other.
+		GameObject piston = new GameObject("Piston");
+		Transform top = new GameObject("Top").transform;
+		top.position = new Vector3(0f, 2f, 0f);
+		Transform bottom = new GameObject("Bottom").transform;
+		UnityHost.Place<Piston>(piston, p => { p._Top = top; p._Bottom = bottom; });
+		// Shadow casters report themselves.
+		int nShadows = 0;
+		Action<ShadowCaster> onShadow = c => nShadows++;
+		ShadowCaster.EventCreated += onShadow;
+		// Sounds: one at once, and a one-shot that removes itself after its clip.
+		GameObject sfxPrefab = UnityHost.NewPrefab("Sfx");
+		sfxPrefab.AddComponent<AudioSource>().clip = AudioClip.Create("Boom", 44100, 1, 44100, false, false);
+		UnityHost.Place<PlayManagedSound>(new GameObject("Jingle"), s => s._SfxPrefab = sfxPrefab);
+		GameObject oneShot = new GameObject("OneShot");
+		AudioSource oneShotSource = oneShot.AddComponent<AudioSource>();
+		oneShotSource.clip = AudioClip.Create("Bang", 44100, 1, 44100, false, false);
+		UnityHost.Place<SfxDontDestroyOnLoad>(oneShot, s => s._AuiodSource = oneShotSource);
+		try
+		{
+			UnityHost.Place<ShadowCaster>(new GameObject("Shadow"));
+			UnityHost.SetMouseButton(0, true);
+			UnityHost.RunFrames(3);
+			UnityHost.SetMouseButton(0, false);
+			UnityHost.RunSeconds(0.6f);
+		}
+		finally
+		{
+			ShadowCaster.EventCreated -= onShadow;
+		}
+
+		Assert.Equal(3005, quadRenderer.material.renderQueue);
+		Assert.Equal("Android", logoRenderer.sharedMaterial.name.Replace(" (Instance)", ""));
+		Assert.InRange(faderRenderer.material.GetFloat("_Transition"), 0.5f, 0.8f);
+		Assert.Equal(3, sparksSystem.particleCount);
+		Assert.Equal(2, rotorSystem.particleCount);
+		Assert.Equal(90f * Mathf.Deg2Rad, rotorSystem.startRotation, 3);
+		Assert.False(trailSystem.enableEmission);
+		Assert.True(Vector3.Dot(bottom.forward, Vector3.up) > 0.99f && Vector3.Dot(top.forward, Vector3.down) > 0.99f);
+		Assert.Equal(1, nShadows);
+		Assert.True(GameObject.Find("Sfx(Clone)"));
+
+		UnityHost.RunSeconds(1.5f);
+		Assert.Equal("Target", faderRenderer.sharedMaterial.name.Replace(" (Instance)", ""));
+		Assert.False(GameObject.Find("Sfx(Clone)"));
+		Assert.False(oneShot);
+
+		// A flight path through its nodes: from the first, past the middle ones, to the last.
+		Trajektoria path = new Trajektoria(new System.Collections.Generic.List<Vector3> { Vector3.zero, new Vector3(0f, 0f, 10f), new Vector3(10f, 0f, 10f), new Vector3(10f, 0f, 20f) });
+		Assert.True((path.GetPosition(0f) - Vector3.zero).magnitude < 0.01f);
+		Assert.True((path.GetPosition(1f / 3f) - new Vector3(0f, 0f, 10f)).magnitude < 0.01f);
+		Assert.True((path.GetPosition(1f) - new Vector3(10f, 0f, 20f)).magnitude < 0.01f);
+		AssertNoExceptions();
+	}
+}
