@@ -31,7 +31,7 @@ public class IconAlign : MonoBehaviour
 			// Realigns on re-enable only after Start, because _GUICamera is assigned in Start.
 			UpdateLepy(_GUICamera); 
 		}
-		SystemManager.EventScreenOrientationChanged += EvScreenRotated; 
+		GameInput.EventScreenRotated += EvScreenRotated; 
 	}
 
 	//-----------------------------------------------------------
@@ -45,7 +45,7 @@ public class IconAlign : MonoBehaviour
 	//-----------------------------------------------------------
 	private void OnDisable()
 	{
-		SystemManager.EventScreenOrientationChanged -= EvScreenRotated; 
+		GameInput.EventScreenRotated -= EvScreenRotated; 
 	}
 
 	//-----------------------------------------------------------
