@@ -66,6 +66,6 @@ public class FlurryWrapper
 
     public static void SetUserID(string userID)
     {
-		FlurryAndroid.endTimedEvent(userID);
+		FlurryAndroid.setUserID(userID);
     }
 }

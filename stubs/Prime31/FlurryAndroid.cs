@@ -12,9 +12,9 @@ public static class FlurryAndroid
 	/// <summary>One analytics call as the game sent it.</summary>
 	public class SentCall
 	{
-		/// <summary>"onStartSession", "logEvent" or "endTimedEvent".</summary>
+		/// <summary>"onStartSession", "logEvent", "endTimedEvent" or "setUserID".</summary>
 		public string Method;
-		/// <summary>The event's name (the API key for onStartSession).</summary>
+		/// <summary>The event's name (the API key for onStartSession, the user's ID for setUserID).</summary>
 		public string Name;
 		public Dictionary<string, string> Parameters;
 		public bool Timed;
@@ -43,6 +43,11 @@ public static class FlurryAndroid
 	public static void endTimedEvent(string eventName)
 	{
 		Record("endTimedEvent", eventName, null, false);
+	}
+
+	public static void setUserID(string userId)
+	{
+		Record("setUserID", userId, null, false);
 	}
 
 	/// <summary>Loads an ad for the space.</summary>
