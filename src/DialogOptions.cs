@@ -293,6 +293,7 @@ public class DialogOptions : TDialog
 	void		EvBtnCloudOffPressed()
 	{
 		TSingleton< IDCloudManager >.singleton.DisableCloud();
+		PlayerPrefs.SetInt( "BtnCloudPressed", 1 );
 		
 		SetCloudDisabled();
 	}
