@@ -57,6 +57,8 @@ public class IDCloudManager : TSingleton<IDCloudManager>
 			for( i = 1; i < 9; ++i )
 			{
 				m_vKeys.Add( "Stage" + i + "Status", EKeyType.STAGE );
+				m_vKeys.Add( "Stage" + i + "HardCompleted", EKeyType.INT );
+				m_vKeys.Add( "Stage" + i + "InsaneCompleted", EKeyType.INT );
 				
 				for( j = 0; j < 4; ++j )
 				{
@@ -75,6 +77,8 @@ public class IDCloudManager : TSingleton<IDCloudManager>
 			for( i = 1; i < 2; ++i )
 			{
 				m_vKeys.Add( "StageB" + i + "Status", EKeyType.STAGE );
+				m_vKeys.Add( "StageB" + i + "HardCompleted", EKeyType.INT );
+				m_vKeys.Add( "StageB" + i + "InsaneCompleted", EKeyType.INT );
 				
 				for( j = 0; j < 4; ++j )
 				{
