@@ -610,6 +610,7 @@ public class FriendsManager : TSingleton<FriendsManager>
 
             if (vAliases.Count > 0)
             {
+                m_bRetrievingID = true;
                 NetTransporter.SendData(GET_GC_TO_FB_ID, Prime31.Json.encode( vAliases.ToArray() ), EvRetrieveFBidFromGCFriendsCompleted);
             }
             else
