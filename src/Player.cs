@@ -197,6 +197,7 @@ public class Player : MonoBehaviour {
 		BonusShield.EventShieldCollected    += new System.Action<BonusShield>(EvCollectedShield);
 		BonusStar.EventStarCollected        += new System.Action<BonusStar>(EvCollectedStar);
 		BonusSingleShot.EventSingleShotCollected      += new System.Action<BonusSingleShot>(EvSingleShotCollected);
+		BonusEnergyShield.EventEnergyShieldCollected += new System.Action<BonusEnergyShield>(EvCollectedEnergyShield);
 		BonusMissile.EventMissileCollected += new System.Action<BonusMissile>(EvMissileCollected);
 		
 		DialogGamePanel.EventBtnEnergyShieldPressed += new System.Action<int>(EvBtnEnergyShieldPressed);

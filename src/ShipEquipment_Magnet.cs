@@ -38,8 +38,6 @@ public class ShipEquipment_Magnet : MonoBehaviour
 
     public bool IsActive
     {
-        // m_fLifeTime is not decreased anywhere in this class, so once set it only returns to zero
-        // through Deactivate or EvDeactivated.
         get { return m_fLifeTime > 0.0f; }
     }
 
@@ -81,6 +79,7 @@ public class ShipEquipment_Magnet : MonoBehaviour
         {
             CheckBonusInRange();
             UpdateBonusInRange();
+            m_fLifeTime -= Time.deltaTime;
             
             if (m_fLifeTime <= 0.0f)
                 EvDeactivated();

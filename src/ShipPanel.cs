@@ -94,6 +94,8 @@ public class ShipPanel : MonoBehaviour
 
         // events in fade panel
         DialogGamePanel.EventPauseFadeVisible += EvPauseFadeVisible;
+        Weapon_Laser.EventLaserStopped += EvLaserEnergyChanged;
+        DialogGamePanel.EventBtnLaserPressed += EvBtnLaserPressed;
     }
 
     private void OnDestroy()

@@ -555,7 +555,7 @@ public class Stage : MonoBehaviour
     void EvHideScene(string sDialogName)
     {
         TDialog dlg_mission_end = TSingleton<DialogManager>.singleton.GetDialog("DialogSummaryStage");
-        dlg_mission_end.EvDialogEndHiding -= EvHideScene;
+        dlg_mission_end.EvDialogEndShowing -= EvHideScene;
 
         if(m_PixelMissionEnd)
         {

@@ -485,6 +485,10 @@ public class StageTests : GameTest
 			BonusStar.EventStarCollected -= onStar;
 		}
 		Assert.True(bCollected);
+		ShipEquipment_Magnet magnet = (ShipEquipment_Magnet)UnityEngine.Object.FindObjectOfType(typeof(ShipEquipment_Magnet));
+		Assert.True(magnet.IsActive);
+		UnityHost.RunSeconds(10f);
+		Assert.False(magnet.IsActive);
 		AssertNoExceptions();
 	}
 
