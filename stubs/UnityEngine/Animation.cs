@@ -1,6 +1,7 @@
 // Stand-in for the Unity engine (UnityEngine): legacy animation as timing: AnimationClip (its length
 // comes from its curves), AnimationState (time advances by Time.time times speed), Animation (plays a
-// clip for its length, then stops unless it loops) and WrapMode. No curve is applied to the object.
+// clip for its length, then stops unless it loops, sending the clip's AnimationEvents as it passes
+// them) and WrapMode. No curve is applied to the object.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -18,10 +19,20 @@ namespace UnityEngine
 		ClampForever = 8
 	}
 
+	/// <summary>A message the clip sends to its object's scripts when it passes the time.</summary>
+	public sealed class AnimationEvent
+	{
+		public float time;
+		public string functionName;
+	}
+
 	/// <summary>An animation: curves of values over time; it lasts until its last key.</summary>
 	public sealed class AnimationClip : Object
 	{
 		float m_fLength;
+		internal readonly List<AnimationEvent> m_Events = new List<AnimationEvent>();
+
+		public void AddEvent(AnimationEvent evt) { m_Events.Add(evt); }
 
 		public float length { get { return m_fLength; } }
 		public WrapMode wrapMode { get; set; }
@@ -42,6 +53,7 @@ namespace UnityEngine
 		internal AnimationClip m_Clip;
 		internal string m_sName;
 		internal bool m_bEnabled;
+		internal float m_fEventTime;
 		float m_fTime;
 		float m_fLastUpdate;
 		float m_fSpeed = 1f;
@@ -118,6 +130,7 @@ namespace UnityEngine
 	/// <summary>Plays clips by name; isPlaying while a clip runs.</summary>
 	public class Animation : Behaviour, IEnumerable
 	{
+		static readonly List<Animation> ms_Playing = new List<Animation>();
 		List<AnimationState> m_States = new List<AnimationState>();
 
 		/// <summary>The default clip, played by Play().</summary>
@@ -179,8 +192,35 @@ namespace UnityEngine
 			foreach (AnimationState s in m_States)
 				if (s != state) s.enabled = false;
 			state.enabled = true;
+			state.m_fEventTime = state.time - 1e-4f;
+			if (!ms_Playing.Contains(this)) ms_Playing.Add(this);
 			return true;
 		}
+
+		/// <summary>The frame's animation step (after Update): each playing clip sends the events it passed.</summary>
+		internal static void StepAll()
+		{
+			foreach (Animation anim in ms_Playing.ToArray())
+			{
+				bool bPlaying = false;
+				if (anim)
+					foreach (AnimationState s in anim.m_States.ToArray())
+					{
+						if (!s.m_bEnabled) continue;
+						bool bEnabled = s.enabled;
+						float fNow = bEnabled ? s.time : s.length;
+						if (s.m_Clip != null)
+							foreach (AnimationEvent evt in s.m_Clip.m_Events.ToArray())
+								if (evt.time > s.m_fEventTime && evt.time <= fNow)
+									anim.gameObject.SendMessage(evt.functionName, null, SendMessageOptions.DontRequireReceiver);
+						s.m_fEventTime = fNow;
+						bPlaying |= bEnabled;
+					}
+				if (!bPlaying) ms_Playing.Remove(anim);
+			}
+		}
+
+		internal static void Clear() { ms_Playing.Clear(); }
 
 		/// <summary>Stops every clip and rewinds it.</summary>
 		public void Stop()

@@ -40,6 +40,7 @@ namespace UnityEngine
 			Coroutines.Clear();
 			Invokes.Clear();
 			Physics.ClearTriggers();
+			Animation.Clear();
 			ms_fFixedTime = 0f;
 			Time.Reset();
 			ResetState();
@@ -115,6 +116,7 @@ namespace UnityEngine
 				Time.deltaTime = fFrameDelta;
 				RunStarts();
 				CallAll("Update");
+				Animation.StepAll();
 				Coroutines.Step();
 				Invokes.Step();
 				CallAll("LateUpdate");
