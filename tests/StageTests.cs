@@ -542,9 +542,9 @@ public class StageTests : GameTest
 		Bullet shot = ((Weapon_SingleShot)Player.singleton.GetWeaponOfType(eWeaponType.SingleShot))._WeaponLevels[0]._Prefab;
 		Bullet wave = ((Weapon_MegaBomb)Player.singleton.GetWeaponOfType(eWeaponType.MegaBomb))._WeaponLevels[0]._Prefab;
 
-		Assert.Equal(1, HostileShotsOf<Weapon_HostileSingleShot>(shot, w => w._FireRate = 5f));
-		Assert.InRange(HostileShotsOf<Weapon_HostileSikacz>(shot, w => { w._Rounds = 3; w._FireDeltaTime = 0.05f; w._FireRate = 5f; }), 3, 4);
-		Assert.InRange(HostileShotsOf<Weapon_HostilePrysznic>(shot, w => { w._Rounds = 1; w._Bullets = 5; w._FireDeltaAngle = 10f; w._FireRate = 5f; w._OnFireParticleFX = null; }), 5, 10);
+		Assert.Equal(1, HostileShotsOf<Weapon_HostileSingleShot>(shot, w => w._FireRate = 0.4f));
+		Assert.Equal(3, HostileShotsOf<Weapon_HostileSikacz>(shot, w => { w._Rounds = 3; w._FireDeltaTime = 0.05f; w._FireRate = 5f; }));
+		Assert.Equal(5, HostileShotsOf<Weapon_HostilePrysznic>(shot, w => { w._Rounds = 1; w._Bullets = 5; w._FireDeltaAngle = 10f; w._FireRate = 5f; w._OnFireParticleFX = null; }));
 
 		// The wave weapon fires when its unit is destroyed.
 		int nWaves = 0;
@@ -617,15 +617,7 @@ public class StageTests : GameTest
 			w._Map = map;
 			w._CameraPivot = GameCamera.singleton._Pivot;
 		});
-		DropPlaceholder(loop, "_Map");
 		return looper;
-	}
-
-	/// <summary>The blank object the host made for a field the test then set: a live Wave or
-	/// MapLooper of its own would play a part.</summary>
-	static void DropPlaceholder(GameObject owner, string field)
-	{
-		UnityEngine.Object.Destroy(owner.transform.Find(field).gameObject);
 	}
 
 	[Fact]
@@ -645,7 +637,6 @@ public class StageTests : GameTest
 			o._FadeTime = 0.5f;
 			o._OutroTime = 1f;
 		});
-		DropPlaceholder(outro, "_BossWave");
 		Assert.False(levelEnder.activeSelf);
 		UnityHost.RunSeconds(1f);
 		StageScene.Tap("BtnClose");

@@ -214,6 +214,29 @@ namespace UnityEngine
 				}
 		}
 
+		/// <summary>Whether a serialized field of target (through arrays, lists and data classes) holds go or one of its components.</summary>
+		public static bool References(object target, GameObject go, int nDepth)
+		{
+			for (Type t = target.GetType(); t != null && !IsEngineBase(t) && t.Assembly != ms_Engine; t = t.BaseType)
+				foreach (FieldInfo f in t.GetFields(Fields))
+					if (IsSerialized(f) && Holds(f.GetValue(target), go, nDepth)) return true;
+			return false;
+		}
+
+		static bool Holds(object value, GameObject go, int nDepth)
+		{
+			if (value == null) return false;
+			if (value is GameObject) return (GameObject)value == go;
+			if (value is Component) return ((Component)value).m_GameObject == go;
+			if (value is IList && !(value is string))
+			{
+				foreach (object item in (IList)value)
+					if (Holds(item, go, nDepth)) return true;
+				return false;
+			}
+			return IsDataClass(value.GetType()) && value.GetType().Assembly != ms_Engine && nDepth < MaxDataDepth && References(value, go, nDepth + 1);
+		}
+
 		static Object Placeholder(Type ft, string sName, GameObject owner, int nDepth, List<Component> placeholders)
 		{
 			bool bSceneObject = ft == typeof(GameObject) || typeof(Component).IsAssignableFrom(ft);

@@ -64,8 +64,17 @@ namespace UnityEngine
 			c.m_GameObject = go;
 			go.m_Components.Add(c);
 			List<Component> placeholders = new List<Component>();
+			int nChildren = go.transform.m_Children.Count;
 			SceneCopy.Fill(c, go, 0, placeholders);
+			List<Transform> made = go.transform.m_Children.GetRange(nChildren, go.transform.m_Children.Count - nChildren);
 			if (init != null) init(c);
+			// A placeholder whose field init has set otherwise is not part of the scene.
+			foreach (Transform child in made)
+				if (!SceneCopy.References(c, child.gameObject, 0))
+				{
+					placeholders.RemoveAll(p => Tree(child.gameObject).Contains(p.m_GameObject));
+					DestroyNow(child.gameObject);
+				}
 			foreach (Component p in placeholders) ComponentAdded(p);
 			ComponentAdded(c);
 			return c;
