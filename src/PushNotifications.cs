@@ -4,30 +4,17 @@ using System.Collections.Generic;
 
 /// <summary>
 /// Push notifications: registers the player with the game's server for pushes. A player who
-/// allowed them ("PushAllowed") is registered again at every start. The object stays across levels
-/// and is reached through the static singleton (null when no scene holds one).
+/// allowed them ("PushAllowed") is registered again at every start. The object stays across levels.
 /// </summary>
-public class PushNotifications : MonoBehaviour
+public class PushNotifications : TSingleton<PushNotifications>
 {
-	public static PushNotifications singleton;
 
-	void Awake()
+	protected override void Awake()
 	{
-		if (singleton != null && singleton != this)
-		{
-			Destroy(gameObject);
-			return;
-		}
-
-		singleton = this;
-		DontDestroyOnLoad(gameObject);
-	}
-
-	void OnDestroy()
-	{
+		base.Awake();
 		if (singleton == this)
 		{
-			singleton = null;
+			DontDestroyOnLoad(gameObject);
 		}
 	}
 

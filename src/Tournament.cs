@@ -5,14 +5,12 @@ using System.Globalization;
 
 /// <summary>
 /// The tournament's server data: which level is played, whether the tournament runs now, and how
-/// far the current phase (tournament or break) has gone. The object stays across levels and is
-/// reached through the static singleton (null when no scene holds one).
+/// far the current phase (tournament or break) has gone. The object stays across levels.
 /// Answer of "get_tournament": {"level": 2, "active": 1, "elapsed": seconds, "duration": seconds},
 /// the phase's passed and total time when the server answered.
 /// </summary>
-public class Tournament : MonoBehaviour
+public class Tournament : TSingleton<Tournament>
 {
-	public static Tournament singleton;
 
 	/// <summary>Raised after every server answer: true with new data, false on a failure.</summary>
 	public static event Action<bool> EventServerDataCompleted;
@@ -33,23 +31,12 @@ public class Tournament : MonoBehaviour
 		get { return m_bReady; }
 	}
 
-	void Awake()
+	protected override void Awake()
 	{
-		if (singleton != null && singleton != this)
-		{
-			Destroy(gameObject);
-			return;
-		}
-
-		singleton = this;
-		DontDestroyOnLoad(gameObject);
-	}
-
-	void OnDestroy()
-	{
+		base.Awake();
 		if (singleton == this)
 		{
-			singleton = null;
+			DontDestroyOnLoad(gameObject);
 		}
 	}
 
