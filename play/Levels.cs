@@ -6,11 +6,11 @@ using UnityEngine;
 /// <summary>
 /// What each level holds, as the scenes would: the title (first level) with the boot managers;
 /// "MainMenu" with the options screen; each stage level with the stage select and the menus
-/// over it (the game starts a stage in the level that shows its selector), and the stage itself.
-/// Objects are placed with UnityHost.Place, so unset fields get the loader's placeholders; only the
-/// values a job needs and the code has no default for are set here.
+/// over it (the game starts a stage in the level that shows its selector), and the stage itself
+/// (StageLevel.cs). Objects are placed with UnityHost.Place, so unset fields get the loader's
+/// placeholders; only the values a job needs and the code has no default for are set here.
 /// </summary>
-public static class Levels
+public static partial class Levels
 {
 	public const string TITLE = "Title";
 
@@ -30,13 +30,35 @@ public static class Levels
 
 	// ---- the levels ----
 
-	static void Title()
+	/// <summary>The title: the boot object, the title's managers, the screens and the splash.</summary>
+	public static void Title()
 	{
-		UnityHost.Place<SystemManager>(new GameObject("SystemManager"), s => s._InAppsData = new[] {
+		Boot();
+		TitleManagers();
+		Screens();
+		UnityHost.Place<TitleScreen>(new GameObject("TitleScreen"), t =>
+		{
+			t.bkgFadeTime = 1f;
+			t.bkgFadeAnim = new AnimationCurve(new Keyframe(0f, 0f), new Keyframe(1f, 1f));
+			t.copyrightRenderer.gameObject.AddComponent<TextMesh>();
+		});
+	}
+
+	/// <summary>The boot object: SystemManager with the store's products; its Awake adds the Android services.</summary>
+	public static GameObject Boot()
+	{
+		GameObject go = new GameObject("SystemManager");
+		UnityHost.Place<SystemManager>(go, s => s._InAppsData = new[] {
 			InApp("pl.lorlarix.skyforcehd.stars.pack1", true, "0.99"),
 			InApp("pl.lorlarix.skyforcehd.hangar.upgrade", false, "2.99"),
 			InApp("pl.lorlarix.skyforcehd.stars.multiplier", false, "2.99"),
 			InApp("pl.lorlarix.skyforcehd.removeads", false, "1.99") });
+		return go;
+	}
+
+	/// <summary>The managers the title holds (those that stay across levels keep themselves).</summary>
+	public static void TitleManagers()
+	{
 		UnityHost.Place<QualityManager>(new GameObject("QualityManager"), q =>
 		{
 			List<QualityOption> vOptions = new List<QualityOption>();
@@ -55,17 +77,10 @@ public static class Levels
 			AdsLocation(a.gameObject, "UpgradeShop", IDAdsManager.eAdsAdapterType.AdMob, false),
 			AdsLocation(a.gameObject, "StageSelector", IDAdsManager.eAdsAdapterType.Chartboost, false),
 			AdsLocation(a.gameObject, "AdsForShip", IDAdsManager.eAdsAdapterType.Vungle, true) });
-		Screens();
-		UnityHost.Place<TitleScreen>(new GameObject("TitleScreen"), t =>
-		{
-			t.bkgFadeTime = 2f;
-			t.bkgFadeAnim = new AnimationCurve(new Keyframe(0f, 0f), new Keyframe(1f, 1f));
-			t.copyrightRenderer.gameObject.AddComponent<TextMesh>();
-		});
 	}
 
 	/// <summary>The options scene: reached from the stage select's options button and after the intro.</summary>
-	static void MainMenu()
+	public static void MainMenu()
 	{
 		Menus();
 		Dialog<DialogOptions>("DialogOptions", (d, v) =>
@@ -93,9 +108,10 @@ public static class Levels
 	}
 
 	/// <summary>A stage's level: the stage select and the menus over it, then the stage.</summary>
-	static void StageLevel(GameSettings.EStageType eType, int nStage)
+	public static void StageLevel(GameSettings.EStageType eType, int nStage)
 	{
 		Menus();
+		StageManagers();
 		UnityHost.Place<Hangar>(new GameObject("Hangar"), h => h._UpgradeExtraTimeProduction = new[] { 600, 360, 120 });
 		Dialog<DialogNews>("DialogNews", (d, v) => { Use(d, v, UnityHost.Place<TButton>(d._BtnNext), "BtnNext"); });
 		Dialog<DialogSelectStage>("DialogSelectStage", (d, v) =>
@@ -103,6 +119,9 @@ public static class Levels
 			d._MaterialMedalsOn = Materials("MedalOn", 4);
 			d._MaterialMedalsOff = Materials("MedalOff", 4);
 			d.m_Vips = new GameObject[0];
+			// The select screen's popups are saved hidden.
+			foreach (DialogInOut coPopUp in new DialogInOut[] { d._DialogQuitGame, d._DialogFullScreenAds, d._DialogCloudSync, d._DialogAnimPoll, d._DialogNightmareUnlocked })
+				coPopUp.SetVisible(false);
 			foreach (TextMesh coText in new[] { d.m_PollSectorText, d.m_PollToGoText, d.m_PollPilotsText })
 				UnityHost.Place<LocalizationTextMesh>(coText.gameObject);
 			d._PopUpStageDetails._Medals = Renderers(d._PopUpStageDetails.gameObject, "Medal", 4);
@@ -174,14 +193,6 @@ public static class Levels
 				"BtnAchievements", "BtnAndroidLogInFb", "BtnAndroidLogInG+");
 		});
 		Stage(eType, nStage);
-	}
-
-	/// <summary>
-	/// ISSUE 7: the stage itself (Stage, the player's ship, GameCamera, the HUD dialogs and the
-	/// stage's waves) goes here, placed like the menus above. Nothing yet.
-	/// </summary>
-	static void Stage(GameSettings.EStageType eType, int nStage)
-	{
 	}
 
 	// ---- what every level holds ----
@@ -277,11 +288,14 @@ public static class Levels
 		return coTile;
 	}
 
-	/// <summary>An equipment slot: its plus button and the quads of its bar.</summary>
+	/// <summary>An equipment slot: its plus button, the quads of its bar and its price table.</summary>
 	static void Slot(TDialog d, List<TDialogComponent> v, DialogEquipShip.EquipmentSlot coSlot, string sButton, int nQuads)
 	{
 		Use(d, v, coSlot._BtnPlus, sButton);
 		coSlot._Quads = Renderers(coSlot._Bar, "q_", nQuads);
+		coSlot._PriceActiveRoot.AddComponent<TextMesh>();
+		coSlot._PriceDisabledRoot.AddComponent<TextMesh>();
+		coSlot._Price._LvlUpgradePrice = new[] { 10, 20, 30 };
 	}
 
 	static void Buttons(TDialog d, List<TDialogComponent> v, params string[] vNames)

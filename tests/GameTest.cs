@@ -29,7 +29,7 @@ public abstract class GameTest : IDisposable
 	/// The first call records every static field of the game assembly after its type initialiser
 	/// (collections by their items); later calls put those values back.
 	/// </summary>
-	static void RestoreGameStatics()
+	protected static void RestoreGameStatics()
 	{
 		if (ms_vStatics == null)
 		{

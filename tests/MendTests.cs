@@ -13,7 +13,7 @@ public class MendTests : GameTest
 	public void AnAlignedIconFollowsTheScreenWhenItTurns()
 	{
 		// IconAlign waited on an event nobody raised; GameInput reports the turn.
-		MenuScene.Menus();
+		MenuScene.Options();
 		IconAlign coIcon = UnityHost.Place<IconAlign>(new GameObject("Icon"), i => i._ParentDelta = new Vector2(1f, 0f));
 		UnityHost.RunFrames(1);
 		Camera coCamera = TSingleton<GUICamera>.singleton._GUICamera;

@@ -301,6 +301,7 @@ public class HangarRuleTests : GameTest
 		// The next run opens on the news screen, whose Next leads to the stage select.
 		string sData = UnityHost.DataFolder;
 		UnityHost.Reset();
+		RestoreGameStatics();
 		UnityHost.DataFolder = sData;
 		UnityHost.Reset();
 		coSelect = MenuScene.StageSelect();

@@ -3,9 +3,9 @@ using System.IO;
 using UnityEngine;
 
 /// <summary>
-/// The objects the boot and title scenes hold, for the services' tests: the boot object
-/// (SystemManager with the store's products), the title's managers, a GUI camera with GameInput to
-/// tap dialog buttons through, and a second device for the cloud.
+/// The boot and title scenes as the start builds them (play/, Levels), and, for the services' own
+/// tests, the ads manager with a chosen location, a GUI camera with GameInput to tap a dialog's
+/// buttons through, and a second device for the cloud.
 /// </summary>
 internal static class ServicesScene
 {
@@ -17,51 +17,21 @@ internal static class ServicesScene
 	/// <summary>The boot object as the first scene holds it; its Awake adds the Android services.</summary>
 	public static GameObject Boot()
 	{
-		GameObject go = new GameObject("SystemManager");
-		UnityHost.Place<SystemManager>(go, s => s._InAppsData = new IDInAppManager.InAppData[]
-		{
-			InApp(REMOVE_ADS, false), InApp(HANGAR_UPGRADE, false), InApp(STARS_MULTIPLIER, false), InApp(STARS_PACK, true)
-		});
-		return go;
+		return Levels.Boot();
 	}
 
-	static IDInAppManager.InAppData InApp(string sId, bool bConsumable)
-	{
-		IDInAppManager.InAppData data = new IDInAppManager.InAppData();
-		data._InAppID = sId;
-		data._Consumable = bConsumable;
-		data._Price = "?";
-		return data;
-	}
-
-	/// <summary>
-	/// The managers the title scene holds, each on its own object (QualityManager left out: its
-	/// quality table is static and is filled once a process, as the title loads once).
-	/// </summary>
+	/// <summary>The managers the title scene holds, with its fade and loading screens.</summary>
 	public static void TitleManagers()
 	{
-		UnityHost.Place<SystemVersion>(new GameObject("SystemVersion"));
-		UnityHost.Place<ScreenManager>(new GameObject("ScreenManager"));
-		UnityHost.Place<GameStatistics>(new GameObject("GameStatistics"));
-		UnityHost.Place<BillingManager>(new GameObject("BillingManager"));
+		Levels.TitleManagers();
 		UnityHost.Place<FadeScreen>(new GameObject("FadeScreen"));
 		UnityHost.Place<LevelLoadingScreen>(new GameObject("LevelLoadingScreen"));
 	}
 
-	/// <summary>The title scene: the boot object, the managers and the splash.</summary>
-	public static TitleScreen Title()
+	/// <summary>The title scene as the start builds it.</summary>
+	public static void Title()
 	{
-		Boot();
-		TitleManagers();
-		return UnityHost.Place<TitleScreen>(new GameObject("TitleScreen"), t =>
-		{
-			t.bkgFadeTime = 1f;
-			// The copyright is a text: its renderer sits with a TextMesh.
-			GameObject copyright = new GameObject("Copyright");
-			copyright.transform.parent = t.transform;
-			t.copyrightRenderer = copyright.AddComponent<MeshRenderer>();
-			copyright.AddComponent<TextMesh>();
-		});
+		Levels.Title();
 	}
 
 	/// <summary>The ads manager as the title holds it, with one interstitial location.</summary>

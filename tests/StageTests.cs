@@ -350,7 +350,6 @@ public class StageTests : GameTest
 	[Fact]
 	public void PauseStopsTheGameShowsMissionsResumesAndRestarts()
 	{
-		UnityHost.RegisterLevel("Stage1", StageScene.Build);
 		StartFlying();
 		StageScene.Tap("BtnQuit");
 		UnityHost.RunSeconds(1f);
