@@ -49,8 +49,8 @@ public class StageTests : GameTest
 		UnityHost.RunSeconds(2.5f);
 	}
 
-	/// <summary>The game panel's collect button, then a tap while the summary fades in (the
-	/// medals' animation, which would end the counting, carries no events here).</summary>
+	/// <summary>The game panel's collect button, then a tap while the summary fades in, which
+	/// skips its counting and the medals' animation.</summary>
 	static void CollectAndSkipSummary()
 	{
 		StageScene.Tap("BtnCollect");
