@@ -5,19 +5,32 @@ using System.Collections.Generic;
 /// <summary>
 /// Play statistics for the statistics server: counters raised and lowered by name (polls) and the
 /// stats of each played stage. Stats whose sending failed are kept and sent again when the next
-/// stage is prepared. The object stays across levels; the counters need no object.
+/// stage is prepared. The object stays across levels and is reached through the static singleton
+/// (null when no scene holds one); the counters need no object.
 /// </summary>
-public class HerokuStatistics : TSingleton<HerokuStatistics>
+public class HerokuStatistics : MonoBehaviour
 {
+	public static HerokuStatistics singleton;
 
 	private List<string> m_vPendingStats = new List<string>();
 
-	protected override void Awake()
+	void Awake()
 	{
-		base.Awake();
+		if (singleton != null && singleton != this)
+		{
+			Destroy(gameObject);
+			return;
+		}
+
+		singleton = this;
+		DontDestroyOnLoad(gameObject);
+	}
+
+	void OnDestroy()
+	{
 		if (singleton == this)
 		{
-			DontDestroyOnLoad(gameObject);
+			singleton = null;
 		}
 	}
 

@@ -5,12 +5,14 @@ using System.Globalization;
 
 /// <summary>
 /// Promotions from the server: the upgrades sold at a discount (by name) and the VIP stage. The
-/// object stays across levels. The promotions are downloaded at start and on every resume; a failed download keeps
+/// object stays across levels and is reached through the static singleton (null when no scene
+/// holds one). The promotions are downloaded at start and on every resume; a failed download keeps
 /// what is known (nothing at first).
 /// Answer of "get_promo": {"vip": stage number or 0, "discounts": "Name1,Name2"}.
 /// </summary>
-public class Promocje : TSingleton<Promocje>
+public class Promocje : MonoBehaviour
 {
+	public static Promocje singleton;
 
 	private List<string> m_vDiscounts = new List<string>();
 	private int m_nVipStage;
@@ -20,12 +22,23 @@ public class Promocje : TSingleton<Promocje>
 		get { return m_vDiscounts.Count > 0; }
 	}
 
-	protected override void Awake()
+	void Awake()
 	{
-		base.Awake();
+		if (singleton != null && singleton != this)
+		{
+			Destroy(gameObject);
+			return;
+		}
+
+		singleton = this;
+		DontDestroyOnLoad(gameObject);
+	}
+
+	void OnDestroy()
+	{
 		if (singleton == this)
 		{
-			DontDestroyOnLoad(gameObject);
+			singleton = null;
 		}
 	}
 

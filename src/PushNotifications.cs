@@ -4,17 +4,30 @@ using System.Collections.Generic;
 
 /// <summary>
 /// Push notifications: registers the player with the game's server for pushes. A player who
-/// allowed them ("PushAllowed") is registered again at every start. The object stays across levels.
+/// allowed them ("PushAllowed") is registered again at every start. The object stays across levels
+/// and is reached through the static singleton (null when no scene holds one).
 /// </summary>
-public class PushNotifications : TSingleton<PushNotifications>
+public class PushNotifications : MonoBehaviour
 {
+	public static PushNotifications singleton;
 
-	protected override void Awake()
+	void Awake()
 	{
-		base.Awake();
+		if (singleton != null && singleton != this)
+		{
+			Destroy(gameObject);
+			return;
+		}
+
+		singleton = this;
+		DontDestroyOnLoad(gameObject);
+	}
+
+	void OnDestroy()
+	{
 		if (singleton == this)
 		{
-			DontDestroyOnLoad(gameObject);
+			singleton = null;
 		}
 	}
 

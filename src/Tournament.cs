@@ -5,12 +5,14 @@ using System.Globalization;
 
 /// <summary>
 /// The tournament's server data: which level is played, whether the tournament runs now, and how
-/// far the current phase (tournament or break) has gone. The object stays across levels.
+/// far the current phase (tournament or break) has gone. The object stays across levels and is
+/// reached through the static singleton (null when no scene holds one).
 /// Answer of "get_tournament": {"level": 2, "active": 1, "elapsed": seconds, "duration": seconds},
 /// the phase's passed and total time when the server answered.
 /// </summary>
-public class Tournament : TSingleton<Tournament>
+public class Tournament : MonoBehaviour
 {
+	public static Tournament singleton;
 
 	/// <summary>Raised after every server answer: true with new data, false on a failure.</summary>
 	public static event Action<bool> EventServerDataCompleted;
@@ -31,12 +33,23 @@ public class Tournament : TSingleton<Tournament>
 		get { return m_bReady; }
 	}
 
-	protected override void Awake()
+	void Awake()
 	{
-		base.Awake();
+		if (singleton != null && singleton != this)
+		{
+			Destroy(gameObject);
+			return;
+		}
+
+		singleton = this;
+		DontDestroyOnLoad(gameObject);
+	}
+
+	void OnDestroy()
+	{
 		if (singleton == this)
 		{
-			DontDestroyOnLoad(gameObject);
+			singleton = null;
 		}
 	}
 
