@@ -565,6 +565,50 @@ public class StageTests : GameTest
 		AssertNoExceptions();
 	}
 
+	[Fact]
+	public void HostileParticleLaserBurnsTheShipWhileItIsInTheBeam()
+	{
+		StartFlying();
+		Player player = Player.singleton;
+		// A beam ahead of the ship, aimed at it (10 particles a second at speed 5), its trigger box
+		// reaching over the ship.
+		GameObject beam = new GameObject("ParticleLaser");
+		beam.transform.position = player.Position + new Vector3(0f, 0f, 4f);
+		beam.transform.rotation = Quaternion.Euler(0f, 180f, 0f);
+		ParticleSystem emitter = beam.AddComponent<ParticleSystem>();
+		emitter.simulationSpace = ParticleSystemSimulationSpace.World;
+		BoxCollider box = beam.AddComponent<BoxCollider>();
+		box.isTrigger = true;
+		box.center = new Vector3(0f, 0f, 3f);
+		box.size = new Vector3(1f, 1f, 6f);
+		ParticleLaser laser = UnityHost.Place<ParticleLaser>(beam, l => { l._LaserEmitter = emitter; l._GlowEmitter = null; l._DamagePerParticle = 0.5f; l._TargetRadius = 0.5f; });
+		float fShield = player.Shield;
+		UnityHost.RunSeconds(1.5f);
+		// Each particle that reaches the ship is taken away and burns half a shield point: of the
+		// 15 emitted, those not yet in flight.
+		int nHits = Mathf.RoundToInt((fShield - player.Shield) / 0.5f);
+		Assert.True(nHits > 5);
+		Assert.Equal(15, nHits + emitter.particleCount);
+
+		// The beam swings aside: the ship leaves its trigger and the laser stops, so the particles
+		// still in flight pass through the ship harmlessly.
+		fShield = player.Shield;
+		beam.transform.position += new Vector3(3f, 0f, 0f);
+		UnityHost.RunSeconds(1f);
+		Assert.False(laser.enabled);
+		Assert.Equal(fShield, player.Shield);
+
+		// Back on the ship while a mega bomb's wave grows there: the wave takes the particles, the
+		// ship takes no damage.
+		beam.transform.position -= new Vector3(3f, 0f, 0f);
+		Bullet bomb = ((Weapon_MegaBomb)player.GetWeaponOfType(eWeaponType.MegaBomb))._WeaponLevels[0]._Prefab;
+		((Bullet)UnityEngine.Object.Instantiate(bomb, player.Position, Quaternion.identity)).projectedByPlayer = true;
+		UnityHost.RunSeconds(0.9f);
+		Assert.True(laser.enabled);
+		Assert.Equal(fShield, player.Shield);
+		AssertNoExceptions();
+	}
+
 	/// <summary>An enemy weapon ahead of the ship, aimed at it: the shots in flight half a second after its first round.</summary>
 	static int HostileShotsOf<T>(Bullet prefab, Action<T> init) where T : WeaponHostile
 	{
@@ -798,6 +842,59 @@ public class StageTests : GameTest
 
 	// ================================================================ job 22: effects and sounds
 
+	[Fact]
+	public void RainSetsInWithTheGameAndDiesDownAtTheGameOverItsSoundFollowingIt()
+	{
+		StageScene.Build();
+		GameObject rainObject = new GameObject("Rain");
+		ParticleSystem rain = rainObject.AddComponent<ParticleSystem>();
+		rain.emissionRate = 0f;
+		AudioSource rainSound = rainObject.AddComponent<AudioSource>();
+		rainSound.clip = AudioClip.Create("Rain", 44100, 1, 44100, false, false);
+		rainSound.loop = true;
+		UnityHost.Place<SfxStage>(rainObject);
+		UnityHost.Place<RainFX>(rainObject);
+		// The level asks for rain: its sound starts at once, silent, the rain waits for the game.
+		rainObject.SendMessage("SetRate", new float[] { 150f, 0.2f });
+		UnityHost.RunSeconds(1f);
+		Assert.True(rainSound.isPlaying);
+		Assert.Equal(0f, rainSound.volume);
+		Assert.Equal(0f, rain.emissionRate);
+
+		// The game starts: the rain reaches its rate, its sound as loud as the music is quiet.
+		float fMusicVolume = GameSettings.MusicVolume;
+		GameSettings.MusicVolume = 0.25f;
+		try
+		{
+			StageScene.Tap("BtnClose");
+			UnityHost.RunSeconds(2.5f);
+			Assert.Equal(150f, rain.emissionRate);
+			Assert.Equal(0.75f, rainSound.volume, 3);
+
+			// Game over, collected: once the game over dialog is shown, the rain dies down.
+			Ram(GameObject.Find("Wave1").GetComponent<Wave>().EnemyPrefab);
+			StageScene.Tap("BtnCollect");
+			UnityHost.RunSeconds(2f);
+			Assert.Equal(0f, rain.emissionRate);
+			Assert.Equal(0f, rainSound.volume, 3);
+		}
+		finally
+		{
+			GameSettings.MusicVolume = fMusicVolume;
+		}
+		AssertNoExceptions();
+	}
+
+	static int CountNamed(string name)
+	{
+		int n = 0;
+		foreach (GameObject go in UnityEngine.Object.FindObjectsOfType(typeof(GameObject)))
+		{
+			if (go.name == name) n++;
+		}
+		return n;
+	}
+
 	static Material Named(string name)
 	{
 		Material material = new Material(Shader.Find("Diffuse"));
@@ -850,8 +947,36 @@ public class StageTests : GameTest
 		AudioSource oneShotSource = oneShot.AddComponent<AudioSource>();
 		oneShotSource.clip = AudioClip.Create("Bang", 44100, 1, 44100, false, false);
 		UnityHost.Place<SfxDontDestroyOnLoad>(oneShot, s => s._AuiodSource = oneShotSource);
+		// Random sounds every half second for a second: the one that ends the time plays too.
+		GameObject thunderPrefab = UnityHost.NewPrefab("Thunder");
+		thunderPrefab.AddComponent<AudioSource>().clip = AudioClip.Create("Thunder", 44100 * 5, 1, 44100, false, false);
+		UnityHost.Place<PlayRandomSounds>(new GameObject("Storm"), s => { s._SfxPrefabs = new GameObject[] { thunderPrefab }; s._TotalTime = 1f; s._MinInterval = s._MaxInterval = 0.5f; });
+		// The intro boss's laser pulses; its sound plays and its effects come in steps.
+		GameObject owlLaser = new GameObject("OwlLaser");
+		MeshRenderer owlRenderer = owlLaser.AddComponent<MeshRenderer>();
+		Animation owlAnimation = owlLaser.AddComponent<Animation>();
+		AnimationClip owlClip = new AnimationClip();
+		owlClip.SetCurve("", typeof(Transform), "localScale.x", new AnimationCurve(new Keyframe(0f, 1f), new Keyframe(3f, 2f)));
+		owlAnimation.AddClip(owlClip, "Fire");
+		owlAnimation.Play("Fire");
+		AudioSource owlSound = owlLaser.AddComponent<AudioSource>();
+		owlSound.clip = AudioClip.Create("Hum", 44100 * 5, 1, 44100, false, false);
+		owlSound.Play();
+		UnityHost.Place<SfxFade>(owlLaser);
+		UnityHost.Place<IntroBossLaserFade>(owlLaser, f => f._Renderer = owlRenderer);
+		GameObject owlSpark = new GameObject("OwlSpark");
+		UnityHost.Place<IDT_FxSequencer>(owlLaser, q => q._Steps = new IDT_FxSequencer.FxStep[] { new IDT_FxSequencer.FxStep { _Fx = owlSpark, _Delay = 1f } });
+		// A camera preloading shaders is not needed where render textures are missing; the overlay
+		// goes with the vignette.
+		GameObject preload = new GameObject("PreloadShaders");
+		Camera preloadCamera = preload.AddComponent<Camera>();
+		UnityHost.Place<PreloadShaders>(preload);
+		QualityOption oldQuality = QualityManager._Selected;
+		QualityManager._Selected = new QualityOption { _RenderVignette = false };
+		GameObject overlay = new GameObject("Overlay");
 		try
 		{
+			UnityHost.Place<OverlayFX>(overlay);
 			UnityHost.Place<ShadowCaster>(new GameObject("Shadow"));
 			UnityHost.SetMouseButton(0, true);
 			UnityHost.RunFrames(3);
@@ -861,6 +986,7 @@ public class StageTests : GameTest
 		finally
 		{
 			ShadowCaster.EventCreated -= onShadow;
+			QualityManager._Selected = oldQuality;
 		}
 
 		Assert.Equal(3005, quadRenderer.material.renderQueue);
@@ -873,8 +999,22 @@ public class StageTests : GameTest
 		Assert.True(Vector3.Dot(bottom.forward, Vector3.up) > 0.99f && Vector3.Dot(top.forward, Vector3.down) > 0.99f);
 		Assert.Equal(1, nShadows);
 		Assert.True(GameObject.Find("Sfx(Clone)"));
+		Assert.Equal(2, CountNamed("Thunder(Clone)"));
+		Assert.False(preload.activeSelf);
+		Assert.False(preloadCamera.enabled);
+		Assert.False(overlay);
+		float fAlpha = owlRenderer.material.color.a;
+		Assert.InRange(fAlpha, 0.6f, 0.9f);
 
+		// The owl's laser is switched off: its clip runs out five times faster, its sound fades
+		// out, its pulse stops and its pending effect never comes.
+		UnityHost.Place<OwlLaserDeactivation>(new GameObject("OwlLaserOff"), d => { d._Target = owlLaser; d._AnimClipName = "Fire"; });
 		UnityHost.RunSeconds(1.5f);
+		Assert.False(owlAnimation.isPlaying);
+		Assert.Equal(0f, owlSound.volume);
+		Assert.Equal(fAlpha, owlRenderer.material.color.a);
+		Assert.False(owlSpark.activeSelf);
+		Assert.Equal(3, CountNamed("Thunder(Clone)"));
 		Assert.Equal("Target", faderRenderer.sharedMaterial.name.Replace(" (Instance)", ""));
 		Assert.False(GameObject.Find("Sfx(Clone)"));
 		Assert.False(oneShot);
