@@ -8,31 +8,10 @@ using System.Collections.Generic;
 /// stage is prepared. The object stays across levels and is reached through the static singleton
 /// (null when no scene holds one); the counters need no object.
 /// </summary>
-public class HerokuStatistics : MonoBehaviour
+public class HerokuStatistics : TSceneSingleton<HerokuStatistics>
 {
-	public static HerokuStatistics singleton;
 
 	private List<string> m_vPendingStats = new List<string>();
-
-	void Awake()
-	{
-		if (singleton != null && singleton != this)
-		{
-			Destroy(gameObject);
-			return;
-		}
-
-		singleton = this;
-		DontDestroyOnLoad(gameObject);
-	}
-
-	void OnDestroy()
-	{
-		if (singleton == this)
-		{
-			singleton = null;
-		}
-	}
 
 	public static void CounterInc(string strCounter)
 	{

@@ -10,9 +10,8 @@ using System.Globalization;
 /// what is known (nothing at first).
 /// Answer of "get_promo": {"vip": stage number or 0, "discounts": "Name1,Name2"}.
 /// </summary>
-public class Promocje : MonoBehaviour
+public class Promocje : TSceneSingleton<Promocje>
 {
-	public static Promocje singleton;
 
 	private List<string> m_vDiscounts = new List<string>();
 	private int m_nVipStage;
@@ -20,26 +19,6 @@ public class Promocje : MonoBehaviour
 	public bool IsAnyDiscountAvailable
 	{
 		get { return m_vDiscounts.Count > 0; }
-	}
-
-	void Awake()
-	{
-		if (singleton != null && singleton != this)
-		{
-			Destroy(gameObject);
-			return;
-		}
-
-		singleton = this;
-		DontDestroyOnLoad(gameObject);
-	}
-
-	void OnDestroy()
-	{
-		if (singleton == this)
-		{
-			singleton = null;
-		}
 	}
 
 	void Start()

@@ -7,29 +7,8 @@ using System.Collections.Generic;
 /// allowed them ("PushAllowed") is registered again at every start. The object stays across levels
 /// and is reached through the static singleton (null when no scene holds one).
 /// </summary>
-public class PushNotifications : MonoBehaviour
+public class PushNotifications : TSceneSingleton<PushNotifications>
 {
-	public static PushNotifications singleton;
-
-	void Awake()
-	{
-		if (singleton != null && singleton != this)
-		{
-			Destroy(gameObject);
-			return;
-		}
-
-		singleton = this;
-		DontDestroyOnLoad(gameObject);
-	}
-
-	void OnDestroy()
-	{
-		if (singleton == this)
-		{
-			singleton = null;
-		}
-	}
 
 	void Start()
 	{

@@ -10,9 +10,8 @@ using System.Globalization;
 /// Answer of "get_tournament": {"level": 2, "active": 1, "elapsed": seconds, "duration": seconds},
 /// the phase's passed and total time when the server answered.
 /// </summary>
-public class Tournament : MonoBehaviour
+public class Tournament : TSceneSingleton<Tournament>
 {
-	public static Tournament singleton;
 
 	/// <summary>Raised after every server answer: true with new data, false on a failure.</summary>
 	public static event Action<bool> EventServerDataCompleted;
@@ -31,26 +30,6 @@ public class Tournament : MonoBehaviour
 	public bool isReady
 	{
 		get { return m_bReady; }
-	}
-
-	void Awake()
-	{
-		if (singleton != null && singleton != this)
-		{
-			Destroy(gameObject);
-			return;
-		}
-
-		singleton = this;
-		DontDestroyOnLoad(gameObject);
-	}
-
-	void OnDestroy()
-	{
-		if (singleton == this)
-		{
-			singleton = null;
-		}
 	}
 
 	void Start()
