@@ -73,6 +73,9 @@ public static partial class Levels
 		UnityHost.Place<SystemVersion>(new GameObject("SystemVersion"));
 		UnityHost.Place<BillingManager>(new GameObject("BillingManager"));
 		UnityHost.Place<GameStatistics>(new GameObject("GameStatistics"));
+		// The server's switches and the tournament's data, downloaded at start.
+		UnityHost.Place<NetConfig>(new GameObject("NetConfig"));
+		UnityHost.Place<Tournament>(new GameObject("Tournament"));
 		UnityHost.Place<IDAdsManager>(new GameObject("IDAdsManager"), a => a._AdsLocations = new[] {
 			AdsLocation(a.gameObject, "UpgradeShop", IDAdsManager.eAdsAdapterType.AdMob, false),
 			AdsLocation(a.gameObject, "StageSelector", IDAdsManager.eAdsAdapterType.Chartboost, false),
@@ -95,7 +98,7 @@ public static partial class Levels
 			Buttons(d, v, "BtnResume", "BtnNextLang", "BtnPrevLang", "BtnCredits", "BtnHelp", "BtniCloudON", "BtniCloudOFF", "BtnResetProgress");
 		});
 		Dialog<DialogHelp>("DialogHelp", (d, v) => Buttons(d, v, "BtnBack"));
-		Dialog<DialogLanguage>("DialogLanguage", (d, v) =>
+		DialogLanguage coLanguage = Dialog<DialogLanguage>("DialogLanguage", (d, v) =>
 		{
 			List<DialogLanguage.LanguageData> vLanguages = new List<DialogLanguage.LanguageData>();
 			foreach (LocalizationManager.ELanguageID eLanguage in Enum.GetValues(typeof(LocalizationManager.ELanguageID)))
@@ -105,6 +108,9 @@ public static partial class Levels
 			}
 			d._Languages = vLanguages.ToArray();
 		});
+		// The pad moves along the languages and presses the chosen one.
+		UnityHost.Place<GamePadGUIController>(coLanguage.gameObject, c => c._ComponentGroups = new[] {
+			new GamePadGUIController.DialogComponentsGroup { _Name = "Languages", _Components = coLanguage._Components } });
 	}
 
 	/// <summary>A stage's level: the stage select and the menus over it, then the stage.</summary>
@@ -138,6 +144,17 @@ public static partial class Levels
 				coTile._MedalsNightmare = Renderers(coTile._Root.gameObject, "MedalNightmare", 4);
 				d._Stages[i] = coTile;
 			}
+			// The pad steps along the stage buttons; below the stages lies the difficulty switcher,
+			// below it the start button.
+			for (int i = 0; i < 8; i++)
+			{
+				d._Stages[i]._Button._PadData._OnPressedLeft = i > 0 ? new TDialogComponent[] { d._Stages[i - 1]._Button } : new TDialogComponent[0];
+				d._Stages[i]._Button._PadData._OnPressedRight = i < 7 ? new TDialogComponent[] { d._Stages[i + 1]._Button } : new TDialogComponent[0];
+			}
+			d._GamePadStageSwitcher._PadData._OnPressedDown = new TDialogComponent[] { d._GamePadDiffSwitcher };
+			d._GamePadDiffSwitcher._PadData._OnPressedUp = new TDialogComponent[] { d._GamePadStageSwitcher };
+			d._GamePadDiffSwitcher._PadData._OnPressedDown = new TDialogComponent[] { d._BtnStartStage };
+			d._BtnStartStage._PadData._OnPressedUp = new TDialogComponent[] { d._GamePadDiffSwitcher };
 			d._BonusStages = new[] { Tile<BonusStageData>(d, v, "btnstage_b1") };
 			d._BonusStages[0]._MedalsToUnlock = 10;
 			d._TournamentStages = new[] { Tile<TournamentStageData>(d, v, "btnstage_tournament") };

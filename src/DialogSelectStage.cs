@@ -1191,7 +1191,7 @@ public class DialogSelectStage : TDialog
 			{
 				TSingleton<SfxManager>.singleton.Play(_SfxMissionBegins);
 			}
-			GameSettings.SelectedStage = m_nSelectedStageIndex + 1;
+			if (!GameSettings.IsSelectedTournamentStage) GameSettings.SelectedStage = m_nSelectedStageIndex + 1;
 			m_bBackFromUpgradeShop = false;
 			GameStatistics.GameSessions++;
 			GameStatistics.GameSessionsAfterTutorial++;

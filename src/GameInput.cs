@@ -203,6 +203,15 @@ public class GameInput: MonoBehaviour
         m_eCurrentScreenOrientation = Screen.orientation;
     }
 
+    void UpdateDPad(float fAxis, ref int nDirection, EGamePadButton ePositive, EGamePadButton eNegative)
+    {
+        int nNewDirection = fAxis > 0.5f ? 1 : (fAxis < -0.5f ? -1 : 0);
+        if (nNewDirection == nDirection) return;
+        if (nDirection != 0 && null != EventGamePadButtonReleased) EventGamePadButtonReleased(nDirection > 0 ? ePositive : eNegative);
+        nDirection = nNewDirection;
+        if (nDirection != 0 && null != EventGamePadButtonPressed) EventGamePadButtonPressed(nDirection > 0 ? ePositive : eNegative);
+    }
+
     void Update()
     {
         // Orientation is polled every frame because it is compared with the value stored in Start,
@@ -288,6 +297,10 @@ public class GameInput: MonoBehaviour
         }
         float fAxisHorizontal = Input.GetAxis("Horizontal"), fAxisVertical = Input.GetAxis("Vertical");
         if (null != EventAxisUpdated) EventAxisUpdated(fAxisHorizontal, fAxisVertical, fAxisHorizontal != 0f || fAxisVertical != 0f);
+        // The pad's D-pad comes as the axes (the default mapping has no D-pad buttons): a push past half
+        // way presses the D-pad button of its side once, and its return releases it.
+        UpdateDPad(fAxisHorizontal, ref m_nGamePadHorizontalDirection, EGamePadButton.DPadRight, EGamePadButton.DPadLeft);
+        UpdateDPad(fAxisVertical, ref m_nGamePadVerticalDirection, EGamePadButton.DPadUp, EGamePadButton.DPadDown);
 
         for(int i = 0; i < Input.touchCount; ++i)
         {

@@ -11,8 +11,8 @@ public class TournamentTimer : MonoBehaviour {
 	TournamentStageData m_TournamentData;
 
 	void Awake() {
-		// Polls once a second; the first call is delayed 0.1 s so that Init can supply the stage
-		// data first.
+		// Polls once a second, from 0.1 s on; until Init supplies the stage data (the stage select
+		// may open later, after the news) it waits.
 		InvokeRepeating("UpdateIt", 0.1f, 1f);
 		Tournament.EventTournamentStatusChanged += EvTournamentStageChanged;
 	}
@@ -22,7 +22,7 @@ public class TournamentTimer : MonoBehaviour {
 	}
 
 	void UpdateIt() {
-		if(Tournament.singleton == null) {
+		if(Tournament.singleton == null || m_TournamentData == null) {
 			return;
 		}
 		

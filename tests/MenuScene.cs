@@ -55,6 +55,31 @@ public static class MenuScene
 		Tap(d.GetDialogComponent(sButton));
 	}
 
+	/// <summary>A mouse drag along a slider: down on it, through the points of its own x axis, up.</summary>
+	public static void Drag(SliderHorizontal coSlider, params float[] vLocalX)
+	{
+		Camera coCamera = TSingleton<GUICamera>.singleton._GUICamera;
+		UnityHost.SetMousePosition(ScreenPoint(coSlider));
+		UnityHost.SetMouseButton(0, true);
+		UnityHost.RunFrames(1);
+		foreach (float fX in vLocalX)
+		{
+			UnityHost.SetMousePosition(coCamera.WorldToScreenPoint(coSlider.transform.TransformPoint(new Vector3(fX, 0f, 0f))));
+			UnityHost.RunFrames(1);
+		}
+		UnityHost.SetMouseButton(0, false);
+		UnityHost.RunFrames(1);
+	}
+
+	/// <summary>The pad's D-pad pushed along an axis ("Horizontal" or "Vertical") for a frame, then let go.</summary>
+	public static void Push(string sAxis, float fValue)
+	{
+		UnityHost.SetAxis(sAxis, fValue);
+		UnityHost.RunFrames(1);
+		UnityHost.SetAxis(sAxis, 0f);
+		UnityHost.RunFrames(1);
+	}
+
 	public static void Key(KeyCode eKey)
 	{
 		UnityHost.SetKey(eKey, true);

@@ -1,4 +1,5 @@
 using System;
+using Prime31;
 using UnityEngine;
 using Xunit;
 
@@ -177,6 +178,22 @@ public class InputTests : GameTest
 			DialogEquipShip.EventStartStagePressed -= onStart;
 		}
 	}
+	[Fact]
+	public void ThePadMovesTheFocusAlongADialogsButtonsAndPressesTheFocusedOne()
+	{
+		MenuScene.Options();
+		UnityHost.RunSeconds(1f);
+		TSingleton<DialogManager>.singleton.ShowDialog("DialogLanguage");
+		UnityHost.RunSeconds(1f);
+		// From the first language two to the right: French.
+		MenuScene.Push("Horizontal", 1f);
+		MenuScene.Push("Horizontal", 1f);
+		Assert.Equal(LocalizationManager.ELanguageID.ENGLISH, TSingleton<LocalizationManager>.singleton.SelectedLanguage);
+		MenuScene.Key(KeyCode.Joystick1Button2);
+		UnityHost.RunSeconds(1.5f);
+		Assert.Equal(LocalizationManager.ELanguageID.FRENCH, TSingleton<LocalizationManager>.singleton.SelectedLanguage);
+		Assert.True(MenuTests.Dialog<DialogOptions>("DialogOptions").Visible);
+	}
 }
 
 public class OptionsTests : GameTest
@@ -244,6 +261,95 @@ public class OptionsTests : GameTest
 		Assert.Equal(0, PlayerPrefsWrapper.GetInt("Stage2Status", 0));
 		Assert.Equal((int)LocalizationManager.ELanguageID.GERMAN, PlayerPrefs.GetInt("SelectedLanguage", -1));
 	}
+	[Fact]
+	public void CloudButtonsSwitchTheCloudAndRestoreBringsBackOnlyWhatWasPaid()
+	{
+		DialogOptions coOptions = MenuScene.Options();
+		// The title starts billing; its first silent restore finds nothing paid.
+		TSingleton<BillingManager>.singleton.Init();
+		UnityHost.RunSeconds(1f);
+		MenuScene.Tap(coOptions, "BtniCloudON");
+		Assert.True(IDCloudWrapper.CloudEnabled);
+		Assert.Equal(1f, coOptions._SliderCloud.Value);
+		MenuScene.Tap(coOptions, "BtniCloudOFF");
+		Assert.False(IDCloudWrapper.CloudEnabled);
+		Assert.Equal(0f, coOptions._SliderCloud.Value);
+
+		MenuScene.Tap(coOptions, "BtnRestorePurchases");
+		UnityHost.RunSeconds(1f);
+		Assert.False(BillingManager.IAPRemoveAds);
+		GoogleIAB.TestSetPurchased("pl.lorlarix.skyforcehd.removeads");
+		MenuScene.Tap(coOptions, "BtnRestorePurchases");
+		UnityHost.RunSeconds(1f);
+		Assert.True(BillingManager.IAPRemoveAds);
+		Assert.Equal(1, PlayerPrefsWrapper.GetIntSecure("IAP_RemoveAds", 0));
+	}
+	[Fact]
+	public void TheCloudSwitchGoesWhereItsDragEnds()
+	{
+		DialogOptions coOptions = MenuScene.Options();
+		UnityHost.RunSeconds(1f);
+		// Off: a drag to the right and back past its start leaves it off; one to the right turns it on.
+		MenuScene.Drag(coOptions._SliderCloud, 0.6f, -1f);
+		UnityHost.RunFrames(3);
+		Assert.False(IDCloudWrapper.CloudEnabled);
+		Assert.Equal(0f, coOptions._SliderCloud.Value);
+		MenuScene.Drag(coOptions._SliderCloud, 0.6f);
+		UnityHost.RunFrames(3);
+		Assert.True(IDCloudWrapper.CloudEnabled);
+		Assert.Equal(1f, coOptions._SliderCloud.Value);
+	}
+}
+
+public class TournamentTests : GameTest
+{
+	[Fact]
+	public void TheTournamentOpensWithFriendsAndALogInShowsItsTimeAndPlaysItsLevel()
+	{
+		using (MendServer server = new MendServer(null))
+		{
+			server.Answer("get_config", "{\"Tournaments\": 1}");
+			server.Answer("get_tournament", "{\"level\": 3, \"active\": 1, \"elapsed\": 900, \"duration\": 3600}");
+			UnityHost.SetInternetReachability(NetworkReachability.ReachableViaLocalAreaNetwork);
+			PlayerPrefsWrapper.SetIntCloud("Stage1Status", 2);
+			PlayerPrefsWrapper.SetIntCloud("Stage2Status", 2);
+			PlayerPrefsWrapper.SetIntCloud("Stage3Status", 1);
+			PlayGameServices.SetFriendScores(Friend("ann"), Friend("bob"), Friend("cid"));
+			DialogSelectStage coSelect = MenuScene.StageSelect();
+			Assert.True(MendServer.RunUntil(() => NetConfig.Tournaments && Tournament.singleton.isReady));
+			UnityHost.RunSeconds(1f);
+			TournamentStageData coTile = coSelect._TournamentStages[0];
+			Assert.True(coTile._Root.gameObject.activeSelf);
+			Assert.False(coTile.Unlocked);
+
+			// The log-in brings the three friends: the tile opens, active, its ring a quarter on.
+			MenuScene.Tap(coSelect, "BtnTournamentLogIn");
+			UnityHost.RunSeconds(2f);
+			Assert.True(coTile.Unlocked);
+			Assert.True(coTile.IsTournamentActive);
+			Assert.True(coTile._ProgressTimer.Visible);
+			Assert.Equal(-0.25f, coTile._ProgressTimer._ProgressRing.material.GetTextureOffset("_MainTex").x, 2);
+
+			MenuScene.Tap(coSelect, "btnstage_tournament");
+			Assert.Equal(ButtonStartGame.EState.ACTIVE, coSelect._BtnStartStage.State);
+			MenuScene.Tap(coSelect, "BtnGO");
+			UnityHost.RunSeconds(4f);
+			Assert.True(GameSettings.IsSelectedTournamentStage);
+			Assert.Equal(3, GameSettings.SelectedStage);
+			Assert.Equal("Stage3", GameSettings.SelectedStageFileName);
+		}
+	}
+
+	static GPGScore Friend(string sName)
+	{
+		GPGScore score = new GPGScore();
+		score.leaderboardId = "LEADERBOARD_ID_GLOBALHS";
+		score.playerId = "friend-" + sName;
+		score.displayName = sName;
+		score.avatarUrl = string.Empty;
+		score.value = 1000;
+		return score;
+	}
 }
 
 public class StageUnlockRuleTests : GameTest
@@ -283,6 +389,25 @@ public class StageUnlockRuleTests : GameTest
 		MenuScene.Tap(coSelect, "BtnDificulty_R");
 		UnityHost.RunSeconds(1f);
 		Assert.Equal(EGameDifficulty.Hard, GameSettings.SelectedDifficulty);
+	}
+	[Fact]
+	public void ThePadSwitchesTheSelectedStageAndItsDifficulty()
+	{
+		PlayerPrefsWrapper.SetIntCloud("Stage1Status", 2);
+		DialogSelectStage coSelect = MenuScene.StageSelect();
+		UnityHost.RunSeconds(1f);
+		// Up from GO to the difficulty, where right picks the next one; up again to the stages.
+		MenuScene.Push("Vertical", 1f);
+		MenuScene.Push("Horizontal", 1f);
+		UnityHost.RunSeconds(1f);
+		Assert.Equal(EGameDifficulty.Hard, GameSettings.SelectedDifficulty);
+		MenuScene.Push("Vertical", 1f);
+		MenuScene.Push("Horizontal", 1f);
+		Assert.Equal(2, GameSettings.SelectedStage);
+		Assert.True(coSelect._Stages[1].Selected);
+		MenuScene.Push("Horizontal", -1f);
+		Assert.Equal(1, GameSettings.SelectedStage);
+		Assert.True(coSelect._Stages[0].Selected);
 	}
 }
 
