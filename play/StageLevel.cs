@@ -80,6 +80,16 @@ public static partial class Levels
 			w._SpawnInterval = 0.4f;
 			w._UnitVelocity = new Vector3(0f, 0f, -1f);
 		});
+		// An armed gunship further on, off the ship's line, firing down its side of the screen.
+		GameObject gunshipWave = new GameObject("Wave2");
+		gunshipWave.transform.parent = waves.transform;
+		gunshipWave.transform.position = new Vector3(5f, 0f, 24f);
+		UnityHost.Place<Wave>(gunshipWave, w =>
+		{
+			w.EnemyPrefab = NewGunship("Gunship");
+			w.EnemiesNo = 1;
+			w._UnitVelocity = Vector3.zero;
+		});
 		GameObject levelEnder = new GameObject("LevelEnder");
 		levelEnder.transform.position = new Vector3(0f, 0f, 30f);
 
@@ -253,6 +263,23 @@ public static partial class Levels
 			e._Points = 100;
 			e._Stars = 1;
 			e._KillPrefab = UnityHost.NewPrefab("Explosion");
+		});
+		return go;
+	}
+
+	static GameObject NewGunship(string name)
+	{
+		GameObject go = NewEnemy(name);
+		go.GetComponent<Enemy>()._Health = 60f;
+		UnityHost.Place<Weapon_HostileSingleShot>(go, w =>
+		{
+			w.inheritRotation = false;
+			w._BulletPrefab = NewBullet<Bullet>("HostileBullet");
+			w._BulletDamage = 4f;
+			w._BulletSpeed = 8f;
+			w._FireRate = 0.6f;
+			w._FireFxSequence = null;
+			w._FireFx = null;
 		});
 		return go;
 	}

@@ -425,7 +425,13 @@ public class StageTests : GameTest
 		// A bonus stage ends when its units are all down, short of the level end: the rest of the
 		// bonus is paid then.
 		stage._BonusStage = true;
-		UnityHost.RunSeconds(6f);
+		UnityHost.RunSeconds(3f);
+		// The gunship off the ship's line is brought down too.
+		foreach (Enemy enemy in UnityEngine.Object.FindObjectsOfType(typeof(Enemy)))
+		{
+			enemy.TakeDamage(1000f);
+		}
+		UnityHost.RunSeconds(3f);
 		Assert.True(stage.isGameCompleted());
 		Assert.True(GameCamera.singleton.Position.z < 30f);
 		Assert.Equal(1000, stage.Points - 100 * stage._Stats_UnitsDestroyed - 10 * stage._Stats_StarsCollected);
