@@ -138,8 +138,18 @@ public static partial class Levels
 					new Weapon_SingleShot.WeaponLevel_SingleShot { _Damage = 1f, _Prefab = NewBullet<Bullet>("Bullet"), _FireRate = 0.25f, _MinMaxScale = new Vector2(1f, 1.5f), _Speed = 30f },
 					new Weapon_SingleShot.WeaponLevel_SingleShot { _Damage = 2f, _Prefab = NewBullet<Bullet>("BulletBig"), _FireRate = 0.15f, _MinMaxScale = new Vector2(1.5f, 2f), _Speed = 35f },
 				};
+				// The chance of a fire-rate power-up from a kill falls as the fire rate rises.
+				w._UpgradeProbabilityCurve = new AnimationCurve(new Keyframe(0f, 0.3f), new Keyframe(1f, 0.05f));
 			})),
-			Slot(ship, NewWeapon<Weapon_TrippleShot>("Weapon_TrippleShot", eWeaponType.DoubleShot, null)),
+			// The double shot: the second gun of the owned upgrade, a pair of shots each round.
+			Slot(ship, NewWeapon<Weapon_SingleShot>("Weapon_DoubleShot", eWeaponType.DoubleShot, w =>
+			{
+				w._WeaponLevels = new Weapon_SingleShot.WeaponLevel_SingleShot[]
+				{
+					new Weapon_SingleShot.WeaponLevel_SingleShot { _Damage = 1f, _Prefab = NewBullet<Bullet>("BulletDouble"), _FireRate = 0.4f, _MinMaxScale = new Vector2(1f, 1.5f), _Speed = 30f },
+					new Weapon_SingleShot.WeaponLevel_SingleShot { _Damage = 2f, _Prefab = NewBullet<Bullet>("BulletDoubleBig"), _FireRate = 0.25f, _MinMaxScale = new Vector2(1.5f, 2f), _Speed = 35f },
+				};
+			})),
 			Slot(ship, NewWeapon<Weapon_Missile>("Weapon_Missile", eWeaponType.Missile, w =>
 			{
 				w._WeaponLevels = new Weapon_Missile.WeaponLevel_Missile[]
@@ -306,41 +316,18 @@ public static partial class Levels
 		GameObject panel = new GameObject("DialogGamePanel");
 		TButton btnPause = NewButton(panel, "BtnQuit");
 		TButton btnCollect = NewButton(panel, "BtnCollect");
-		TButton btnLaser = NewButton(panel, "BtnLaser");
-		TButton btnBomb = NewButton(panel, "BtnMagaBomb");
-		TButton btnShield = NewButton(panel, "BtnEnergyShield");
+		// Two power-up button sets (each a root with its buttons, chosen by where the ship is).
+		List<TDialogComponent> vButtons = new List<TDialogComponent> { btnPause, btnCollect };
+		DialogGamePanel.PowerUpBtnsSet[] vSets = { PowerUpSet(panel, "PowerUpBtns", 1f, vButtons), PowerUpSet(panel, "PowerUpBtnsBelow", -1f, vButtons) };
 		UnityHost.Place<DialogGamePanel>(panel, d =>
 		{
 			d._DialogInOut = null;
-			d._Components = new TDialogComponent[] { btnPause, btnCollect, btnLaser, btnBomb, btnShield };
+			d._Components = vButtons.ToArray();
 			d._BtnPause = btnPause;
 			d._BtnNext = btnCollect;
 			d._FadePause._HideOnAction = DialogInOut.EHideType.ON_AWAKE;
 			d._FadeFirerate._HideOnAction = DialogInOut.EHideType.ON_AWAKE;
-			d._PowerUpBtnsSet = new DialogGamePanel.PowerUpBtnsSet[]
-			{
-				new DialogGamePanel.PowerUpBtnsSet
-				{
-					_PowerUpBtnsRoot = Child<Transform>(panel, "PowerUpBtns"),
-					_RendererBtnLaserCircle = Child<MeshRenderer>(panel, "LaserCircle"),
-					_RendererBtnLaser = Child<MeshRenderer>(panel, "LaserIcon"),
-					_BtnLaser = btnLaser,
-					_FadeLaser = Child<DialogFadeInOut>(panel, "FadeLaser"),
-					_RendererBtnMegaBombCircle = Child<MeshRenderer>(panel, "MegaBombCircle"),
-					_RendererBtnMegaBomb = Child<MeshRenderer>(panel, "MegaBombIcon"),
-					_BtnMegaBomb = btnBomb,
-					_FadeMegaBomb = Child<DialogFadeInOut>(panel, "FadeMegaBomb"),
-					_RendererBtnEnergyShieldCircle = Child<MeshRenderer>(panel, "EnergyShieldCircle"),
-					_RendererBtnEnergyShield = Child<MeshRenderer>(panel, "EnergyShieldIcon"),
-					_BtnEnergyShield = btnShield,
-					_FadeEnergyShield = Child<DialogFadeInOut>(panel, "FadeEnergyShield"),
-					_ShipInfo = Child<DialogFadeInOut>(panel, "ShipInfo"),
-					_ShipInfoHealthPercent = Child<TextMesh>(panel, "ShipInfoHealth"),
-					_LaserSlots = Renderers(panel, "LaserSlot", 5),
-					_EnergyShieldSlots = Renderers(panel, "EnergyShieldSlot", 5),
-					_MegaBombSlots = Renderers(panel, "MegaBombSlot", 3),
-				},
-			};
+			d._PowerUpBtnsSet = vSets;
 			d._FireRateSlots = new DialogGamePanel.FirerateData[10];
 			for (int i = 0; i < d._FireRateSlots.Length; i++)
 			{
@@ -471,6 +458,41 @@ public static partial class Levels
 			f._FadeTime = 0.25f;
 			f._HideOnAction = DialogInOut.EHideType.ON_START;
 		});
+	}
+
+	/// <summary>A power-up button set: its root, with the laser, mega bomb and energy-shield buttons
+	/// beside it, over (fSide 1) or under (-1) the ship that the root follows.</summary>
+	static DialogGamePanel.PowerUpBtnsSet PowerUpSet(GameObject panel, string name, float fSide, List<TDialogComponent> vButtons)
+	{
+		GameObject root = Child<Transform>(panel, name).gameObject;
+		TButton btnLaser = NewButton(root, "BtnLaser");
+		TButton btnBomb = NewButton(root, "BtnMagaBomb");
+		TButton btnShield = NewButton(root, "BtnEnergyShield");
+		btnShield.transform.localPosition = new Vector3(-1.4f, 1.2f * fSide, 0f);
+		btnLaser.transform.localPosition = new Vector3(0f, 1.6f * fSide, 0f);
+		btnBomb.transform.localPosition = new Vector3(1.4f, 1.2f * fSide, 0f);
+		vButtons.AddRange(new TDialogComponent[] { btnLaser, btnBomb, btnShield });
+		return new DialogGamePanel.PowerUpBtnsSet
+		{
+			_PowerUpBtnsRoot = root.transform,
+			_RendererBtnLaserCircle = Child<MeshRenderer>(root, "LaserCircle"),
+			_RendererBtnLaser = Child<MeshRenderer>(root, "LaserIcon"),
+			_BtnLaser = btnLaser,
+			_FadeLaser = Child<DialogFadeInOut>(root, "FadeLaser"),
+			_RendererBtnMegaBombCircle = Child<MeshRenderer>(root, "MegaBombCircle"),
+			_RendererBtnMegaBomb = Child<MeshRenderer>(root, "MegaBombIcon"),
+			_BtnMegaBomb = btnBomb,
+			_FadeMegaBomb = Child<DialogFadeInOut>(root, "FadeMegaBomb"),
+			_RendererBtnEnergyShieldCircle = Child<MeshRenderer>(root, "EnergyShieldCircle"),
+			_RendererBtnEnergyShield = Child<MeshRenderer>(root, "EnergyShieldIcon"),
+			_BtnEnergyShield = btnShield,
+			_FadeEnergyShield = Child<DialogFadeInOut>(root, "FadeEnergyShield"),
+			_ShipInfo = Child<DialogFadeInOut>(root, "ShipInfo"),
+			_ShipInfoHealthPercent = Child<TextMesh>(root, "ShipInfoHealth"),
+			_LaserSlots = Renderers(root, "LaserSlot", 5),
+			_EnergyShieldSlots = Renderers(root, "EnergyShieldSlot", 5),
+			_MegaBombSlots = Renderers(root, "MegaBombSlot", 3),
+		};
 	}
 
 	/// <summary>A HUD button, touchable as the menus' buttons are (see Use).</summary>

@@ -4,8 +4,9 @@ using System.Collections.Generic;
 
 /// <summary>
 /// A growing ring (the mega bomb, an exploding enemy): its radius grows at GrowthSpeed up to Range.
-/// Every enemy it reaches takes Damage once and the other side's bullets inside it are removed; a
-/// wave not thrown by the player hits the ship once instead.
+/// Every enemy it reaches takes Damage once and the other side's bullets inside it are removed. The
+/// flag projectedByPlayer marks an enemy's wave (Weapon_HostileWave sets it, the mega bomb does not):
+/// such a wave hits the ship once instead.
 /// </summary>
 public class BulletWave : Bullet
 {
@@ -76,8 +77,9 @@ public class BulletWave : Bullet
 		m_fRadius = Mathf.Min(m_fRadius + _GrowthSpeed * Time.deltaTime, _Range);
 		Vector3 vCentre = Position;
 		float fSqrRadius = SqrBulletKillRadius;
+		bool bBomb = !projectedByPlayer;
 
-		if (projectedByPlayer)
+		if (bBomb)
 		{
 			// A copy, since a kill removes the enemy from the stage's list.
 			List<Enemy> list = new List<Enemy>(Stage.singleton.GetEnemyUnitsList());
@@ -99,7 +101,7 @@ public class BulletWave : Bullet
 		foreach (UnityEngine.Object obj in FindObjectsOfType(typeof(Bullet)))
 		{
 			Bullet bullet = (Bullet)obj;
-			if (bullet.projectedByPlayer != projectedByPlayer && !(bullet is BulletWave) && !(bullet is BulletLaser)
+			if (bullet.projectedByPlayer != bBomb && !(bullet is BulletWave) && !(bullet is BulletLaser)
 				&& (bullet.RealPosition - vCentre).sqrMagnitude <= fSqrRadius)
 			{
 				Destroy(bullet.gameObject);

@@ -3,7 +3,7 @@ using UnityEngine;
 
 /// <summary>
 /// Keeps the scene's dialogs, which register themselves in Awake, finds them by GameObject name,
-/// and takes GameInput's back key and touches to the open ones, the most recently shown first. The
+/// and takes GameInput's back key and touches to the topmost open one (the most recently shown). The
 /// topmost open dialog has the focus (and with it the gamepad).
 /// </summary>
 public class DialogManager : TSingleton<DialogManager>
@@ -133,19 +133,13 @@ public class DialogManager : TSingleton<DialogManager>
 	}
 
 	/// <summary>
-	/// Returns true when an open dialog took the touch; the test stops at the first that does.
+	/// Returns true when the topmost open dialog, which has the focus, took the touch; the dialogs
+	/// under it get none.
 	/// </summary>
 	public bool EvMouseButtonDown(int nID, Vector3 vPos)
 	{
 		List<TDialog> vOpened = GetOpenedDialogs();
-		for(int i = 0; i < vOpened.Count; i++)
-		{
-			if(vOpened[i].EvMouseButtonDown(nID, vPos, GUICameraCamera))
-			{
-				return true;
-			}
-		}
-		return false;
+		return vOpened.Count > 0 && vOpened[0].EvMouseButtonDown(nID, vPos, GUICameraCamera);
 	}
 
 	public void EvMouseButtonUp(int nID, Vector3 vPos, bool bClicked)

@@ -199,5 +199,10 @@ public class Enemy : MonoBehaviour
 		{
 			TSingleton<BonusManager>.singleton.putBonus(eBonusType.Star, m_COTransform.position, true, _StarsScatter, false);
 		}
+		// A fire-rate power-up drops with the chance that the ship's main gun gives.
+		if (Player.singleton != null && UnityEngine.Random.value < Player.singleton.GetWeaponOfType(eWeaponType.SingleShot).UpgradeProb)
+		{
+			TSingleton<BonusManager>.singleton.putBonus(eBonusType.WeaponSingleShoot, m_COTransform.position, true, _StarsScatter, false);
+		}
 	}
 }

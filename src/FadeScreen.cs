@@ -97,7 +97,11 @@ public class FadeScreen : TSingleton<FadeScreen>
 		Visible = false;
 	}
 
-	void Update()
+	/// <summary>
+	/// After the other scripts' updates, so what a handler sets (the time scale before a level load)
+	/// is not undone in the same frame.
+	/// </summary>
+	void LateUpdate()
 	{
 		if(!m_bFading)
 		{

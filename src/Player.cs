@@ -1117,7 +1117,6 @@ public class Player : MonoBehaviour {
 			SaveGame.CurrentNumCollectedStarsNotSafe += nCollected;
 			GameStatistics.StarsTotalCollected += nCollected; //!< This is not save of stats
 		}
-		// Reports the saved total (CurrentNumCollectedStars), not the count just added.
 		LaunchStarCollectedEvent(coStar, SaveGame.CurrentNumCollectedStars);
 	}
 

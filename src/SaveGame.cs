@@ -16,15 +16,15 @@ public static class SaveGame
 	public static event Action<int> EventNumEnergyShieldChanged;
 
 	/// <summary>
-	/// Stars collected in the running stage and not saved yet: CurrentNumCollectedStarsNotSafe
-	/// is the saved count plus these, until the stage stores it in CurrentNumCollectedStars.
+	/// Stars collected in the running stage and not saved yet: both counts include them (the HUD
+	/// shows them), and they reach the secure prefs only when the stage stores CurrentNumCollectedStars.
 	/// </summary>
 	private static int m_nNumStarsNotSaved = 0;
 
 	#region Stars
 	public static int CurrentNumCollectedStars
 	{
-		get { return PlayerPrefsWrapper.GetIntSecure("Stars", 0); }
+		get { return PlayerPrefsWrapper.GetIntSecure("Stars", 0) + m_nNumStarsNotSaved; }
 		set
 		{
 			PlayerPrefsWrapper.SetIntSecure("Stars", value);
@@ -34,8 +34,8 @@ public static class SaveGame
 
 	public static int CurrentNumCollectedStarsNotSafe
 	{
-		get { return CurrentNumCollectedStars + m_nNumStarsNotSaved; }
-		set { m_nNumStarsNotSaved = value - CurrentNumCollectedStars; }
+		get { return CurrentNumCollectedStars; }
+		set { m_nNumStarsNotSaved = value - PlayerPrefsWrapper.GetIntSecure("Stars", 0); }
 	}
 	#endregion
 

@@ -52,6 +52,14 @@ public class WeaponPlayer : Weapon
 	int						m_nFireRateUpgradeLevel = -1;
 
 	/// <summary>
+	/// The chance that a kill drops a fire-rate power-up.
+	/// </summary>
+	public float UpgradeProb
+	{
+		get { return m_fUpgradeProb; }
+	}
+
+	/// <summary>
 	/// Fire-rate level from pick-ups and cards; -1 is none.
 	/// </summary>
 	public int FireRateUpgradeLevel
@@ -73,12 +81,38 @@ public class WeaponPlayer : Weapon
 
 		Stage.EventGameOver			+= EvGameOver;
 		Stage.EventGameCompleted	+= EvGameCompleted;
+		Bonus.EventCreated			+= EvBonusCreated;
+		Bonus.EventDestroyed		+= EvBonusDestroyed;
 	}
 
 	protected virtual void OnDestroy()
 	{
 		Stage.EventGameOver			-= EvGameOver;
 		Stage.EventGameCompleted	-= EvGameCompleted;
+		Bonus.EventCreated			-= EvBonusCreated;
+		Bonus.EventDestroyed		-= EvBonusDestroyed;
+	}
+
+	/// <summary>
+	/// Fire-rate power-ups out on the stage lower the chance of another until they are collected
+	/// or gone.
+	/// </summary>
+	void EvBonusCreated(Bonus coBonus)
+	{
+		if (coBonus.Type == eBonusType.WeaponSingleShoot)
+		{
+			m_nSpawnedPowerups++;
+			UpgradeFireRateProb();
+		}
+	}
+
+	void EvBonusDestroyed(Bonus coBonus)
+	{
+		if (coBonus.Type == eBonusType.WeaponSingleShoot && m_nSpawnedPowerups > 0)
+		{
+			m_nSpawnedPowerups--;
+			UpgradeFireRateProb();
+		}
 	}
 
 	protected virtual void LateUpdate()

@@ -28,10 +28,13 @@ public static class StageScene
 		GameObject button = GameObject.Find(buttonName);
 		foreach (TDialog dialog in Object.FindObjectsOfType(typeof(TDialog)))
 		{
-			TDialogComponent component = dialog.Visible ? dialog.GetDialogComponent(buttonName) : null;
-			if (component != null)
+			foreach (TDialogComponent component in dialog.Visible ? dialog._Components : new TDialogComponent[0])
 			{
-				button = component.gameObject;
+				// Of the parts so named (the game panel's two power-up sets), the shown one.
+				if (component != null && component.name == buttonName && (button == null || !button.activeInHierarchy || component.gameObject.activeInHierarchy))
+				{
+					button = component.gameObject;
+				}
 			}
 		}
 		return GUICamera.singleton._GUICamera.WorldToScreenPoint(button.transform.position);

@@ -22,8 +22,6 @@ public class StageTests : GameTest
 		GameSettings.ControlType = GameSettings.EControlType.TOUCH;
 		// The player has seen the intro, and the boot scene's ads manager stays across levels.
 		SaveGame.IsIntroPlayed = true;
-		// No stars of an earlier run are waiting to be saved.
-		SaveGame.CurrentNumCollectedStarsNotSafe = SaveGame.CurrentNumCollectedStars;
 		UnityHost.Place<IDAdsManager>(new GameObject("IDAdsManager"));
 	}
 
@@ -127,6 +125,14 @@ public class StageTests : GameTest
 		UnityHost.RunSeconds(1.5f);
 		viewport = Camera.main.WorldToViewportPoint(Player.singleton.Position);
 		Assert.InRange(viewport.x, 0.9f, 1f);
+		// At the left edge the game panel takes its other power-up set; the ship goes on following.
+		UnityHost.SetTouches(new Touch(0, new Vector2(0f, Screen.height * 0.4f)));
+		UnityHost.RunSeconds(1.5f);
+		UnityHost.SetTouches();
+		UnityHost.RunFrames(3);
+		UnityHost.SetTouches(new Touch(0, new Vector2(Screen.width * 0.5f, Screen.height * 0.3f)));
+		UnityHost.RunSeconds(1.5f);
+		Assert.InRange(Camera.main.WorldToViewportPoint(Player.singleton.Position).x, 0.4f, 0.6f);
 		UnityHost.SetTouches();
 		UnityHost.RunFrames(2);
 
@@ -166,6 +172,7 @@ public class StageTests : GameTest
 		SaveGame.UpgradeLevelMissileShotFrequency = 0;
 		SaveGame.UpgradeLevelLaserEnergy = 0;
 		SaveGame.UpgradeLevelMegaBomb = 0;
+		SaveGame.UpgradeLevelDoubleShotFrequency = 0;
 		int nMissiles = 0, nWaves = 0;
 		Action<BulletWave> onWave = w => nWaves++;
 		BulletWave.EventBulletWaveCreated += onWave;
@@ -180,6 +187,9 @@ public class StageTests : GameTest
 			}
 			Assert.True(nMissiles > 0);
 			Assert.True(UnityEngine.Object.FindObjectsOfType(typeof(Bullet)).Length > nMissiles);
+			// The owned double shot fires its own shots beside the main gun's.
+			UnityHost.RunSeconds(1f);
+			Assert.Contains(UnityEngine.Object.FindObjectsOfType(typeof(Bullet)), b => b.name == "BulletDouble(Clone)");
 
 			// Laser: a charge picked up, the button held burns it.
 			PutBonusOnShip(eBonusType.WeaponLaser);
@@ -196,9 +206,18 @@ public class StageTests : GameTest
 			PutBonusOnShip(eBonusType.MegaBomb);
 			Assert.Equal(1, SaveGame.CollectedNumMegaBomb);
 			UnityHost.RunSeconds(6f);
+			// An enemy near the ship: the bomb's wave destroys it and leaves the ship whole.
+			GameObject unit = (GameObject)UnityEngine.Object.Instantiate(GameObject.Find("Wave1").GetComponent<Wave>().EnemyPrefab, Player.singleton.Position + new Vector3(0f, 0f, 3f), Quaternion.identity);
+			UnityHost.RunFrames(1);
+			float fShield = Player.singleton.Shield;
+			int nLives = Stage.singleton.Lifes;
 			SlowMotionThenTap("BtnMagaBomb");
 			Assert.Equal(1, nWaves);
 			Assert.Equal(0, SaveGame.CollectedNumMegaBomb);
+			UnityHost.RunSeconds(1.5f);
+			Assert.False(unit);
+			Assert.True(Player.singleton.Shield >= fShield);
+			Assert.Equal(nLives, Stage.singleton.Lifes);
 		}
 		finally
 		{
@@ -222,6 +241,8 @@ public class StageTests : GameTest
 		PutBonusOnShip(eBonusType.Star);
 		Assert.Equal(1, Stage.singleton._Stats_StarsCollected);
 		Assert.Equal(nStars + 1, SaveGame.CurrentNumCollectedStarsNotSafe);
+		// The HUD counts the stage's stars with the saved ones.
+		Assert.Equal((nStars + 1).ToString(), ((DialogGamePanel)UnityEngine.Object.FindObjectOfType(typeof(DialogGamePanel)))._CollectedStars.text);
 
 		PutBonusOnShip(eBonusType.Life);
 		Assert.Equal(2, Stage.singleton.Lifes);
@@ -358,6 +379,12 @@ public class StageTests : GameTest
 		Assert.Equal(0f, Time.timeScale);
 		// The stage's missions are listed.
 		Assert.Equal(MissionsManager.singleton._Missions[0].Description, GameObject.Find("MissionText0").GetComponent<TextMesh>().text);
+		// A touch beside its buttons goes to the pause alone: the stage stays still under it.
+		int nPoints = Stage.singleton.Points;
+		StageScene.Tap(new Vector3(Screen.width * 0.5f, 100f, 0f));
+		UnityHost.RunSeconds(1f);
+		Assert.Equal(0f, Time.timeScale);
+		Assert.Equal(nPoints, Stage.singleton.Points);
 
 		// Resume: the pause closes and the game runs again.
 		StageScene.Tap("BtnResume");
@@ -380,6 +407,15 @@ public class StageTests : GameTest
 		Assert.False(oldStage);
 		Assert.True(Stage.singleton);
 		Assert.False(Stage.singleton.isStarted());
+		// The restarted stage runs at normal speed and is played again: news, select, GO.
+		Assert.Equal(1f, Time.timeScale);
+		UnityHost.RunSeconds(3f);
+		StageScene.Tap("BtnNext");
+		UnityHost.RunSeconds(2f);
+		StageScene.Tap("BtnGO");
+		UnityHost.RunSeconds(5f);
+		StageScene.Tap("BtnClose");
+		Assert.True(Stage.singleton.isStarted());
 		AssertNoExceptions();
 	}
 
@@ -503,6 +539,42 @@ public class StageTests : GameTest
 		StartFlying();
 		Player player = Player.singleton;
 		WeaponPlayer gun = player.GetWeaponOfType(eWeaponType.SingleShot);
+
+		// A long run of kills drops fire-rate power-ups by the gun's chance; those out and not
+		// collected lower it, to none once ten are out.
+		int nOut = 0, nMostOut = 0, nDropped = 0;
+		Action<Bonus> onOut = b => { if (b.Type == eBonusType.WeaponSingleShoot) { nDropped++; nMostOut = Math.Max(nMostOut, ++nOut); } };
+		Action<Bonus> onGone = b => { if (b.Type == eBonusType.WeaponSingleShoot) nOut--; };
+		Bonus.EventCreated += onOut;
+		Bonus.EventDestroyed += onGone;
+		try
+		{
+			for (int i = 0; i < 100; i++)
+			{
+				GameObject unit = (GameObject)UnityEngine.Object.Instantiate(GameObject.Find("Wave1").GetComponent<Wave>().EnemyPrefab, player.Position + new Vector3(-3f, 0f, 8f), Quaternion.identity);
+				UnityHost.RunFrames(1);
+				unit.GetComponent<Enemy>().TakeDamage(100f);
+				UnityHost.RunFrames(1);
+			}
+		}
+		finally
+		{
+			Bonus.EventCreated -= onOut;
+			Bonus.EventDestroyed -= onGone;
+		}
+		Assert.True(nDropped > 0);
+		Assert.InRange(nMostOut, 1, 10);
+		foreach (Bonus b in UnityEngine.Object.FindObjectsOfType(typeof(Bonus)))
+		{
+			UnityEngine.Object.Destroy(b.gameObject);
+		}
+		// Back to the start's fire rate (the ship may have flown into a power-up), and no more drops
+		// from kills, for the counts below.
+		((Weapon_SingleShot)gun)._UpgradeProbabilityCurve = new AnimationCurve();
+		gun.FireRateUpgradeLevel = -1;
+		player.GetWeaponOfType(eWeaponType.DoubleShot).FireRateUpgradeLevel = -1;
+		UnityHost.RunFrames(1);
+
 		int nFired = Stage.singleton._Stats_ShotsFired;
 		UnityHost.RunSeconds(2f);
 		int nSlow = Stage.singleton._Stats_ShotsFired - nFired;
@@ -608,7 +680,7 @@ public class StageTests : GameTest
 		// ship takes no damage.
 		beam.transform.position -= new Vector3(3f, 0f, 0f);
 		Bullet bomb = ((Weapon_MegaBomb)player.GetWeaponOfType(eWeaponType.MegaBomb))._WeaponLevels[0]._Prefab;
-		((Bullet)UnityEngine.Object.Instantiate(bomb, player.Position, Quaternion.identity)).projectedByPlayer = true;
+		UnityEngine.Object.Instantiate(bomb, player.Position, Quaternion.identity);
 		UnityHost.RunSeconds(0.9f);
 		Assert.True(laser.enabled);
 		Assert.Equal(fShield, player.Shield);
