@@ -76,6 +76,7 @@ public static partial class Levels
 		// The server's switches and the tournament's data, downloaded at start.
 		UnityHost.Place<NetConfig>(new GameObject("NetConfig"));
 		UnityHost.Place<Tournament>(new GameObject("Tournament"));
+		UnityHost.Place<UpgradeManager>(new GameObject("UpgradeManager"));
 		UnityHost.Place<IDAdsManager>(new GameObject("IDAdsManager"), a => a._AdsLocations = new[] {
 			AdsLocation(a.gameObject, "UpgradeShop", IDAdsManager.eAdsAdapterType.AdMob, false),
 			AdsLocation(a.gameObject, "StageSelector", IDAdsManager.eAdsAdapterType.Chartboost, false),
@@ -175,6 +176,20 @@ public static partial class Levels
 		{
 			d._DialogInOut.SetVisible(false);
 			Buttons(d, v, "BtnBack", "BtnIAP", "BtnIAPSurvey");
+			// The upgrades on sale: activation price and time (the shield and single shot are owned
+			// from the start), then the prices and times of the levels, tier by tier.
+			d._Items = new[] {
+				ShopItem(d, v, "Shield", 0, 0, new[] { 0, 10, 50 }, new[] { 15, 300, 1800 }),
+				ShopItem(d, v, "SingleShot", 0, 0, new[] { 2, 15, 60 }, new[] { 30, 300, 1800 }),
+				ShopItem(d, v, "DoubleShot", 40, 600, new[] { 10, 30, 120 }, new[] { 60, 600, 3600 }),
+				ShopItem(d, v, "Missile", 20, 300, new[] { 5, 20, 80 }, new[] { 60, 600, 3600 }),
+				ShopItem(d, v, "Laser", 30, 300, new[] { 5, 20, 80 }, new[] { 60, 600, 3600 }),
+				ShopItem(d, v, "EnergyShield", 30, 300, new[] { 5, 20, 80 }, new[] { 60, 600, 3600 }),
+				ShopItem(d, v, "Magnet", 15, 120, new[] { 3, 15, 60 }, new[] { 30, 300, 1800 }),
+				ShopItem(d, v, "MegaBomb", 50, 600, new[] { 10, 30, 120 }, new[] { 60, 600, 3600 }) };
+			// The shop tutorial's timer, shown when the shield is bought; its speed-up button.
+			Use(d, v, d._TutorialTimer._SpeedUpBtn, "BtnSpeedUp");
+			d._TutorialTimer.gameObject.SetActive(false);
 		});
 		Dialog<DialogEquipShip>("DialogEquipShip", (d, v) =>
 		{
@@ -352,6 +367,24 @@ public static partial class Levels
 			c._ComponentInOut = null;
 		}
 		v.Add(c);
+	}
+
+	/// <summary>An upgrade of the shop: an object named after it with its price and time tables, its texts and its buy and get-now buttons.</summary>
+	static DialogUpgradeShop.ShopItem ShopItem(TDialog d, List<TDialogComponent> v, string sName, int nActivationPrice, int nActivationTime, int[] vPrices, int[] vTimes)
+	{
+		GameObject go = new GameObject(sName);
+		go.transform.SetParent(d.transform, false);
+		Button<TButton>(d, v, "BtnBuy" + sName);
+		Button<TButton>(d, v, "BtnGetNow" + sName);
+		return new DialogUpgradeShop.ShopItem
+		{
+			_Price = UnityHost.Place<ShipEqipmentPrice>(go, p => { p._ActivationPrice = nActivationPrice; p._LvlUpgradePrice = vPrices; }),
+			_Time = UnityHost.Place<ShipEqipmentTime>(go, t => { t._ActivationTime = nActivationTime; t._LvlUpgradeTime = vTimes; }),
+			_Cost = new ShipEqipmentPrice.ShipEquipmentCost { _GetNow = 2 },
+			_TextLevel = Child<TextMesh>(go, "Level"),
+			_TextPrice = Child<TextMesh>(go, "Price"),
+			_TextTimeLeft = Child<TextMesh>(go, "TimeLeft"),
+		};
 	}
 
 	static Renderer[] Renderers(GameObject owner, string sPrefix, int nCount)

@@ -312,7 +312,9 @@ public static partial class Levels
 	/// <summary>The HUD dialogs over the stage (the equipment dialog before it is the menus').</summary>
 	static void Hud()
 	{
-		// The game panel: pause, collect, and the power-up buttons.
+		// The game panel: pause, collect, and the power-up buttons. Its buttons take the top rows of
+		// the screen, away from the ship (the menus' buttons lie under the menus' dialogs).
+		ms_nSlot = 0;
 		GameObject panel = new GameObject("DialogGamePanel");
 		TButton btnPause = NewButton(panel, "BtnQuit");
 		TButton btnCollect = NewButton(panel, "BtnCollect");

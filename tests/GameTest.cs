@@ -83,6 +83,18 @@ public abstract class GameTest : IDisposable
 		}
 	}
 
+	/// <summary>The device pauses the game and it quits; then a new launch over the same data folder.</summary>
+	protected static void Relaunch()
+	{
+		UnityHost.SetPaused(true);
+		UnityHost.RunFrames(1);
+		string sData = UnityHost.DataFolder;
+		UnityHost.Reset();
+		RestoreGameStatics();
+		UnityHost.DataFolder = sData;
+		UnityHost.Reset();
+	}
+
 	public void Dispose()
 	{
 		UnityHost.Reset();

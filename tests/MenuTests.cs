@@ -420,15 +420,8 @@ public class HangarRuleTests : GameTest
 		UnityHost.RunSeconds(1f);
 		MenuScene.Tap(coSelect, "BtnGO");
 		Assert.Equal(19, TSingleton<Hangar>.singleton.NumPlanesInHangar);
-		UnityHost.SetPaused(true);
-		UnityHost.RunFrames(1);
-
 		// The next run opens on the news screen, whose Next leads to the stage select.
-		string sData = UnityHost.DataFolder;
-		UnityHost.Reset();
-		RestoreGameStatics();
-		UnityHost.DataFolder = sData;
-		UnityHost.Reset();
+		Relaunch();
 		coSelect = MenuScene.StageSelect();
 		UnityHost.RunSeconds(1f);
 		MenuScene.Tap(MenuTests.Dialog<DialogNews>("DialogNews"), "BtnNext");

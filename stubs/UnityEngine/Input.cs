@@ -166,6 +166,14 @@ namespace UnityEngine
 				frame.Add(t);
 			}
 			ms_FrameTouches = frame.ToArray();
+
+			// As Unity's simulateMouseWithTouches (on by default): while a finger is down, the mouse's
+			// left button is held at the first finger's position.
+			if (hostTouches.Length > 0)
+			{
+				ms_FrameButtons[0] = true;
+				mousePosition = new Vector3(hostTouches[0].position.x, hostTouches[0].position.y, 0f);
+			}
 		}
 
 		static int FindLive(Touch[] touches, int nFingerId)

@@ -1,0 +1,106 @@
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// The upgrade shop of the stage select (job 25): upgrades bought for stars, their production over
+/// time and across runs, finished early for stars, and the shop tutorial.
+/// </summary>
+public class ShopTests : GameTest
+{
+	/// <summary>The stage select's shop, opened with its button.</summary>
+	static DialogUpgradeShop OpenShop(int nStars, int nTutorial)
+	{
+		SaveGame.CurrentNumCollectedStars = nStars;
+		SaveGame.ShowTutorial = nTutorial;
+		DialogSelectStage coSelect = MenuScene.StageSelect();
+		UnityHost.RunSeconds(1f);
+		MenuScene.Tap(coSelect, "BtnSHOP");
+		UnityHost.RunSeconds(2f);
+		DialogUpgradeShop coShop = MenuTests.Dialog<DialogUpgradeShop>("DialogUpgradeShop");
+		Assert.True(coShop.Visible);
+		return coShop;
+	}
+
+	/// <summary>The game quits; the next start opens stage 1's select.</summary>
+	static void NewStart()
+	{
+		Relaunch();
+		MenuScene.StageSelect();
+		UnityHost.RunSeconds(1f);
+	}
+
+	[Fact]
+	public void TheTutorialsShieldIsBoughtAndItsTimerEndsTheTutorial()
+	{
+		DialogUpgradeShop coShop = OpenShop(3, 1);
+		MenuScene.Tap(coShop, "BtnBuyShield");
+		Assert.Equal(1, SaveGame.CurrentNumCollectedStars);
+		Assert.True(coShop._TutorialTimer.gameObject.activeSelf);
+		UnityHost.RunSeconds(2.5f);
+		MenuScene.Tap(coShop._TutorialTimer._SpeedUpBtn);
+		UnityHost.RunSeconds(1f);
+		Assert.Equal(1, SaveGame.UpgradeLevelShield);
+		Assert.Equal(0, SaveGame.ShowTutorial);
+
+		// Back on the stage select, its whole menu.
+		MenuScene.Tap(coShop, "BtnBack");
+		UnityHost.RunSeconds(2f);
+		DialogSelectStage coSelect = MenuTests.Dialog<DialogSelectStage>("DialogSelectStage");
+		Assert.True(coSelect.Visible);
+		Assert.True(coSelect._BtnOptions.Visible);
+		Assert.True(coSelect._BtnStartStage.Visible);
+	}
+
+	[Fact]
+	public void UpgradesAreBoughtForStarsProducedOverTimeOrFinishedForStarsAndTakenIntoTheStage()
+	{
+		DialogUpgradeShop coShop = OpenShop(45, 0);
+		UpgradeManager coManager = TSingleton<UpgradeManager>.singleton;
+
+		// Too few stars for the mega bomb: refused.
+		MenuScene.Tap(coShop, "BtnBuyMegaBomb");
+		Assert.Equal(45, SaveGame.CurrentNumCollectedStars);
+		Assert.False(coManager.IsUpgrading("MegaBomb"));
+
+		// The missile and the magnet are bought; the magnet is produced in its time.
+		MenuScene.Tap(coShop, "BtnBuyMissile");
+		MenuScene.Tap(coShop, "BtnBuyMagnet");
+		Assert.Equal(10, SaveGame.CurrentNumCollectedStars);
+		UnityHost.RunSeconds(120f, 1f);
+		Assert.Equal(0, SaveGame.UpgradeLevelMagnet);
+		Assert.Equal(-1, SaveGame.UpgradeLevelMissileShotFrequency);
+		Assert.Equal("03:00", coShop._Items[3]._TextTimeLeft.text);
+
+		// The missile's three minutes left are finished now for a star a minute.
+		MenuScene.Tap(coShop, "BtnGetNowMissile");
+		Assert.Equal(7, SaveGame.CurrentNumCollectedStars);
+		Assert.Equal(0, SaveGame.UpgradeLevelMissileShotFrequency);
+
+		// The next start's stage: its ship fires missiles.
+		NewStart();
+		MenuScene.Tap(MenuTests.Dialog<DialogNews>("DialogNews"), "BtnNext");
+		UnityHost.RunSeconds(1f);
+		MenuScene.Tap(MenuTests.Dialog<DialogSelectStage>("DialogSelectStage"), "BtnGO");
+		UnityHost.RunSeconds(4f);
+		MenuScene.Tap(MenuTests.Dialog<DialogEquipShip>("DialogEquipShip"), "BtnClose");
+		int nMissiles = 0;
+		for (int i = 0; i < 150 && nMissiles == 0; i++)
+		{
+			UnityHost.RunFrames(1);
+			nMissiles = Object.FindObjectsOfType(typeof(BulletMissile)).Length;
+		}
+		Assert.True(nMissiles > 0);
+	}
+
+	[Fact]
+	public void AProductionGoesOnAcrossAQuitAndANewStart()
+	{
+		DialogUpgradeShop coShop = OpenShop(20, 0);
+		MenuScene.Tap(coShop, "BtnBuyMissile");
+		UnityHost.RunSeconds(100f, 1f);
+		NewStart();
+		Assert.InRange(TSingleton<UpgradeManager>.singleton.GetTimeLeft("Missile"), 190f, 199f);
+		UnityHost.RunSeconds(199f, 1f);
+		Assert.Equal(0, SaveGame.UpgradeLevelMissileShotFrequency);
+	}
+}
