@@ -72,10 +72,14 @@ public static partial class Levels
 		UnityHost.Place<ScreenManager>(goScreen);
 		UnityHost.Place<SystemVersion>(new GameObject("SystemVersion"));
 		UnityHost.Place<BillingManager>(new GameObject("BillingManager"));
-		UnityHost.Place<GameStatistics>(new GameObject("GameStatistics"));
+		// The statistics sit on the boot object, which stays across levels, so they hear the device's pause and quit.
+		UnityHost.Place<GameStatistics>(GameObject.Find("SystemManager"));
 		// The server's switches and the tournament's data, downloaded at start.
 		UnityHost.Place<NetConfig>(new GameObject("NetConfig"));
 		UnityHost.Place<Tournament>(new GameObject("Tournament"));
+		// The game server's statistics and the push registration.
+		UnityHost.Place<HerokuStatistics>(new GameObject("HerokuStatistics"));
+		UnityHost.Place<PushNotifications>(new GameObject("PushNotifications"));
 		UnityHost.Place<UpgradeManager>(new GameObject("UpgradeManager"));
 		UnityHost.Place<IDAdsManager>(new GameObject("IDAdsManager"), a => a._AdsLocations = new[] {
 			AdsLocation(a.gameObject, "UpgradeShop", IDAdsManager.eAdsAdapterType.AdMob, false),

@@ -45,6 +45,9 @@ public static class Program
 			Report();
 		}
 		if (UnityHost.QuitRequested) Console.WriteLine("> the game quit");
+		// As the device does: the app is paused, then quits.
+		UnityHost.SetPaused(true);
+		UnityHost.SendQuit();
 		PlayerPrefs.Save();
 		return 0;
 	}

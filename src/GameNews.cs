@@ -33,6 +33,7 @@ public class GameNews : MonoBehaviour
     {
         LoadPlayerData();
         LoadQueue();
+        DownloadNews();
     }
     
     private void OnEnable()

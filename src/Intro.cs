@@ -19,6 +19,7 @@ public class Intro : MonoBehaviour
 	{
 		Stage._IntroStage = true;
 		Stage.singleton.enabled = false;
+		GameStatistics.IntroLaunched();
 
 		if (EventIntroStarted != null)
 		{
@@ -36,6 +37,7 @@ public class Intro : MonoBehaviour
 	void FlightFinished()
 	{
 		SaveGame.IsIntroPlayed = true;
+		GameStatistics.IntroFinished();
 
 		if (EventIntroFlightFinished != null)
 		{

@@ -629,6 +629,7 @@ public class Stage : MonoBehaviour
         SendStatisticsToHeroku(true);
 
         int nCurrSelectedStage = GameSettings.SelectedStage;        
+        if (nCurrSelectedStage == 1 && GameSettings.IsSelectedNormalStage) GameStatistics.Stage1Finished();
         string sStagePrefix = GameSettings.GetStageStatusPrefix(GameSettings.SelectedStageType);
 
         // Ads are enabled only when the selected stage index is above zero.

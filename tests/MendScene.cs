@@ -15,6 +15,8 @@ internal sealed class MendServer : IDisposable
 	readonly TcpListener m_Listener = new TcpListener(IPAddress.Loopback, 0);
 	readonly Dictionary<string, string> m_vAnswers = new Dictionary<string, string>();
 	readonly List<Socket> m_vHeld = new List<Socket>();
+	/// <summary>Each command received, with its JSON ("command json").</summary>
+	public readonly List<string> Received = new List<string>();
 	readonly string m_sOldServer;
 	readonly string m_sHeld;
 
@@ -65,6 +67,7 @@ internal sealed class MendServer : IDisposable
 				string sPath = sHead.Split(' ')[1];
 				string sCommand = sPath.Split('?')[0];
 				sCommand = sCommand.Substring(sCommand.LastIndexOf('/') + 1);
+				lock (Received) Received.Add(sCommand + " " + Uri.UnescapeDataString(sPath.Contains("json=") ? sPath.Substring(sPath.IndexOf("json=") + 5) : ""));
 				if (sCommand == m_sHeld)
 				{
 					lock (m_vHeld) m_vHeld.Add(client);

@@ -335,4 +335,91 @@ public class ServicesTests : GameTest
 		Assert.Equal(2, PlayerPrefsWrapper.GetIntSecure("Stats_Sessions", 0));
 		Assert.Contains(FlurryAndroid.Sent, c => c.Name == "Stage_Started" && c.Parameters["launches"] == "2T");
 	}
+
+	[Fact]
+	public void TheIntroAndStage1sFirstWinAreMilestonesAndTheStarsTotalCountsFromTheIntro()
+	{
+		Levels.Register();
+		Application.LoadLevel(Levels.TITLE);
+		UnityHost.RunSeconds(8f);
+		Assert.Contains(FlurryAndroid.Sent, c => c.Name == "Intro_Started");
+		Assert.Contains(FlurryAndroid.Sent, c => c.Name == "Intro_Finished");
+
+		// The next start: stage 1 won with its three stars.
+		Relaunch();
+		Levels.Register();
+		Application.LoadLevel(Levels.TITLE);
+		UnityHost.RunSeconds(3f);
+		StageScene.Tap("BtnGO");
+		UnityHost.RunSeconds(5f);
+		StageScene.Tap("BtnClose");
+		UnityHost.RunSeconds(25f);
+		Assert.True(Stage.singleton.isGameCompleted());
+		Assert.Equal(3, GameStatistics.StarsTotalCollected);
+		Assert.Contains(FlurryAndroid.Sent, c => c.Name == "Stage1_Completed");
+	}
+
+	[Fact]
+	public void TheServerGetsTheStagesStatisticsAndGivesTheNewsThatTheNewsScreenShows()
+	{
+		using (MendServer server = new MendServer(null))
+		{
+			server.Answer("get_config", "{\"IDLeaderboards\": 0, \"Tournaments\": 0, \"News\": 1}");
+			server.Answer("get_news", Json.encode(new List<string> { "{\"uid\": \"friend-7\", \"typ\": 0, \"s\": 2, \"d\": 1, \"n\": 4}" }));
+			// A player who has had news before (the first download only marks the start).
+			PlayerPrefsWrapper.SetInt("NewsFirstTime", 1);
+			SaveGame.IsIntroPlayed = true;
+			MenuScene.Boot();
+			Assert.True(MendServer.RunUntil(() => NetConfig.News));
+			Levels.StageLevel(GameSettings.EStageType.NORMAL, 1);
+			Assert.True(MendServer.RunUntil(() => server.Received.Exists(r => r.StartsWith("get_news"))));
+			UnityHost.RunSeconds(1f);
+
+			// GO: the news screen shows the friend's tries.
+			StageScene.Tap("BtnGO");
+			UnityHost.RunSeconds(1f);
+			Assert.Equal("friend-7 needed 4 tries to finish stage 2 on difficulty 1", MenuTests.Dialog<DialogNews>("DialogNews")._TextNews.text);
+
+			// The stage played to its end: its statistics reach the server.
+			UnityHost.RunSeconds(3f);
+			StageScene.Tap("BtnClose");
+			UnityHost.RunSeconds(25f);
+			Assert.True(MendServer.RunUntil(() => server.Received.Exists(r => r.StartsWith("send_stats"))));
+		}
+	}
+
+	[Fact]
+	public void TheStartSendsTheDevicesPauseAndQuitSoTimeAwayCounts()
+	{
+		// The intro, then a start that takes a ship and plays ten seconds before its quit.
+		Play("wait 8\nquit\n");
+		Play("wait 3\ntap BtnGO\nwait 10\nquit\n");
+		Assert.Equal(19, PlayerPrefsWrapper.GetIntSecure("HangarNumPlanes", 0));
+
+		// Ten minutes away: the next start has the ship back and counts the time played.
+		Util.SaveTime("HangarExitTime", Util.LoadTime("HangarExitTime").AddMinutes(-10));
+		Play("wait 1\nquit\n");
+		Assert.Equal(20, TSingleton<Hangar>.singleton.NumPlanesInHangar);
+		Assert.True(GameStatistics.TotalGameTime > 10f);
+	}
+
+	/// <summary>A start of the game (play/) on this test's save, with the typed input.</summary>
+	static void Play(string sInput)
+	{
+		string sData = UnityHost.DataFolder;
+		UnityHost.Reset();
+		RestoreGameStatics();
+		Environment.SetEnvironmentVariable("PLAY_DATA", sData);
+		System.IO.TextReader oldIn = Console.In;
+		Console.SetIn(new System.IO.StringReader(sInput));
+		try
+		{
+			Program.Main(new string[0]);
+		}
+		finally
+		{
+			Console.SetIn(oldIn);
+			Environment.SetEnvironmentVariable("PLAY_DATA", null);
+		}
+	}
 }

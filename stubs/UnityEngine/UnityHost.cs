@@ -87,6 +87,13 @@ namespace UnityEngine
 				if (go) go.SendMessage("OnApplicationPause", bPause, SendMessageOptions.DontRequireReceiver);
 		}
 
+		/// <summary>The app quits: OnApplicationQuit to every active object.</summary>
+		public static void SendQuit()
+		{
+			foreach (GameObject go in (GameObject[])Object.FindObjectsOfType(typeof(GameObject)))
+				if (go) go.SendMessage("OnApplicationQuit", null, SendMessageOptions.DontRequireReceiver);
+		}
+
 		/// <summary>Runs n frames of dt seconds each (unscaled).</summary>
 		public static void RunFrames(int n, float dt = 1f / 30f)
 		{
