@@ -26,6 +26,7 @@ public static partial class Levels
 			UnityHost.RegisterLevel("Stage" + i, () => StageLevel(GameSettings.EStageType.NORMAL, nStage));
 		}
 		UnityHost.RegisterLevel("BonusStage1", () => StageLevel(GameSettings.EStageType.BONUS, 1));
+		UnityHost.RegisterLevel("Bestiary", Bestiary);
 	}
 
 	// ---- the levels ----
@@ -100,8 +101,17 @@ public static partial class Levels
 			Use(d, v, d._SliderControl, "SliderControl");
 			Use(d, v, d._BtnRestorePurchases, "BtnRestorePurchases");
 			Use(d, v, d._GamePadLanguageSelector, "GamePadLanguageSelector");
-			Buttons(d, v, "BtnResume", "BtnNextLang", "BtnPrevLang", "BtnCredits", "BtnHelp", "BtniCloudON", "BtniCloudOFF", "BtnResetProgress");
+			Buttons(d, v, "BtnResume", "BtnNextLang", "BtnPrevLang", "BtnCredits", "BtnHelp", "BtnLanguage", "BtniCloudON", "BtniCloudOFF", "BtnResetProgress");
+			// The pad goes down the screen's rows, and along the control types and the screens' buttons.
+			TDialogComponent[] vControls = d._ControlTypeCheckBox;
+			d._GamePadLanguageSelector._LeftComponent = Find(v, "BtnPrevLang");
+			d._GamePadLanguageSelector._RightComponent = Find(v, "BtnNextLang");
+			PadRows(new[] { Find(v, "BtnResume") }, new TDialogComponent[] { d._GamePadLanguageSelector }, vControls,
+				new[] { d._SliderMusic }, new[] { d._SliderSfx },
+				new[] { Find(v, "BtnHelp"), Find(v, "BtnCredits"), Find(v, "BtnLanguage") }, new[] { d._BtnRestorePurchases, Find(v, "BtnResetProgress") });
 		});
+		// The credits: a screen with only its back, which returns to the options, as help does.
+		Dialog<DialogHelp>("DialogCredits", (d, v) => Buttons(d, v, "BtnBack"));
 		Dialog<DialogHelp>("DialogHelp", (d, v) => Buttons(d, v, "BtnBack"));
 		DialogLanguage coLanguage = Dialog<DialogLanguage>("DialogLanguage", (d, v) =>
 		{
@@ -116,6 +126,22 @@ public static partial class Levels
 		// The pad moves along the languages and presses the chosen one.
 		UnityHost.Place<GamePadGUIController>(coLanguage.gameObject, c => c._ComponentGroups = new[] {
 			new GamePadGUIController.DialogComponentsGroup { _Name = "Languages", _Components = coLanguage._Components } });
+	}
+
+	/// <summary>The bestiary: the cards, each shown once collected, and the way back to the stage select.</summary>
+	public static void Bestiary()
+	{
+		Menus();
+		Dialog<DialogBestiary>("DialogBestiary", (d, v) =>
+		{
+			d._Cards = new TextMesh[TSingleton<CardsManager>.singleton.Cards.Length];
+			for (int i = 0; i < d._Cards.Length; i++)
+			{
+				d._Cards[i] = new GameObject("Card" + (i + 1)).AddComponent<TextMesh>();
+				d._Cards[i].transform.SetParent(d.transform, false);
+			}
+			Buttons(d, v, "BtnBack");
+		});
 	}
 
 	/// <summary>A stage's level: the stage select and the menus over it, then the stage.</summary>
@@ -135,6 +161,16 @@ public static partial class Levels
 				coPopUp.SetVisible(false);
 			foreach (TextMesh coText in new[] { d.m_PollSectorText, d.m_PollToGoText, d.m_PollPilotsText })
 				UnityHost.Place<LocalizationTextMesh>(coText.gameObject);
+			// The select's intro: it shows the stage's details, then the navigation buttons.
+			AnimationClip coIntro = new AnimationClip { name = "SelectStageIn" };
+			coIntro.SetCurve("", typeof(Transform), "localScale.x", new AnimationCurve(new Keyframe(0f, 1f), new Keyframe(0.8f, 1f)));
+			coIntro.AddEvent(new AnimationEvent { time = 0.3f, functionName = "AnimationShowStageDetails" });
+			coIntro.AddEvent(new AnimationEvent { time = 0.6f, functionName = "AnimationShowNavigationButtons" });
+			UnityHost.Place<Animation>(d.gameObject, a => a.clip = coIntro);
+			// The blinking press hint that the tutorial puts over a button.
+			d._FxTutorialPressBtn = UnityHost.NewPrefab("FxTutorialPressBtn");
+			d._FxTutorialPressBtn.AddComponent<MeshRenderer>();
+			UnityHost.Place<TutorialTouchScreen>(d._FxTutorialPressBtn);
 			d._PopUpStageDetails._Medals = Renderers(d._PopUpStageDetails.gameObject, "Medal", 4);
 			d._PopUpStageDetails._MaterialMedalsOn = d._MaterialMedalsOn;
 			d._PopUpStageDetails._MaterialMedalsOff = d._MaterialMedalsOff;
@@ -294,7 +330,8 @@ public static partial class Levels
 				}
 				GameObject go = new GameObject(f.Name);
 				go.transform.SetParent(at, false);
-				MethodInfo place = typeof(Levels).GetMethod("PlaceDeep", BindingFlags.Static | BindingFlags.NonPublic).MakeGenericMethod(ft);
+				// A show-and-hide part is a fade, as the scenes' parts are (the base class shows and hides nothing).
+				MethodInfo place = typeof(Levels).GetMethod("PlaceDeep", BindingFlags.Static | BindingFlags.NonPublic).MakeGenericMethod(ft == typeof(DialogInOut) ? typeof(DialogFadeInOut) : ft);
 				f.SetValue(c, place.Invoke(null, new object[] { go, nLevels - 1, owner }));
 			}
 	}
@@ -389,6 +426,25 @@ public static partial class Levels
 			_TextPrice = Child<TextMesh>(go, "Price"),
 			_TextTimeLeft = Child<TextMesh>(go, "TimeLeft"),
 		};
+	}
+
+	static TDialogComponent Find(List<TDialogComponent> v, string sName)
+	{
+		return v.Find(c => c.name == sName);
+	}
+
+	/// <summary>Pad links of parts laid out in rows: left and right along a row, up and down to the first of the row above and below.</summary>
+	static void PadRows(params TDialogComponent[][] vRows)
+	{
+		for (int r = 0; r < vRows.Length; r++)
+			for (int i = 0; i < vRows[r].Length; i++)
+			{
+				TDialogComponent.PadData p = vRows[r][i]._PadData;
+				p._OnPressedLeft = i > 0 ? new[] { vRows[r][i - 1] } : new TDialogComponent[0];
+				p._OnPressedRight = i + 1 < vRows[r].Length ? new[] { vRows[r][i + 1] } : new TDialogComponent[0];
+				p._OnPressedUp = r > 0 ? new[] { vRows[r - 1][0] } : new TDialogComponent[0];
+				p._OnPressedDown = r + 1 < vRows.Length ? new[] { vRows[r + 1][0] } : new TDialogComponent[0];
+			}
 	}
 
 	static Renderer[] Renderers(GameObject owner, string sPrefix, int nCount)

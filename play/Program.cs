@@ -10,6 +10,8 @@ using UnityEngine;
 ///   tap NAME | tap PARENT/NAME   touch and release the named object through the GUI camera
 ///   key KEYCODE                  press and release a key (key Escape is Android's back)
 ///   hold X Y SECONDS             hold a touch at a screen point
+///   pad left|right|up|down       push the game pad's D-pad one step
+///   drag X1 Y1 X2 Y2 SECONDS     a touch drawn from one screen point to another
 ///   wait SECONDS                 let the game run
 ///   quit                         stop (also when input ends or the game calls Application.Quit)
 /// </summary>
@@ -40,7 +42,7 @@ public static class Program
 			}
 			catch (FormatException)
 			{
-				Console.WriteLine("? usage: tap NAME | key KEYCODE | hold X Y SECONDS | wait SECONDS | quit");
+				Console.WriteLine("? usage: tap NAME | key KEYCODE | hold X Y SECONDS | pad left|right|up|down | drag X1 Y1 X2 Y2 SECONDS | wait SECONDS | quit");
 			}
 			Report();
 		}
@@ -74,6 +76,28 @@ public static class Program
 			UnityHost.SetKey(eKey, true);
 			UnityHost.RunFrames(2, FRAME);
 			UnityHost.SetKey(eKey, false);
+			UnityHost.RunFrames(2, FRAME);
+			break;
+		case "pad":
+			int nDirection = vArgs.Length < 2 ? -1 : Array.IndexOf(new[] { "left", "right", "down", "up" }, vArgs[1]);
+			if (nDirection < 0) throw new FormatException();
+			// The D-pad comes as the pad's axes.
+			string sAxis = nDirection < 2 ? "Horizontal" : "Vertical";
+			UnityHost.SetAxis(sAxis, nDirection % 2 == 0 ? -1f : 1f);
+			UnityHost.RunFrames(2, FRAME);
+			UnityHost.SetAxis(sAxis, 0f);
+			UnityHost.RunFrames(2, FRAME);
+			break;
+		case "drag":
+			Vector2 vFrom = new Vector2(Number(vArgs, 1), Number(vArgs, 2));
+			Vector2 vTo = new Vector2(Number(vArgs, 3), Number(vArgs, 4));
+			int nSteps = Math.Max(1, (int)Math.Ceiling(Number(vArgs, 5) / FRAME));
+			for (int i = 0; i <= nSteps; i++)
+			{
+				UnityHost.SetTouches(new Touch(0, Vector2.Lerp(vFrom, vTo, (float)i / nSteps)));
+				UnityHost.RunFrames(1, FRAME);
+			}
+			UnityHost.SetTouches();
 			UnityHost.RunFrames(2, FRAME);
 			break;
 		case "hold":

@@ -355,7 +355,10 @@ public static partial class Levels
 		UnityHost.Place<DialogQuitStage>(quit, d =>
 		{
 			d._DialogInOut = quitFade;
-			d._Components = new TDialogComponent[] { btnMainMenu, btnRestart, btnResume, btnYes, btnNo };
+			// The volume sliders, touchable as the options' are.
+			Use(null, new List<TDialogComponent>(), d._SliderMusic, "SliderMusic");
+			Use(null, new List<TDialogComponent>(), d._SliderSfx, "SliderSfx");
+			d._Components = new TDialogComponent[] { btnMainMenu, btnRestart, btnResume, btnYes, btnNo, d._SliderMusic, d._SliderSfx };
 			d._MissionsDetails = new DialogQuitStage.MissionData[MissionsManager.NUM_MISSIONS];
 			for (int i = 0; i < d._MissionsDetails.Length; i++)
 			{

@@ -89,6 +89,14 @@ public class CardsManager : TSingleton<CardsManager>
 	};
 
 	/// <summary>
+	/// Every card, in the bestiary's order.
+	/// </summary>
+	public CardData[] Cards
+	{
+		get { return m_vCards; }
+	}
+
+	/// <summary>
 	/// What shows the collected card on screen during the stage.
 	/// </summary>
 	public GameObject	_CollectedCardDisplay;

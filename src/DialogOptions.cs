@@ -249,7 +249,8 @@ public class DialogOptions : TDialog
 		case "BtnResume": 	    EvBtnResumePressed();								break;
 		case "BtnNextLang": 	EvBtnNextLangPressed();								break;
 		case "BtnPrevLang":		EvBtnPrevLangPressed();								break;
-		case "BtnCredits":		EvBtnCreditsPressed();								break;
+		case "BtnCredits":
+		case "BtnLanguage":		EvBtnCreditsPressed();								break;
 		case "BtnHelp":		    EvBtnHelpPressed();									break;
 			
 		case "A":				SelectControlType( GameSettings.EControlType.TOUCH );							break;
@@ -445,6 +446,10 @@ public class DialogOptions : TDialog
 								break;
 
 		case "BtnCredits":		TSingleton< DialogManager >.singleton.ShowDialog( "DialogCredits" );
+								TSingleton< FadeScreen >.singleton.Visible = false;
+								break;
+
+		case "BtnLanguage":		TSingleton< DialogManager >.singleton.ShowDialog( "DialogLanguage" );
 								TSingleton< FadeScreen >.singleton.Visible = false;
 								break;
 		}

@@ -47,6 +47,59 @@ public class MenuTests : GameTest
 	}
 
 	[Fact]
+	public void EachStageTapShowsThatStagesDetailsAndDifficulty()
+	{
+		// Stage 1 won, which opens its Hard.
+		PlayerPrefsWrapper.SetIntCloud("Stage1Status", 2);
+		DialogSelectStage coSelect = MenuScene.StageSelect();
+		UnityHost.RunSeconds(1f);
+		foreach (string sButton in new[] { "btnstage_1", "btnstage_1", "BtnDificulty_R", "btnstage_2" })
+		{
+			MenuScene.Tap(coSelect, sButton);
+			UnityHost.RunSeconds(1f);
+		}
+		// Stage 2's Hard is not open: its details come on Default.
+		Assert.Equal(EGameDifficulty.Default, GameSettings.SelectedDifficulty);
+		MenuScene.Tap(coSelect, "btnstage_3");
+		UnityHost.RunSeconds(1f);
+		Assert.NotEqual(string.Empty, coSelect._BonusStageLockedText.text);
+	}
+
+	[Fact]
+	public void TheBestiaryShowsTheCollectedCardsAndReturnsToTheStageSelect()
+	{
+		PlayerPrefsWrapper.SetIntSecure("CCard1", 1);
+		SaveGame.ShowTutorial = 0;
+		Levels.Register();
+		DialogSelectStage coSelect = MenuScene.StageSelect();
+		UnityHost.RunSeconds(1f);
+		MenuScene.Tap(coSelect, "BtnBestiary");
+		UnityHost.RunSeconds(2f);
+		Assert.Equal("Bestiary", Application.loadedLevelName);
+		DialogBestiary coBestiary = Dialog<DialogBestiary>("DialogBestiary");
+		Assert.Equal("HANGAR_EXTRA_SPACE", coBestiary._Cards[0].text);
+		Assert.Equal("?", coBestiary._Cards[1].text);
+
+		MenuScene.Tap(coBestiary, "BtnBack");
+		UnityHost.RunSeconds(2f);
+		Assert.Equal("Stage1", Application.loadedLevelName);
+		Assert.True(Dialog<DialogSelectStage>("DialogSelectStage").Visible);
+	}
+
+	[Fact]
+	public void TheTutorialsBlinkingHintShowsOverTheShopButton()
+	{
+		SaveGame.ShowTutorial = 1;
+		DialogSelectStage coSelect = MenuScene.StageSelect();
+		UnityHost.RunSeconds(2f);
+		TutorialTouchScreen coHint = (TutorialTouchScreen)UnityEngine.Object.FindObjectOfType(typeof(TutorialTouchScreen));
+		Assert.Equal(coSelect._BtnUpgradeShop.transform.position, coHint.transform.position);
+		Vector2 vOffset = coHint.renderer.material.GetTextureOffset("_MainTex");
+		UnityHost.RunSeconds(0.5f);
+		Assert.NotEqual(vOffset, coHint.renderer.material.GetTextureOffset("_MainTex"));
+	}
+
+	[Fact]
 	public void AnEmptyHangarGetsAShipForAWatchedAdAndForStars()
 	{
 		UnityHost.SetInternetReachability(NetworkReachability.ReachableViaLocalAreaNetwork);
@@ -198,6 +251,32 @@ public class InputTests : GameTest
 
 public class OptionsTests : GameTest
 {
+	[Fact]
+	public void TheOptionsOpenTheCreditsAndTheLanguagesAndThePadReachesTheLanguage()
+	{
+		DialogOptions coOptions = MenuScene.Options();
+		UnityHost.RunSeconds(1f);
+		MenuScene.Tap(coOptions, "BtnCredits");
+		UnityHost.RunSeconds(1.5f);
+		Assert.True(MenuTests.Dialog<DialogHelp>("DialogCredits").Visible);
+		MenuScene.Key(KeyCode.Escape);
+		UnityHost.RunSeconds(1.5f);
+		Assert.True(coOptions.Visible);
+
+		MenuScene.Tap(coOptions, "BtnLanguage");
+		UnityHost.RunSeconds(1.5f);
+		DialogLanguage coLanguage = MenuTests.Dialog<DialogLanguage>("DialogLanguage");
+		MenuScene.Tap(coLanguage, "FRENCH");
+		UnityHost.RunSeconds(1.5f);
+		Assert.Equal(LocalizationManager.ELanguageID.FRENCH, TSingleton<LocalizationManager>.singleton.SelectedLanguage);
+		Assert.True(coOptions.Visible);
+
+		// The pad: down from Resume to the language selector, whose right picks the next language.
+		MenuScene.Push("Vertical", -1f);
+		MenuScene.Push("Horizontal", 1f);
+		Assert.NotEqual(LocalizationManager.ELanguageID.FRENCH, TSingleton<LocalizationManager>.singleton.SelectedLanguage);
+	}
+
 	[Fact]
 	public void OptionsSetVolumeAndControlsOpenHelpAndResumeIntoTheStage()
 	{

@@ -13,7 +13,7 @@ public class ShopTests : GameTest
 		SaveGame.CurrentNumCollectedStars = nStars;
 		SaveGame.ShowTutorial = nTutorial;
 		DialogSelectStage coSelect = MenuScene.StageSelect();
-		UnityHost.RunSeconds(1f);
+		UnityHost.RunSeconds(2f);
 		MenuScene.Tap(coSelect, "BtnSHOP");
 		UnityHost.RunSeconds(2f);
 		DialogUpgradeShop coShop = MenuTests.Dialog<DialogUpgradeShop>("DialogUpgradeShop");

@@ -379,6 +379,9 @@ public class StageTests : GameTest
 		Assert.Equal(0f, Time.timeScale);
 		// The stage's missions are listed.
 		Assert.Equal(MissionsManager.singleton._Missions[0].Description, GameObject.Find("MissionText0").GetComponent<TextMesh>().text);
+		// Its music slider, drawn to the left, turns the music down.
+		MenuScene.Drag(((DialogQuitStage)pause)._SliderMusic, -1f);
+		Assert.True(GameSettings.MusicVolume < 1f);
 		// A touch beside its buttons goes to the pause alone: the stage stays still under it.
 		int nPoints = Stage.singleton.Points;
 		StageScene.Tap(new Vector3(Screen.width * 0.5f, 100f, 0f));

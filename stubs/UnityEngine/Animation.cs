@@ -135,6 +135,8 @@ namespace UnityEngine
 
 		/// <summary>The default clip, played by Play().</summary>
 		public AnimationClip clip { get; set; }
+		/// <summary>The default clip plays as the component is enabled (as its object becomes active).</summary>
+		public bool playAutomatically { get; set; } = true;
 		public WrapMode wrapMode { get; set; }
 
 		public AnimationState this[string name]

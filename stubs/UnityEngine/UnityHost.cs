@@ -245,6 +245,8 @@ namespace UnityEngine
 			{
 				c.m_bEnableSent = true;
 				if (mb != null) Messages.Call(mb, "OnEnable");
+				Animation a = c as Animation;
+				if (a != null && a.playAutomatically) a.Play();
 			}
 		}
 

@@ -1,0 +1,62 @@
+using UnityEngine;
+
+/// <summary>
+/// The bestiary level's screen: one text a card of CardsManager, in its order, naming the card once
+/// it is collected ("?" before). Its back (and Escape) fades to the stage select's level.
+/// </summary>
+public class DialogBestiary : TDialog
+{
+	public TextMesh[]	_Cards;
+
+	protected override void Start()
+	{
+		base.Start();
+
+		CardsManager.CardData[] vCards = TSingleton<CardsManager>.singleton.Cards;
+		for(int i = 0; i < _Cards.Length && i < vCards.Length; i++)
+		{
+			_Cards[i].text = vCards[i].Owned ? vCards[i]._Type.ToString() : "?";
+		}
+	}
+
+	protected override void ButtonPressed(TDialogComponent coDialogComponent, int nTouchID, Camera coCamera)
+	{
+		switch(coDialogComponent.name)
+		{
+		case "BtnBack":
+			EvBtnBackPressed();
+			break;
+		}
+	}
+
+	public override void EvKeyESCPressed()
+	{
+		EvBtnBackPressed();
+	}
+
+	/// <summary>
+	/// Removed before adding, so a second press during the fade keeps one subscription.
+	/// </summary>
+	void EvBtnBackPressed()
+	{
+		FadeScreen.EventEndShowing -= EvEndFadingToStageSelect;
+		FadeScreen.EventEndShowing += EvEndFadingToStageSelect;
+		TSingleton<FadeScreen>.singleton.Visible = true;
+	}
+
+	/// <summary>
+	/// The selected stage's level opens on its stage select.
+	/// </summary>
+	void EvEndFadingToStageSelect()
+	{
+		FadeScreen.EventEndShowing -= EvEndFadingToStageSelect;
+		PlayerPrefsWrapper.SetInt("ShowStageSelector", 1);
+		TSingleton<LevelLoadingScreen>.singleton.Visible = true;
+	}
+
+	public override void OnDestroy()
+	{
+		FadeScreen.EventEndShowing -= EvEndFadingToStageSelect;
+		base.OnDestroy();
+	}
+}
