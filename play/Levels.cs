@@ -151,6 +151,15 @@ public static partial class Levels
 		StageManagers();
 		UnityHost.Place<Hangar>(new GameObject("Hangar"), h => h._UpgradeExtraTimeProduction = new[] { 600, 360, 120 });
 		Dialog<DialogNews>("DialogNews", (d, v) => { Use(d, v, UnityHost.Place<TButton>(d._BtnNext), "BtnNext"); });
+		// The friends to beat after a won stage.
+		Dialog<DialogStageFriendsToBeat>("DialogFriendsToBeat", (d, v) =>
+		{
+			d._DialogInOut.SetVisible(false);
+			d._Rows = new DialogStageFriendsToBeat.FriendRow[5];
+			for (int i = 0; i < d._Rows.Length; i++)
+				d._Rows[i] = new DialogStageFriendsToBeat.FriendRow { _Name = Child<TextMesh>(d.gameObject, "Name" + i), _Score = Child<TextMesh>(d.gameObject, "Score" + i) };
+			Buttons(d, v, "BtnNext");
+		});
 		Dialog<DialogSelectStage>("DialogSelectStage", (d, v) =>
 		{
 			d._MaterialMedalsOn = Materials("MedalOn", 4);

@@ -422,4 +422,66 @@ public class ServicesTests : GameTest
 			Environment.SetEnvironmentVariable("PLAY_DATA", null);
 		}
 	}
+
+	[Fact]
+	public void AWonStageShowsTheFriendsToBeatThenTheSelectWhereAStageStartsAgain()
+	{
+		string sFriends = System.IO.Path.Combine(UnityHost.DataFolder, "friends.json");
+		System.IO.Directory.CreateDirectory(UnityHost.DataFolder);
+		System.IO.File.WriteAllText(sFriends, "{\"playgames\": [{\"leaderboard\": \"LEADERBOARD_ID_GLOBALHS\", \"id\": \"friend-ann\", \"name\": \"Ann\", \"score\": 900000}]}");
+		Environment.SetEnvironmentVariable("STUB_FRIENDS", sFriends);
+		try
+		{
+			SaveGame.IsIntroPlayed = true;
+			SaveGame.ShowTutorial = 0;
+			Levels.Register();
+			MenuScene.StageSelect();
+			TSingleton<FriendsManager>.singleton.LogInToGC();
+			UnityHost.RunSeconds(2f);
+			DialogStageFriendsToBeat coFriends = WinStage1();
+			Assert.Equal("Ann", coFriends._Rows[0]._Name.text);
+			Assert.Equal("900000", coFriends._Rows[0]._Score.text);
+			Assert.Equal(string.Empty, coFriends._Rows[1]._Name.text);
+
+			// Next: the select, where the stage starts again.
+			MenuScene.Tap(coFriends, "BtnNext");
+			UnityHost.RunSeconds(2f);
+			StageScene.Tap("BtnGO");
+			UnityHost.RunSeconds(5f);
+			StageScene.Tap("BtnClose");
+			Assert.True(Stage.singleton.isStarted());
+
+			// Another start, whose only friend is below the stage's best: no rows.
+			System.IO.File.WriteAllText(sFriends, "{\"playgames\": [{\"leaderboard\": \"LEADERBOARD_ID_GLOBALHS\", \"id\": \"friend-bob\", \"name\": \"Bob\", \"score\": 1}]}");
+			Relaunch();
+			Levels.Register();
+			MenuScene.StageSelect();
+			TSingleton<FriendsManager>.singleton.LogInToGC();
+			UnityHost.RunSeconds(1f);
+			MenuScene.Tap(MenuTests.Dialog<DialogNews>("DialogNews"), "BtnNext");
+			UnityHost.RunSeconds(2f);
+			Assert.Equal(string.Empty, WinStage1()._Rows[0]._Name.text);
+		}
+		finally
+		{
+			Environment.SetEnvironmentVariable("STUB_FRIENDS", null);
+		}
+	}
+
+	/// <summary>Stage 1 started from its select and won, then the summary's next.</summary>
+	static DialogStageFriendsToBeat WinStage1()
+	{
+		Assert.True(MenuTests.Dialog<DialogSelectStage>("DialogSelectStage").Visible);
+		StageScene.Tap("BtnGO");
+		UnityHost.RunSeconds(5f);
+		StageScene.Tap("BtnClose");
+		UnityHost.RunSeconds(25f);
+		StageScene.Tap("BtnCollect");
+		UnityHost.RunSeconds(10f);
+		StageScene.Tap("BtnNextStage");
+		UnityHost.RunSeconds(2f);
+		DialogStageFriendsToBeat coFriends = MenuTests.Dialog<DialogStageFriendsToBeat>("DialogFriendsToBeat");
+		Assert.True(coFriends.Visible);
+		return coFriends;
+	}
 }

@@ -1,7 +1,7 @@
 // Stand-in for the Prime31 Facebook plugin (Android), FacebookAndroid: the Facebook session. A login
 // signs in one local player at once with the permissions asked for; reauthorizing adds permissions
 // to the open session. Answers come through FacebookManager's events in the frame loop, after the
-// call; dialogs are logged.
+// call; dialogs are logged. A login takes the friends of the STUB_FRIENDS file (FriendsFile), if one is named.
 using System.Collections.Generic;
 using Common;
 using UnityEngine;
@@ -44,6 +44,16 @@ namespace Prime31
 			{
 				ms_bSessionOpen = true;
 				AddPermissions(permissions);
+				List<System.Text.Json.JsonElement> vFriends = FriendsFile.Load("facebook");
+				if (vFriends != null)
+				{
+					Facebook.ms_vFriends.Clear();
+					foreach (System.Text.Json.JsonElement f in vFriends)
+					{
+						Facebook.ms_vFriends.Add(new FacebookFriend { id = f.GetProperty("id").GetString(), name = f.GetProperty("name").GetString() });
+						Facebook.ms_vScores[f.GetProperty("id").GetString()] = f.GetProperty("score").GetInt64();
+					}
+				}
 				FacebookManager.FireSessionOpened();
 			});
 		}

@@ -1,7 +1,8 @@
 // Stand-in for the Prime31 Play Game Services plugin (Android), PlayGameServices: signs in one local
 // player; the scores, achievements and cloud slots the game sends are kept in memory and read back
 // (loadScoresForLeaderboard, unlockAchievement's "newly unlocked", loadCloudDataForKey). Friends are
-// the scores the host supplies through SetFriendScores (none by default). Answers come through
+// the scores the host supplies through SetFriendScores or the STUB_FRIENDS file (FriendsFile; none by
+// default). Answers come through
 // GPGManager's events in the frame loop, after the call; the service's own screens are logged.
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -49,6 +50,15 @@ public static class PlayGameServices
 		PluginDispatcher.Post(delegate
 		{
 			ms_bSignedIn = true;
+			List<System.Text.Json.JsonElement> vFriends = FriendsFile.Load("playgames");
+			if (vFriends != null)
+			{
+				ms_vFriendScores.Clear();
+				foreach (System.Text.Json.JsonElement f in vFriends)
+				{
+					ms_vFriendScores.Add(NewScore(f.GetProperty("leaderboard").GetString(), f.GetProperty("id").GetString(), f.GetProperty("name").GetString(), string.Empty, f.GetProperty("score").GetInt64()));
+				}
+			}
 			GPGManager.FireAuthenticationSucceeded(LOCAL_PLAYER_ID);
 		});
 	}
