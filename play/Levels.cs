@@ -37,6 +37,16 @@ public static partial class Levels
 		Boot();
 		TitleManagers();
 		Screens();
+		// The title's effects: a camera preloading the shaders, the jingle (its sound stays over the next
+		// level's load), the pixelated logo and the icon kept in its corner.
+		UnityHost.Place<PreloadShaders>(new GameObject("PreloadShaders"), p => p.gameObject.AddComponent<Camera>());
+		GameObject jingle = UnityHost.NewPrefab("SfxJingle");
+		AudioSource jingleSound = jingle.AddComponent<AudioSource>();
+		jingleSound.clip = AudioClip.Create("Jingle", 44100 * 2, 1, 44100, false, false);
+		UnityHost.Place<SfxDontDestroyOnLoad>(jingle, s => s._AuiodSource = jingleSound);
+		UnityHost.Place<PlayManagedSound>(new GameObject("Jingle"), p => p._SfxPrefab = jingle);
+		UnityHost.Place<Pixelize>(new GameObject("Pixelize"));
+		UnityHost.Place<IconAlign>(new GameObject("Icon"));
 		UnityHost.Place<TitleScreen>(new GameObject("TitleScreen"), t =>
 		{
 			t.bkgFadeTime = 1f;

@@ -92,6 +92,8 @@ public static partial class Levels
 		});
 		GameObject levelEnder = new GameObject("LevelEnder");
 		levelEnder.transform.position = new Vector3(0f, 0f, 30f);
+		Wave[] vFinalWaves = StageParts(eType, nStage, waves, levelEnder, pivot);
+		bool bEndless = eType == GameSettings.EStageType.NORMAL && nStage == ENDLESS_STAGE;
 
 		// ---- HUD ----
 		Hud();
@@ -105,7 +107,9 @@ public static partial class Levels
 		{
 			s._GameCamera = rig.transform;
 			s._BonusStage = eType == GameSettings.EStageType.BONUS;
-			s.LevelEnder = levelEnder;
+			s.LevelEnder = bEndless ? null : levelEnder;
+			s.FinalBossLevelEnder = vFinalWaves;
+			s._Endless = bEndless;
 			s.LevelEnderDelay = 1f;
 			s._DistanceBonusScore = 1000;
 			s.PornoPopups = new GameObject[10];
@@ -128,6 +132,8 @@ public static partial class Levels
 		shipCollider.radius = 0.32f;
 		shipCollider.isTrigger = true;
 		UnityHost.Place<FlashHit>(ship);
+		// The ship's shadow on the ground.
+		UnityHost.Place<ShadowCaster>(Child<Transform>(ship, "Shadow").gameObject);
 
 		Player.PlayerWeaponSlot[] slots = new Player.PlayerWeaponSlot[]
 		{

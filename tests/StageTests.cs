@@ -651,18 +651,11 @@ public class StageTests : GameTest
 	{
 		StartFlying();
 		Player player = Player.singleton;
-		// A beam ahead of the ship, aimed at it (10 particles a second at speed 5), its trigger box
-		// reaching over the ship.
-		GameObject beam = new GameObject("ParticleLaser");
-		beam.transform.position = player.Position + new Vector3(0f, 0f, 4f);
-		beam.transform.rotation = Quaternion.Euler(0f, 180f, 0f);
-		ParticleSystem emitter = beam.AddComponent<ParticleSystem>();
-		emitter.simulationSpace = ParticleSystemSimulationSpace.World;
-		BoxCollider box = beam.AddComponent<BoxCollider>();
-		box.isTrigger = true;
-		box.center = new Vector3(0f, 0f, 3f);
-		box.size = new Vector3(1f, 1f, 6f);
-		ParticleLaser laser = UnityHost.Place<ParticleLaser>(beam, l => { l._LaserEmitter = emitter; l._GlowEmitter = null; l._DamagePerParticle = 0.5f; l._TargetRadius = 0.5f; });
+		// The stage levels' beam ahead of the ship, aimed at it (10 particles a second at speed 5),
+		// its trigger box reaching over the ship.
+		ParticleLaser laser = Levels.NewBeam(null, player.Position + new Vector3(0f, 0f, 4f));
+		GameObject beam = laser.gameObject;
+		ParticleSystem emitter = laser._LaserEmitter;
 		float fShield = player.Shield;
 		UnityHost.RunSeconds(1.5f);
 		// Each particle that reaches the ship is taken away and burns half a shield point: of the
@@ -720,101 +713,6 @@ public class StageTests : GameTest
 	}
 
 	// ================================================================ job 14: endless stage and boss outro
-
-	/// <summary>An endless loop of the given length holding one wave of one unit ahead.</summary>
-	static WaveLooper NewEndlessLoop(float length)
-	{
-		Stage.singleton._Endless = true;
-		GameObject loop = new GameObject("Endless");
-		MapLooper map = UnityHost.Place<MapLooper>(loop, m => m._StageLength = length);
-		GameObject waveObject = new GameObject("LoopWave");
-		waveObject.transform.parent = loop.transform;
-		waveObject.transform.position = new Vector3(0f, 0f, 8f);
-		UnityHost.Place<Wave>(waveObject, w =>
-		{
-			w.EnemyPrefab = GameObject.Find("Wave1").GetComponent<Wave>().EnemyPrefab;
-			w.EnemiesNo = 1;
-			w._UnitVelocity = Vector3.zero;
-		});
-		WaveLooper looper = UnityHost.Place<WaveLooper>(loop, w =>
-		{
-			w._Map = map;
-			w._CameraPivot = GameCamera.singleton._Pivot;
-		});
-		return looper;
-	}
-
-	[Fact]
-	public void BossOutroPlaysItsCutsceneThenOpensTheLevelEnd()
-	{
-		StageScene.Build();
-		GameObject levelEnder = GameObject.Find("LevelEnder");
-		GameObject cutscene = new GameObject("OutroCutscene");
-		cutscene.SetActive(false);
-		GameObject outro = new GameObject("Outro");
-		UnityHost.Place<OutroSequence>(outro, o =>
-		{
-			o._BossWave = GameObject.Find("Wave1").GetComponent<Wave>();
-			o._LevelEnder = levelEnder;
-			o._OutroCutscene = cutscene;
-			o._OutroStartDelay = 0.5f;
-			o._FadeTime = 0.5f;
-			o._OutroTime = 1f;
-		});
-		Assert.False(levelEnder.activeSelf);
-		UnityHost.RunSeconds(1f);
-		StageScene.Tap("BtnClose");
-
-		// The boss wave down, the outro plays its cutscene, then the level end is back.
-		bool bCutscene = false;
-		for (int i = 0; i < 30 * 20 && !levelEnder.activeSelf; i++)
-		{
-			UnityHost.RunFrames(1);
-			bCutscene |= cutscene.activeSelf;
-		}
-		Assert.True(o_BossDown());
-		Assert.True(bCutscene);
-		Assert.True(levelEnder.activeSelf);
-		Assert.True(Player.singleton.gameObject.activeSelf);
-
-		UnityHost.RunSeconds(25f);
-		Assert.True(Stage.singleton.isGameCompleted());
-		AssertNoExceptions();
-	}
-
-	static bool o_BossDown()
-	{
-		return GameObject.Find("Wave1") == null || !GameObject.Find("Wave1").activeInHierarchy;
-	}
-
-	/// <summary>Job 14's endless stage: WaveLooper hears each lap of its map.</summary>
-	[Fact]
-	public void EachEndlessLapMakesTheStageHarder()
-	{
-		StageScene.Build();
-		WaveLooper looper = NewEndlessLoop(8f);
-		UnityHost.RunSeconds(1f);
-		StageScene.Tap("BtnClose");
-		int nLaps = 0;
-		Action onLap = () => nLaps++;
-		Stage.EventEndlessLap += onLap;
-		try
-		{
-			UnityHost.RunSeconds(12f);
-		}
-		finally
-		{
-			Stage.EventEndlessLap -= onLap;
-		}
-		Assert.Equal(2, nLaps);
-		Assert.Equal(GameCamera.singleton.Speed + 2f * looper._ScrollInc, GameCamera.singleton.m_fTargetSpeed, 3);
-		Assert.Equal(1f + 2f * looper._DurabilityMultiplierNormalInc, Stage.singleton._DurabilityMultiplierNormal);
-		Assert.Equal(1f + 2f * looper._BulletsSpeedMultipierInc, Stage.singleton._BulletsSpeedMultipier);
-		Assert.Equal(2f * looper._AggressivityScaleInc, WaveLooper._FireRateLerp, 3);
-		DifficultyLevel normal = GlobalGameData.singleton.difficultyNormal;
-		Assert.Equal(1f + 2f * looper._ScoreMultiplierInc, normal.scoreMultiplier);
-		AssertNoExceptions();
-	}
 
 	// ================================================================ job 11: HUD
 
@@ -1105,6 +1003,181 @@ public class StageTests : GameTest
 		Assert.True((path.GetPosition(0f) - Vector3.zero).magnitude < 0.01f);
 		Assert.True((path.GetPosition(1f / 3f) - new Vector3(0f, 0f, 10f)).magnitude < 0.01f);
 		Assert.True((path.GetPosition(1f) - new Vector3(10f, 0f, 20f)).magnitude < 0.01f);
+		AssertNoExceptions();
+	}
+
+	// ================================================================ the stage levels' other parts (play/StageParts.cs)
+
+	/// <summary>The stage's level loaded and its stage started from the equipment dialog.</summary>
+	static void StartStage(GameSettings.EStageType eType, int nStage, string sLevel)
+	{
+		GameSettings.SelectedStageType = eType;
+		GameSettings.SelectedStage = nStage;
+		Levels.Register();
+		Application.LoadLevel(sLevel);
+		UnityHost.RunSeconds(1f);
+		TSingleton<DialogManager>.singleton.ShowDialog("DialogEquipShip");
+		UnityHost.RunSeconds(1f);
+		StageScene.Tap("BtnClose");
+		Assert.True(Stage.singleton.isStarted());
+	}
+
+	[Fact]
+	public void Stage2sEnemyWeaponsFireAndHitTheShip()
+	{
+		StartStage(GameSettings.EStageType.NORMAL, 2, "Stage2");
+		int nWaves = 0, nBursts = 0, nShowers = 0;
+		Action<BulletWave> onWave = w => nWaves++;
+		BulletWave.EventBulletWaveCreated += onWave;
+		ParticleLaser beam = (ParticleLaser)UnityEngine.Object.FindObjectOfType(typeof(ParticleLaser));
+		bool bBurning = false;
+		float fShield = Player.singleton.Shield;
+		try
+		{
+			// The ship waits under the beam's lane, off the bursts' line.
+			UnityHost.SetTouches(new Touch(0, StageScene.ScreenPointOfWorld(new Vector3(-4f, 0f, GameCamera.singleton.Position.z - 4f))));
+			for (int i = 0; i < 30 * 12; i++)
+			{
+				UnityHost.RunFrames(1);
+				nBursts = Math.Max(nBursts, CountNamed("GunshipSikaczShot(Clone)"));
+				nShowers = Math.Max(nShowers, CountNamed("GunshipPrysznicShot(Clone)"));
+				bBurning |= beam != null && beam.enabled;
+			}
+		}
+		finally
+		{
+			UnityHost.SetTouches();
+			BulletWave.EventBulletWaveCreated -= onWave;
+		}
+		Assert.True(nBursts > 0);
+		Assert.True(nShowers > 0);
+		Assert.Equal(1, nWaves);
+		Assert.True(bBurning);
+		Assert.True(Player.singleton.Shield < fShield || Stage.singleton.Lifes < 3);
+		AssertNoExceptions();
+	}
+
+	[Fact]
+	public void Stage3sCratesDropTheirPickUpsAndItsPeopleAndStarLinesCount()
+	{
+		StartStage(GameSettings.EStageType.NORMAL, 3, "Stage3");
+		Assert.Equal(3, Stage.singleton._Stats_HumansTotal);
+		int nPickUps = 0;
+		Action<Bonus> onCollected = b => { if (b.Type != eBonusType.Star) nPickUps++; };
+		Bonus.EventCollected += onCollected;
+		try
+		{
+			UnityHost.RunSeconds(22f);
+		}
+		finally
+		{
+			Bonus.EventCollected -= onCollected;
+		}
+		// The gun breaks the crates ahead; the ship flies over what they drop and over the people.
+		Assert.True(nPickUps > 0);
+		Assert.True(Stage.singleton._Stats_HumanRescued > 0);
+		Assert.True(Stage.singleton._Stats_StarsCollected >= 4);
+		AssertNoExceptions();
+	}
+
+	[Fact]
+	public void Stage4IsEndlessAndEachLapIsHarder()
+	{
+		StartStage(GameSettings.EStageType.NORMAL, 4, "Stage4");
+		int nLaps = 0;
+		Action onLap = () => nLaps++;
+		Stage.EventEndlessLap += onLap;
+		float fDurability = Stage.singleton._DurabilityMultiplierNormal;
+		try
+		{
+			UnityHost.RunSeconds(12f);
+		}
+		finally
+		{
+			Stage.EventEndlessLap -= onLap;
+		}
+		// Each lap raises the scroll, the durability, the bullets' speed, the aggressivity and the score.
+		WaveLooper looper = (WaveLooper)UnityEngine.Object.FindObjectOfType(typeof(WaveLooper));
+		Assert.Equal(GameCamera.singleton.Speed + nLaps * looper._ScrollInc, GameCamera.singleton.m_fTargetSpeed, 3);
+		Assert.Equal(fDurability + nLaps * looper._DurabilityMultiplierNormalInc, Stage.singleton._DurabilityMultiplierNormal);
+		Assert.Equal(1f + nLaps * looper._BulletsSpeedMultipierInc, Stage.singleton._BulletsSpeedMultipier);
+		Assert.Equal(nLaps * looper._AggressivityScaleInc, WaveLooper._FireRateLerp, 3);
+		Assert.Equal(1f + nLaps * looper._ScoreMultiplierInc, GlobalGameData.singleton.difficultyNormal.scoreMultiplier);
+		Assert.True(nLaps >= 2);
+		Assert.False(Stage.singleton.isGameCompleted());
+		AssertNoExceptions();
+	}
+
+	[Fact]
+	public void Stage8sBossFallsItsLaserGoesOffAndTheOutroIsSkippedByHolding()
+	{
+		StartStage(GameSettings.EStageType.NORMAL, 8, "Stage8");
+		Player.singleton.god_mode = true;
+		Animation laser = GameObject.Find("OwlLaser").animation;
+		GameObject cutscene = ((OutroSequence)UnityEngine.Object.FindObjectOfType(typeof(OutroSequence)))._OutroCutscene;
+		for (int i = 0; i < 30 * 30 && !cutscene.activeSelf; i++)
+		{
+			UnityHost.RunFrames(1);
+		}
+		Assert.True(cutscene.activeSelf);
+		Assert.Equal(5f, laser["Fire"].speed);
+
+		// Held for the skip time, the outro ends early and the level end comes back.
+		UnityHost.SetTouches(new Touch(0, new Vector2(360f, 640f)));
+		UnityHost.RunSeconds(1.5f);
+		UnityHost.SetTouches();
+		UnityHost.RunSeconds(1f);
+		Assert.False(cutscene.activeSelf);
+		Assert.True(GameObject.Find("LevelEnder").activeSelf);
+		UnityHost.RunSeconds(20f);
+		Assert.True(Stage.singleton.isGameCompleted());
+		AssertNoExceptions();
+	}
+
+	[Fact]
+	public void TheBonusStagesTimeBombCountsDownOnTheHudAndEndsTheStage()
+	{
+		StartStage(GameSettings.EStageType.BONUS, 1, "BonusStage1");
+		DialogGamePanel panel = (DialogGamePanel)DialogManager.singleton.GetDialog("DialogGamePanel");
+		UnityHost.RunSeconds(5f);
+		Assert.True(panel._TimeBombBar.activeSelf);
+		Assert.Equal("00:35", panel._TimeBombCounter.text);
+		UnityHost.RunSeconds(40f);
+		Assert.True(Stage.singleton.isGameOver() || Stage.singleton.isGameCompleted());
+		AssertNoExceptions();
+	}
+
+	[Fact]
+	public void TheShipPanelFollowsTheShipAndShowsItsShield()
+	{
+		StartStage(GameSettings.EStageType.NORMAL, 1, "Stage1");
+		ShipPanel panel = (ShipPanel)UnityEngine.Object.FindObjectOfType(typeof(ShipPanel));
+		UnityHost.RunSeconds(3f);
+		Player.singleton.TakeDamage(1f, Player.singleton.Position);
+		Vector3 vBefore = panel.transform.position;
+		UnityHost.SetTouches(new Touch(0, new Vector2(Screen.width * 0.8f, Screen.height * 0.3f)));
+		UnityHost.RunSeconds(1f);
+		UnityHost.SetTouches();
+		Assert.Equal("90%", panel._TextHealthPercent.text);
+		Assert.True(panel.transform.position.x > vBefore.x);
+		AssertNoExceptions();
+	}
+
+	[Fact]
+	public void TheTitlesAndTheStagesEffectsRunInTheirLevels()
+	{
+		Levels.Register();
+		Application.LoadLevel(Levels.TITLE);
+		UnityHost.RunSeconds(1f);
+		Assert.True(GameObject.Find("SfxJingle(Clone)"));
+		UnityHost.RunSeconds(2f);
+		StartStage(GameSettings.EStageType.NORMAL, 3, "Stage3");
+		// A finger down throws sparks; the rotor turns its particles; the ground's transition runs.
+		UnityHost.SetTouches(new Touch(0, new Vector2(360f, 400f)));
+		UnityHost.RunSeconds(2f);
+		UnityHost.SetTouches();
+		Assert.True(GameObject.Find("Sparks").GetComponent<ParticleSystem>().particleCount > 0);
+		Assert.True(GameObject.Find("Rotor").GetComponent<ParticleSystem>().particleCount > 0);
 		AssertNoExceptions();
 	}
 }
