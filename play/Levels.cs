@@ -85,9 +85,10 @@ public static partial class Levels
 		UnityHost.Place<BillingManager>(new GameObject("BillingManager"));
 		// The statistics sit on the boot object, which stays across levels, so they hear the device's pause and quit.
 		UnityHost.Place<GameStatistics>(GameObject.Find("SystemManager"));
-		// The server's switches and the tournament's data, downloaded at start.
+		// The server's switches, the tournament's data and the promotions, downloaded at start.
 		UnityHost.Place<NetConfig>(new GameObject("NetConfig"));
 		UnityHost.Place<Tournament>(new GameObject("Tournament"));
+		UnityHost.Place<Promocje>(new GameObject("Promocje"));
 		// The game server's statistics and the push registration.
 		UnityHost.Place<HerokuStatistics>(new GameObject("HerokuStatistics"));
 		UnityHost.Place<PushNotifications>(new GameObject("PushNotifications"));

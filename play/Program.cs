@@ -68,15 +68,15 @@ public static class Program
 		switch (vArgs[0])
 		{
 		case "wait":
-			UnityHost.RunSeconds(Number(vArgs, 1), FRAME);
+			Frames((int)Math.Ceiling(Number(vArgs, 1) / FRAME - 1e-4));
 			break;
 		case "key":
 			KeyCode eKey;
 			if (vArgs.Length < 2 || !Enum.TryParse(vArgs[1], true, out eKey)) throw new FormatException();
 			UnityHost.SetKey(eKey, true);
-			UnityHost.RunFrames(2, FRAME);
+			Frames(2);
 			UnityHost.SetKey(eKey, false);
-			UnityHost.RunFrames(2, FRAME);
+			Frames(2);
 			break;
 		case "pad":
 			int nDirection = vArgs.Length < 2 ? -1 : Array.IndexOf(new[] { "left", "right", "down", "up" }, vArgs[1]);
@@ -84,9 +84,9 @@ public static class Program
 			// The D-pad comes as the pad's axes.
 			string sAxis = nDirection < 2 ? "Horizontal" : "Vertical";
 			UnityHost.SetAxis(sAxis, nDirection % 2 == 0 ? -1f : 1f);
-			UnityHost.RunFrames(2, FRAME);
+			Frames(2);
 			UnityHost.SetAxis(sAxis, 0f);
-			UnityHost.RunFrames(2, FRAME);
+			Frames(2);
 			break;
 		case "drag":
 			Vector2 vFrom = new Vector2(Number(vArgs, 1), Number(vArgs, 2));
@@ -95,10 +95,10 @@ public static class Program
 			for (int i = 0; i <= nSteps; i++)
 			{
 				UnityHost.SetTouches(new Touch(0, Vector2.Lerp(vFrom, vTo, (float)i / nSteps)));
-				UnityHost.RunFrames(1, FRAME);
+				Frames(1);
 			}
 			UnityHost.SetTouches();
-			UnityHost.RunFrames(2, FRAME);
+			Frames(2);
 			break;
 		case "hold":
 			Touch(new Vector2(Number(vArgs, 1), Number(vArgs, 2)), Number(vArgs, 3));
@@ -125,9 +125,23 @@ public static class Program
 	static void Touch(Vector2 vPoint, float fSeconds)
 	{
 		UnityHost.SetTouches(new Touch(0, vPoint));
-		UnityHost.RunSeconds(fSeconds, FRAME);
+		Frames((int)Math.Ceiling(fSeconds / FRAME - 1e-4));
 		UnityHost.SetTouches();
-		UnityHost.RunFrames(2, FRAME);
+		Frames(2);
+	}
+
+	/// <summary>
+	/// Frames of 1/30 s, as fast as they run; while a download is under way each frame takes its
+	/// real time, as on a device, so the game's time does not run ahead of the network.
+	/// </summary>
+	static void Frames(int nFrames)
+	{
+		for (int i = 0; i < nFrames && !UnityHost.QuitRequested; i++)
+		{
+			bool bPending = UnityHost.DownloadsPending;
+			UnityHost.RunFrames(1, FRAME);
+			if (bPending) System.Threading.Thread.Sleep((int)(FRAME * 1000));
+		}
 	}
 
 	static float Number(string[] vArgs, int nIndex)

@@ -87,6 +87,9 @@ public class TournamentTimer : MonoBehaviour {
 	/// The active flag is refreshed before Init re-reads it to set the mirroring.
 	/// </summary>
 	void EvTournamentStageChanged() {
+		if(m_TournamentData == null) {
+			return;
+		}
 		m_TournamentData.UpdateIsTournamentActive();		
 		Init(m_TournamentData);
 	}

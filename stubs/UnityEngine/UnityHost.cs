@@ -87,6 +87,9 @@ namespace UnityEngine
 				if (go) go.SendMessage("OnApplicationPause", bPause, SendMessageOptions.DontRequireReceiver);
 		}
 
+		/// <summary>Whether downloads (WWW) are running: on a device, frames take real time meanwhile.</summary>
+		public static bool DownloadsPending { get { return WWW.AnyPending; } }
+
 		/// <summary>The app quits: OnApplicationQuit to every active object.</summary>
 		public static void SendQuit()
 		{

@@ -13,6 +13,10 @@ namespace UnityEngine
 	public sealed class WWW : IDisposable
 	{
 		static readonly HttpClient ms_Client = new HttpClient();
+		static int ms_nPending;
+
+		/// <summary>Downloads started and not done yet (the host may let real time pass for them).</summary>
+		internal static bool AnyPending { get { return ms_nPending > 0; } }
 
 		readonly string m_sUrl;
 		byte[] m_Bytes = new byte[0];
@@ -22,6 +26,7 @@ namespace UnityEngine
 		public WWW(string url)
 		{
 			m_sUrl = url;
+			System.Threading.Interlocked.Increment(ref ms_nPending);
 			Task.Run(() => Fetch(url));
 		}
 
@@ -84,6 +89,7 @@ namespace UnityEngine
 				m_sError = ex.Message;
 			}
 			m_bDone = true;
+			System.Threading.Interlocked.Decrement(ref ms_nPending);
 		}
 	}
 }
