@@ -48,9 +48,8 @@ public static partial class Levels
 				UnityHost.Place<EnemyBox>(box, b =>
 				{
 					b._Health = 1f;
-					b._Stars = 2;
 					b._KillPrefab = null;
-					eBonusType[] vTypes = { eBonusType.Life, eBonusType.Shield, eBonusType.Magnet, eBonusType.EnergyShield, eBonusType.WeaponMissile, eBonusType.Star };
+					eBonusType[] vTypes = { eBonusType.Life, eBonusType.Shield, eBonusType.Magnet, eBonusType.EnergyShield, eBonusType.WeaponMissile };
 					b.bonusList = new EnemyBox.BonusSlot[vTypes.Length];
 					for (int n = 0; n < vTypes.Length; n++)
 					{
