@@ -34,14 +34,9 @@ public class DialogBestiary : TDialog
 		EvBtnBackPressed();
 	}
 
-	/// <summary>
-	/// Removed before adding, so a second press during the fade keeps one subscription.
-	/// </summary>
 	void EvBtnBackPressed()
 	{
-		FadeScreen.EventEndShowing -= EvEndFadingToStageSelect;
-		FadeScreen.EventEndShowing += EvEndFadingToStageSelect;
-		TSingleton<FadeScreen>.singleton.Visible = true;
+		FadeTo(EvEndFadingToStageSelect);
 	}
 
 	/// <summary>

@@ -64,10 +64,7 @@ public class DialogNews : TDialog
 
 	void EvBtnNextPressed()
 	{
-		// Removed before adding, so a second press during the fade keeps one subscription.
-		FadeScreen.EventEndShowing -= EvEndFadingToSelectStage;
-		FadeScreen.EventEndShowing += EvEndFadingToSelectStage;
-		TSingleton<FadeScreen>.singleton.Visible = true;
+		FadeTo(EvEndFadingToSelectStage);
 	}
 
 	void EvEndFadingToSelectStage()

@@ -56,14 +56,9 @@ public class DialogStageFriendsToBeat : TDialog
 		EvBtnNextPressed();
 	}
 
-	/// <summary>
-	/// Removed before adding, so a second press during the fade keeps one subscription.
-	/// </summary>
 	void EvBtnNextPressed()
 	{
-		FadeScreen.EventEndShowing -= EvEndFadingToSelectStage;
-		FadeScreen.EventEndShowing += EvEndFadingToSelectStage;
-		TSingleton<FadeScreen>.singleton.Visible = true;
+		FadeTo(EvEndFadingToSelectStage);
 	}
 
 	/// <summary>

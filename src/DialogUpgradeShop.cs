@@ -163,16 +163,6 @@ public class DialogUpgradeShop : TDialog
 		FadeTo(EvEndFadingToStage);
 	}
 
-	/// <summary>
-	/// Removed before adding, so a second press during the fade keeps one subscription.
-	/// </summary>
-	void FadeTo(System.Action evEndFading)
-	{
-		FadeScreen.EventEndShowing -= evEndFading;
-		FadeScreen.EventEndShowing += evEndFading;
-		TSingleton<FadeScreen>.singleton.Visible = true;
-	}
-
 	void EvEndFadingToStage()
 	{
 		FadeScreen.EventEndShowing -= EvEndFadingToStage;

@@ -179,6 +179,17 @@ public class TDialog : MonoBehaviour
 		return null;
 	}
 
+	/// <summary>
+	/// Fades the screen in and calls evEndFading when it is covered. Removed before adding, so a
+	/// second press during the fade keeps one subscription.
+	/// </summary>
+	protected void FadeTo(Action evEndFading)
+	{
+		FadeScreen.EventEndShowing -= evEndFading;
+		FadeScreen.EventEndShowing += evEndFading;
+		TSingleton<FadeScreen>.singleton.Visible = true;
+	}
+
 	//================================================================
 	#region Keys
 	public virtual void EvKeyESCPressed()
