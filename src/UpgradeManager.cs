@@ -60,18 +60,18 @@ public class UpgradeManager : TSingleton<UpgradeManager>
 		}
 	}
 
+	/// <summary>
+	/// The running productions are the ones m_vTimeLeft holds (each stop or completion removes its
+	/// entry), so the frame reads no prefs.
+	/// </summary>
 	void Update()
 	{
-		for (int i = 0; i < UPGRADE_NAMES.Length; i++)
+		foreach (string strName in new List<string>(m_vTimeLeft.Keys))
 		{
-			string strName = UPGRADE_NAMES[i];
-			if (IsUpgrading(strName))
+			m_vTimeLeft[strName] -= Time.deltaTime;
+			if (m_vTimeLeft[strName] <= 0f)
 			{
-				m_vTimeLeft[strName] = GetTimeLeft(strName) - Time.deltaTime;
-				if (m_vTimeLeft[strName] <= 0f)
-				{
-					SpeedUpProduction(strName);
-				}
+				SpeedUpProduction(strName);
 			}
 		}
 	}
@@ -128,6 +128,7 @@ public class UpgradeManager : TSingleton<UpgradeManager>
 	/// </summary>
 	public void StopUpgrade(string strUpgradeName)
 	{
+		m_vTimeLeft.Remove(strUpgradeName);
 		PlayerPrefsWrapper.SetIntSecure(strUpgradeName + "CounterEnabled", 0);
 		PlayerPrefsWrapper.SetIntSecure(strUpgradeName + "CounterCompleted", 0);
 	}
