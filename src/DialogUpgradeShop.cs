@@ -49,19 +49,19 @@ public class DialogUpgradeShop : TDialog
 			ShopItem item = _Items[i];
 			string strName = item._Price.name;
 			int nLevel = UpgradeManager.GetUpgradeLevel(strName);
-			item._TextLevel.text = nLevel < 0 ? "-" : nLevel + "/" + UpgradeManager.GetMaxUpgradeLevel(strName);
-			item._TextPrice.text = nLevel < UpgradeManager.GetMaxUpgradeLevel(strName) ? GetPrice(item).ToString() : "-";
+			int nMaxLevel = UpgradeManager.GetMaxUpgradeLevel(strName);
+			item._TextLevel.text = nLevel < 0 ? "-" : nLevel + "/" + nMaxLevel;
+			item._TextPrice.text = nLevel < nMaxLevel ? GetPrice(item, nLevel).ToString() : "-";
 			TimeSpan timeLeft = TimeSpan.FromSeconds(Mathf.CeilToInt(TSingleton<UpgradeManager>.singleton.GetTimeLeft(strName)));
 			item._TextTimeLeft.text = TSingleton<UpgradeManager>.singleton.IsUpgrading(strName) ? ((int)timeLeft.TotalMinutes).ToString("D2") + ":" + timeLeft.Seconds.ToString("D2") : string.Empty;
 		}
 	}
 
 	/// <summary>
-	/// The stars the item's next level costs.
+	/// The stars the item's next level costs, at its upgrade level nLevel.
 	/// </summary>
-	int GetPrice(ShopItem item)
+	int GetPrice(ShopItem item, int nLevel)
 	{
-		int nLevel = UpgradeManager.GetUpgradeLevel(item._Price.name);
 		return nLevel < 0 ? item._Price.ActivationPrice : item._Price[nLevel];
 	}
 
@@ -90,11 +90,12 @@ public class DialogUpgradeShop : TDialog
 	{
 		string strName = item._Price.name;
 		int nLevel = UpgradeManager.GetUpgradeLevel(strName);
-		if (TSingleton<UpgradeManager>.singleton.IsUpgrading(strName) || nLevel >= UpgradeManager.GetMaxUpgradeLevel(strName) || SaveGame.CurrentNumCollectedStars < GetPrice(item))
+		int nPrice = GetPrice(item, nLevel);
+		if (TSingleton<UpgradeManager>.singleton.IsUpgrading(strName) || nLevel >= UpgradeManager.GetMaxUpgradeLevel(strName) || SaveGame.CurrentNumCollectedStars < nPrice)
 		{
 			return;
 		}
-		SaveGame.CurrentNumCollectedStars -= GetPrice(item);
+		SaveGame.CurrentNumCollectedStars -= nPrice;
 		TSingleton<UpgradeManager>.singleton.StartUpgrade(strName, nLevel < 0 ? item._Time._ActivationTime : item._Time.LvlUpgradeTime(nLevel));
 
 		if (SaveGame.ShowTutorial == 1 && strName == "Shield")
