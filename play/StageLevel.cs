@@ -81,15 +81,7 @@ public static partial class Levels
 			w._UnitVelocity = new Vector3(0f, 0f, -1f);
 		});
 		// An armed gunship further on, off the ship's line, firing down its side of the screen.
-		GameObject gunshipWave = new GameObject("Wave2");
-		gunshipWave.transform.parent = waves.transform;
-		gunshipWave.transform.position = new Vector3(5f, 0f, 24f);
-		UnityHost.Place<Wave>(gunshipWave, w =>
-		{
-			w.EnemyPrefab = NewGunship("Gunship");
-			w.EnemiesNo = 1;
-			w._UnitVelocity = Vector3.zero;
-		});
+		NewWave(waves, "Wave2", new Vector3(5f, 0f, 24f), NewGunship("Gunship"), 1);
 		GameObject levelEnder = new GameObject("LevelEnder");
 		levelEnder.transform.position = new Vector3(0f, 0f, 30f);
 		Wave[] vFinalWaves = StageParts(eType, nStage, waves, levelEnder, pivot);
