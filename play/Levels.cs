@@ -175,7 +175,6 @@ public static partial class Levels
 		{
 			d._MaterialMedalsOn = Materials("MedalOn", 4);
 			d._MaterialMedalsOff = Materials("MedalOff", 4);
-			d.m_Vips = new GameObject[0];
 			// The select screen's popups are saved hidden.
 			foreach (DialogInOut coPopUp in new DialogInOut[] { d._DialogQuitGame, d._DialogFullScreenAds, d._DialogCloudSync, d._DialogAnimPoll, d._DialogNightmareUnlocked })
 				coPopUp.SetVisible(false);
@@ -216,6 +215,10 @@ public static partial class Levels
 			d._GamePadDiffSwitcher._PadData._OnPressedUp = new TDialogComponent[] { d._GamePadStageSwitcher };
 			d._GamePadDiffSwitcher._PadData._OnPressedDown = new TDialogComponent[] { d._BtnStartStage };
 			d._BtnStartStage._PadData._OnPressedUp = new TDialogComponent[] { d._GamePadDiffSwitcher };
+			// The VIP mark on each stage tile, shown on the server's VIP stage.
+			d.m_Vips = new GameObject[8];
+			for (int i = 0; i < 8; i++)
+				d.m_Vips[i] = Child<Transform>(d._Stages[i]._Root.gameObject, "Vip").gameObject;
 			d._BonusStages = new[] { Tile<BonusStageData>(d, v, "btnstage_b1") };
 			d._BonusStages[0]._MedalsToUnlock = 10;
 			d._TournamentStages = new[] { Tile<TournamentStageData>(d, v, "btnstage_tournament") };
@@ -279,6 +282,14 @@ public static partial class Levels
 		Dialog<DialogGameCenter>("DialogGameCenter", (d, v) =>
 		{
 			Use(d, v, d._BtnBack, "BtnBack");
+			// The rows of the friends' list: a friend's (rank, name, score, avatar, two alternating
+			// backgrounds) and the invite row with its button.
+			foreach (string sRow in new[] { "FriendRow", "InviteFriendRow" })
+			{
+				GameObject goRow = UnityHost.NewPrefab(sRow);
+				UnityHost.Place<GUIFriend>(goRow, f => f._Backgrounds = new[] { Child<Transform>(goRow, "Background0").gameObject, Child<Transform>(goRow, "Background1").gameObject });
+				if (sRow == "FriendRow") d._FriendPrefab = goRow; else d._InviteFriendPrefab = goRow;
+			}
 			Use(d, v, d._LoginOutFb, "BtnLogOutFromFB");
 			Use(d, v, d._LoginOutGoogle, "BtnLogOutFromGoogle");
 			Buttons(d, v, "BtnLogInFristTime", "BtnLogInToFB", "BtnNext", "BtnLogInToGC", "BtnGameCenter", "BtnActivatePush", "BtnNotificationNo", "BtnNotificationYes",

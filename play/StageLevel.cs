@@ -80,8 +80,9 @@ public static partial class Levels
 			w._SpawnInterval = 0.4f;
 			w._UnitVelocity = new Vector3(0f, 0f, -1f);
 		});
-		// An armed gunship further on, off the ship's line, firing down its side of the screen.
-		NewWave(waves, "Wave2", new Vector3(5f, 0f, 24f), NewGunship("Gunship"), 1);
+		// An armed gunship further on, off the ship's line, firing down its side of the screen; a
+		// bonus stage holds only the units whose fall wins it.
+		if (eType != GameSettings.EStageType.BONUS) NewWave(waves, "Wave2", new Vector3(5f, 0f, 24f), NewGunship("Gunship"), 1);
 		GameObject levelEnder = new GameObject("LevelEnder");
 		levelEnder.transform.position = new Vector3(0f, 0f, 30f);
 		Wave[] vFinalWaves = StageParts(eType, nStage, waves, levelEnder, pivot);
@@ -89,6 +90,7 @@ public static partial class Levels
 
 		// ---- HUD ----
 		Hud();
+		HudParts(eType);
 
 		// ---- the stage ----
 		if (nStage == 0)
@@ -99,7 +101,7 @@ public static partial class Levels
 		{
 			s._GameCamera = rig.transform;
 			s._BonusStage = eType == GameSettings.EStageType.BONUS;
-			s.LevelEnder = bEndless ? null : levelEnder;
+			s.LevelEnder = bEndless || s._BonusStage ? null : levelEnder;
 			s.FinalBossLevelEnder = vFinalWaves;
 			s._Endless = bEndless;
 			s.LevelEnderDelay = 1f;

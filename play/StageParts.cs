@@ -20,7 +20,6 @@ public static partial class Levels
 	/// <summary>The stage's own parts under "Wave"; gives the waves that must fall before the level ends.</summary>
 	static Wave[] StageParts(GameSettings.EStageType eType, int nStage, GameObject waves, GameObject levelEnder, Transform pivot)
 	{
-		HudParts();
 		if (eType == GameSettings.EStageType.BONUS)
 		{
 			UnityHost.Place<TimeBomb>(new GameObject("TimeBomb"), t => t._TotalTime = 40f);
@@ -40,36 +39,28 @@ public static partial class Levels
 		case BOXES_STAGE:
 			for (int i = 0; i < 3; i++)
 			{
-				GameObject box = new GameObject("Box" + (i + 1));
-				box.transform.parent = waves.transform;
-				box.transform.position = new Vector3(0f, 0f, 10f + 4f * i);
-				box.layer = GameSettings.EnemyLayer;
-				box.AddComponent<SphereCollider>().isTrigger = true;
-				UnityHost.Place<EnemyBox>(box, b =>
-				{
-					b._Health = 1f;
-					b._KillPrefab = null;
-					eBonusType[] vTypes = { eBonusType.Life, eBonusType.Shield, eBonusType.Magnet, eBonusType.EnergyShield, eBonusType.WeaponMissile };
-					b.bonusList = new EnemyBox.BonusSlot[vTypes.Length];
-					for (int n = 0; n < vTypes.Length; n++)
-					{
-						b.bonusList[n] = new EnemyBox.BonusSlot { bonusType = vTypes[n], probability = 1f };
-					}
-				});
-				GameObject human = new GameObject("Human" + (i + 1));
-				human.transform.position = new Vector3(-1f + i, 0f, 16f + 3f * i);
-				human.AddComponent<SphereCollider>().isTrigger = true;
-				UnityHost.Place<Human>(human, h => h._RescueFxPrefab = null);
+				NewBox(waves, "Box" + (i + 1), new Vector3(0f, 0f, 10f + 4f * i));
+				NewHuman(null, "Human" + (i + 1), new Vector3(-1f + i, 0f, 16f + 3f * i));
 			}
-			GameObject starLine = new GameObject("StarsGenerator");
-			starLine.transform.position = new Vector3(0f, 0f, 22f);
-			UnityHost.Place<StarsGenerator>(starLine, g => { g._NumStars = 4; g._Spacing = new Vector3(0f, 0f, 1f); });
+			NewStars(null, new Vector3(0f, 0f, 22f));
 			Props();
 			break;
 		case ENDLESS_STAGE:
 			GameObject loop = new GameObject("Endless");
-			MapLooper map = UnityHost.Place<MapLooper>(loop, m => m._StageLength = 8f);
+			// A lap is longer than the 20 units behind the camera after which a passed wave moves one
+			// lap ahead, so it comes again ahead of the ship; a crate, a person, a tower and a star
+			// line are carried from lap to lap.
+			MapLooper map = UnityHost.Place<MapLooper>(loop, m => m._StageLength = 40f);
 			NewWave(loop, "LoopWave", new Vector3(0f, 0f, 8f), waves.transform.Find("Wave1").GetComponent<Wave>().EnemyPrefab, 1);
+			NewBox(loop, "LoopBox", new Vector3(0f, 0f, 14f));
+			NewHuman(loop, "LoopHuman", new Vector3(0f, 0f, 18f));
+			GameObject tower = new GameObject("Tower");
+			tower.transform.parent = loop.transform;
+			tower.transform.position = new Vector3(0f, 0f, 22f);
+			tower.layer = GameSettings.EnemyLayer;
+			tower.AddComponent<SphereCollider>().isTrigger = true;
+			UnityHost.Place<EnemyCannon>(tower, c => { c._Health = 2f; c._KillPrefab = null; });
+			NewStars(loop, new Vector3(0f, 0f, 26f));
 			UnityHost.Place<WaveLooper>(loop, w => { w._Map = map; w._CameraPivot = pivot; });
 			break;
 		case BOSS_STAGE:
@@ -94,7 +85,7 @@ public static partial class Levels
 		UnityHost.Place<IntroBossLaserFade>(owlLaser, f => f._Renderer = owlRenderer);
 		UnityHost.Place<IDT_FxSequencer>(owlLaser, q => q._Steps = new[] { new IDT_FxSequencer.FxStep { _Fx = new GameObject("OwlSpark"), _Delay = 20f } });
 
-		GameObject boss = NewEnemy("Boss");
+		GameObject boss = NewArmed<Weapon_HostileSingleShot>("Boss", w => { w._FireRate = 1.5f; w._BulletDamage = 1f; });
 		Enemy bossUnit = boss.GetComponent<Enemy>();
 		bossUnit._Health = 30f;
 		// Its fall switches the laser off.
@@ -191,9 +182,9 @@ public static partial class Levels
 	{
 		GameObject go = NewEnemy(name);
 		go.GetComponent<Enemy>()._Health = 20f;
-		go.transform.rotation = Quaternion.Euler(0f, 180f, 0f);
 		UnityHost.Place<T>(go, w =>
 		{
+			w.inheritRotation = false;
 			w._BulletPrefab = NewBullet<Bullet>(name + "Shot");
 			w._BulletDamage = 2f;
 			w._BulletSpeed = 6f;
@@ -202,6 +193,46 @@ public static partial class Levels
 			init(w);
 		});
 		return go;
+	}
+
+	/// <summary>A crate that drops one of its pick-ups.</summary>
+	static void NewBox(GameObject parent, string name, Vector3 vPosition)
+	{
+		GameObject box = new GameObject(name);
+		box.transform.parent = parent.transform;
+		box.transform.position = vPosition;
+		box.layer = GameSettings.EnemyLayer;
+		box.AddComponent<SphereCollider>().isTrigger = true;
+		UnityHost.Place<EnemyBox>(box, b =>
+		{
+			b._Health = 1f;
+			b._KillPrefab = null;
+			eBonusType[] vTypes = { eBonusType.Life, eBonusType.Shield, eBonusType.Magnet, eBonusType.EnergyShield, eBonusType.WeaponMissile };
+			b.bonusList = new EnemyBox.BonusSlot[vTypes.Length];
+			for (int n = 0; n < vTypes.Length; n++)
+			{
+				b.bonusList[n] = new EnemyBox.BonusSlot { bonusType = vTypes[n], probability = 1f };
+			}
+		});
+	}
+
+	/// <summary>A person to rescue by flying over.</summary>
+	static void NewHuman(GameObject parent, string name, Vector3 vPosition)
+	{
+		GameObject human = new GameObject(name);
+		if (parent != null) human.transform.parent = parent.transform;
+		human.transform.position = vPosition;
+		human.AddComponent<SphereCollider>().isTrigger = true;
+		UnityHost.Place<Human>(human, h => h._RescueFxPrefab = null);
+	}
+
+	/// <summary>A line of four stars up the screen.</summary>
+	static void NewStars(GameObject parent, Vector3 vPosition)
+	{
+		GameObject starLine = new GameObject("StarsGenerator");
+		if (parent != null) starLine.transform.parent = parent.transform;
+		starLine.transform.position = vPosition;
+		UnityHost.Place<StarsGenerator>(starLine, g => { g._NumStars = 4; g._Spacing = new Vector3(0f, 0f, 1f); });
 	}
 
 	static Wave NewWave(GameObject parent, string name, Vector3 vPosition, GameObject enemyPrefab, int nEnemies)
@@ -217,16 +248,20 @@ public static partial class Levels
 		});
 	}
 
-	/// <summary>The HUD's ship panel (its line to the ship), a pop-up and the radio's avatars.</summary>
-	static void HudParts()
+	/// <summary>The HUD's ship panel (its line to the ship), a pop-up on the game panel's bar (the
+	/// combo's, or the time bomb's on a bonus stage), which shows as the ship's fly-in ends, the
+	/// radio's avatars and the vignette overlay.</summary>
+	static void HudParts(GameSettings.EStageType eType)
 	{
 		GameObject shipPanel = new GameObject("ShipPanel");
 		GUILineRenderer line = UnityHost.Place<GUILineRenderer>(Child<Transform>(shipPanel, "LineToShip").gameObject);
 		GameObject sfxHealthLow = UnityHost.NewPrefab("SfxHealthLow");
 		sfxHealthLow.AddComponent<AudioSource>().clip = AudioClip.Create("HealthLow", 44100, 1, 44100, false, false);
 		UnityHost.Place<ShipPanel>(shipPanel, p => { p._LineToShip = line; p._SfxHealthLow = sfxHealthLow; });
-		GameObject popUp = new GameObject("TextPopUp");
-		DialogFadeInOut fade = UnityHost.Place<DialogFadeInOut>(popUp, f => { f._FadeTime = 0.2f; f._HideOnAction = DialogInOut.EHideType.ON_AWAKE; });
+		DialogGamePanel panel = GameObject.Find("DialogGamePanel").GetComponent<DialogGamePanel>();
+		GameObject popUp = Child<Transform>(eType == GameSettings.EStageType.BONUS ? panel._TimeBombBar : panel._PornoBar, "TextPopUp").gameObject;
+		// The fade is on the pop-up's text, so hiding it as it wakes leaves TextPopUp to show it.
+		DialogFadeInOut fade = UnityHost.Place<DialogFadeInOut>(Child<Transform>(popUp, "Text").gameObject, f => { f._FadeTime = 0.2f; f._HideOnAction = DialogInOut.EHideType.ON_AWAKE; });
 		UnityHost.Place<TextPopUp>(popUp, t => t._DialogInOut = fade);
 		GameObject radio = new GameObject("RadioAvatarManager");
 		UnityHost.Place<RadioAvatarManager>(radio, r =>
@@ -238,5 +273,6 @@ public static partial class Levels
 				r._Avatars[i].SetActive(false);
 			}
 		});
+		UnityHost.Place<OverlayFX>(new GameObject("OverlayFX"));
 	}
 }

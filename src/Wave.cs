@@ -3,8 +3,9 @@ using System;
 using System.Collections.Generic;
 
 /// <summary>
-/// A group of EnemiesNo units of EnemyPrefab: once the camera reaches the wave they are spawned at
-/// its position one every _SpawnInterval seconds and fly at _UnitVelocity (in the wave's space).
+/// A group of EnemiesNo units of EnemyPrefab: once the stage has started and the camera reaches the
+/// wave they are spawned at its position one every _SpawnInterval seconds and fly at _UnitVelocity
+/// (in the wave's space).
 /// Units that fly out of sight behind the camera are removed. When every unit has been killed the
 /// wave is destroyed and raises EventWaveAllUnitsDestroyed.
 /// </summary>
@@ -39,7 +40,7 @@ public class Wave : MonoBehaviour
 	{
 		if (!m_bStarted)
 		{
-			if (!GameCamera.singleton.IsInsideFrustrum(transform.position, 0f, true))
+			if (!Stage.singleton.isStarted() || !GameCamera.singleton.IsInsideFrustrum(transform.position, 0f, true))
 			{
 				return;
 			}

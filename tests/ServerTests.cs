@@ -74,6 +74,12 @@ public class ServerTests : GameTest
 			Assert.True(MendServer.RunUntil(() => Tournament.singleton.isReady && !Tournament.singleton.getTournamentisActive()));
 			Assert.Equal(600.0, Tournament.singleton.getTotalTimeSpan().TotalSeconds);
 			Assert.InRange(Tournament.singleton.getTimeSpan().TotalSeconds, 0.0, 3.0);
+
+			// The stage select marks the VIP stage.
+			Levels.StageLevel(GameSettings.EStageType.NORMAL, 1);
+			UnityHost.RunSeconds(1f);
+			DialogSelectStage coSelect = MenuTests.Dialog<DialogSelectStage>("DialogSelectStage");
+			Assert.Equal(new[] { false, true, false }, Array.ConvertAll(coSelect.m_Vips, v => v.activeSelf)[0..3]);
 		});
 	}
 
@@ -113,6 +119,47 @@ public class ServerTests : GameTest
 			Assert.True(MendServer.RunUntil(() => (news = GameNews.singleton.getNextNews()) != null));
 			Assert.Equal("local-player", news.uid);
 			Assert.Equal(new[] { 1, 1, 2 }, new[] { news.s, news.d, news.n });
+		});
+	}
+
+	[Fact]
+	public void TheSocialDialogListsTheFriendsOfBothSignInsWithTheirScores()
+	{
+		WithServer(() =>
+		{
+			// Ann plays on Play Games; Bob, a Facebook friend, reported his score from his own device.
+			string sFriends = Path.Combine(UnityHost.DataFolder, "friends.json");
+			File.WriteAllText(sFriends, "{\"playgames\": [{\"leaderboard\": \"LEADERBOARD_ID_GLOBALHS\", \"id\": \"friend-ann\", \"name\": \"Ann\", \"score\": 5000}], \"facebook\": [{\"id\": \"fb-bob\", \"name\": \"Bob\"}]}");
+			Environment.SetEnvironmentVariable("STUB_FRIENDS", sFriends);
+			using (System.Net.Http.HttpClient client = new System.Net.Http.HttpClient())
+			{
+				client.GetStringAsync(Environment.GetEnvironmentVariable("UNITY_STUB_SERVER") + "/api/report_score?json=" + Uri.EscapeDataString("{\"lb\": \"GlobalHS\", \"id\": \"fb-bob\", \"score\": 3000}")).Wait();
+			}
+			try
+			{
+				SaveGame.IsIntroPlayed = true;
+				SaveGame.ShowTutorial = 0;
+				Levels.Register();
+				DialogSelectStage coSelect = MenuScene.StageSelect();
+				UnityHost.RunSeconds(2f);
+				MenuScene.Tap(coSelect, "BtnGameCenter");
+				UnityHost.RunSeconds(2f);
+				DialogGameCenter coSocial = MenuTests.Dialog<DialogGameCenter>("DialogGameCenter");
+				MenuScene.Tap(coSocial, "BtnAndroidLogInG+");
+				UnityHost.RunSeconds(3f);
+				MenuScene.Tap(coSocial, "BtnAndroidLogInFb");
+				Assert.True(MendServer.RunUntil(() => IDFacebookWrapper.IsLoggedIn && !TSingleton<FriendsManager>.singleton.IsRetrievingFriends));
+				UnityHost.RunSeconds(3f);
+				System.Collections.Generic.List<string> vRows = new System.Collections.Generic.List<string>();
+				foreach (GUIFriend coRow in coSocial._AllItems.GetComponentsInChildren<GUIFriend>())
+					vRows.Add(coRow._FriendName.text + " " + coRow._FriendScore.text);
+				// Both friends' rows, ranked, then the invite row.
+				Assert.Equal("Ann 5000|Bob 3000| ", string.Join("|", vRows));
+			}
+			finally
+			{
+				Environment.SetEnvironmentVariable("STUB_FRIENDS", null);
+			}
 		});
 	}
 }

@@ -717,7 +717,7 @@ public class StageTests : GameTest
 	// ================================================================ job 11: HUD
 
 	[Fact]
-	public void HudShowsComboSlowMotionShipHealthAndPopUps()
+	public void HudShowsComboSlowMotionAndShipHealth()
 	{
 		StageScene.Build();
 		ShipPanel shipPanel = UnityHost.Place<ShipPanel>(new GameObject("ShipPanel"), p => p._SfxHealthLow = null);
@@ -751,21 +751,6 @@ public class StageTests : GameTest
 		Player.singleton.TakeDamage(1f, Player.singleton.Position);
 		Assert.Equal("90%", shipPanel._TextHealthPercent.text);
 
-		// A pop-up shows its text for its time, then goes.
-		GameObject popUpObject = new GameObject("PopUp");
-		DialogFadeInOut fade = UnityHost.Place<DialogFadeInOut>(popUpObject, f =>
-		{
-			f._FadeTime = 0.2f;
-			f._HideOnAction = DialogInOut.EHideType.ON_AWAKE;
-		});
-		TextPopUp popUp = UnityHost.Place<TextPopUp>(popUpObject, t => { t._DialogInOut = fade; t._TimeActive = 1f; });
-		popUp.SetText("+500");
-		popUpObject.SetActive(true);
-		UnityHost.RunSeconds(0.5f);
-		Assert.True(fade.Visible);
-		Assert.Equal("+500", popUp._Text.text);
-		UnityHost.RunSeconds(1.5f);
-		Assert.False(popUpObject);
 		UnityHost.SetTouches();
 		AssertNoExceptions();
 	}
@@ -1022,38 +1007,57 @@ public class StageTests : GameTest
 		Assert.True(Stage.singleton.isStarted());
 	}
 
+	/// <summary>Counts the ship's hits by the named shots while the test runs: a shot so named
+	/// overlaps the ship as it takes damage.</summary>
+	static int HitsBy(string sShot, Action run)
+	{
+		int nHits = 0;
+		Action onHit = () =>
+		{
+			foreach (GameObject go in UnityEngine.Object.FindObjectsOfType(typeof(GameObject)))
+			{
+				if (go.name == sShot && (go.transform.position - Player.singleton.Position).magnitude < 0.7f) nHits++;
+			}
+		};
+		Player.EventShipTookDamage += onHit;
+		try
+		{
+			run();
+		}
+		finally
+		{
+			Player.EventShipTookDamage -= onHit;
+			UnityHost.SetTouches();
+		}
+		return nHits;
+	}
+
 	[Fact]
 	public void Stage2sEnemyWeaponsFireAndHitTheShip()
 	{
 		StartStage(GameSettings.EStageType.NORMAL, 2, "Stage2");
-		int nWaves = 0, nBursts = 0, nShowers = 0;
+		int nWaves = 0, nShowers = 0;
 		Action<BulletWave> onWave = w => nWaves++;
 		BulletWave.EventBulletWaveCreated += onWave;
 		ParticleLaser beam = (ParticleLaser)UnityEngine.Object.FindObjectOfType(typeof(ParticleLaser));
 		bool bBurning = false;
-		float fShield = Player.singleton.Shield;
-		try
+		// The ship brings the bomber down on the beam's lane, then waits under the burst gunship.
+		int nBurstHits = HitsBy("GunshipSikaczShot(Clone)", () =>
 		{
-			// The ship waits under the beam's lane, off the bursts' line.
-			UnityHost.SetTouches(new Touch(0, StageScene.ScreenPointOfWorld(new Vector3(-4f, 0f, GameCamera.singleton.Position.z - 4f))));
-			for (int i = 0; i < 30 * 12; i++)
+			for (int i = 0; i < 30 * 15; i++)
 			{
+				if (i == 0 || i == 30 * 3)
+					UnityHost.SetTouches(new Touch(0, StageScene.ScreenPointOfWorld(new Vector3(i == 0 ? -4f : -3f, 0f, GameCamera.singleton.Position.z - 4f))));
 				UnityHost.RunFrames(1);
-				nBursts = Math.Max(nBursts, CountNamed("GunshipSikaczShot(Clone)"));
 				nShowers = Math.Max(nShowers, CountNamed("GunshipPrysznicShot(Clone)"));
 				bBurning |= beam != null && beam.enabled;
 			}
-		}
-		finally
-		{
-			UnityHost.SetTouches();
-			BulletWave.EventBulletWaveCreated -= onWave;
-		}
-		Assert.True(nBursts > 0);
+		});
+		BulletWave.EventBulletWaveCreated -= onWave;
+		Assert.True(nBurstHits > 0);
 		Assert.True(nShowers > 0);
 		Assert.Equal(1, nWaves);
 		Assert.True(bBurning);
-		Assert.True(Player.singleton.Shield < fShield || Stage.singleton.Lifes < 3);
 		AssertNoExceptions();
 	}
 
@@ -1081,44 +1085,74 @@ public class StageTests : GameTest
 	}
 
 	[Fact]
-	public void Stage4IsEndlessAndEachLapIsHarder()
+	public void Stage4IsEndlessEachLapIsHarderAndBringsItsUnitsPeopleAndStarsAgain()
 	{
 		StartStage(GameSettings.EStageType.NORMAL, 4, "Stage4");
 		int nLaps = 0;
-		Action onLap = () => nLaps++;
+		// What the ship meets between the first lap and the second: the kinds it brings down, the
+		// people it rescues and the stars it collects.
+		System.Collections.Generic.HashSet<string> vKilled = new System.Collections.Generic.HashSet<string>();
+		int nRescued = 0, nStars = 0;
+		Action onLap = () =>
+		{
+			if (++nLaps == 1)
+			{
+				nRescued = -Stage.singleton._Stats_HumanRescued;
+				nStars = -Stage.singleton._Stats_StarsCollected;
+			}
+			else if (nLaps == 2)
+			{
+				nRescued += Stage.singleton._Stats_HumanRescued;
+				nStars += Stage.singleton._Stats_StarsCollected;
+			}
+		};
+		Action<Enemy> onKilled = e => { if (nLaps == 1) vKilled.Add(e.GetType().Name); };
 		Stage.EventEndlessLap += onLap;
+		Enemy.onKilledEvent += onKilled;
 		float fDurability = Stage.singleton._DurabilityMultiplierNormal;
 		try
 		{
-			UnityHost.RunSeconds(12f);
+			for (int i = 0; i < 30 * 90 && nLaps < 2; i++)
+			{
+				UnityHost.RunFrames(1);
+			}
 		}
 		finally
 		{
 			Stage.EventEndlessLap -= onLap;
+			Enemy.onKilledEvent -= onKilled;
 		}
 		// Each lap raises the scroll, the durability, the bullets' speed, the aggressivity and the score.
 		WaveLooper looper = (WaveLooper)UnityEngine.Object.FindObjectOfType(typeof(WaveLooper));
+		Assert.Equal(2, nLaps);
 		Assert.Equal(GameCamera.singleton.Speed + nLaps * looper._ScrollInc, GameCamera.singleton.m_fTargetSpeed, 3);
 		Assert.Equal(fDurability + nLaps * looper._DurabilityMultiplierNormalInc, Stage.singleton._DurabilityMultiplierNormal);
 		Assert.Equal(1f + nLaps * looper._BulletsSpeedMultipierInc, Stage.singleton._BulletsSpeedMultipier);
 		Assert.Equal(nLaps * looper._AggressivityScaleInc, WaveLooper._FireRateLerp, 3);
 		Assert.Equal(1f + nLaps * looper._ScoreMultiplierInc, GlobalGameData.singleton.difficultyNormal.scoreMultiplier);
-		Assert.True(nLaps >= 2);
+		Assert.Equal(new[] { "Enemy", "EnemyBox", "EnemyCannon" }, new System.Collections.Generic.SortedSet<string>(vKilled));
+		Assert.Equal(1, nRescued);
+		// The star line's four, beside the stars of the kills.
+		Assert.True(nStars >= 4);
 		Assert.False(Stage.singleton.isGameCompleted());
 		AssertNoExceptions();
 	}
 
 	[Fact]
-	public void Stage8sBossFallsItsLaserGoesOffAndTheOutroIsSkippedByHolding()
+	public void Stage8sBossHitsTheShipFallsItsLaserGoesOffAndTheOutroIsSkippedByHolding()
 	{
 		StartStage(GameSettings.EStageType.NORMAL, 8, "Stage8");
-		Player.singleton.god_mode = true;
 		Animation laser = GameObject.Find("OwlLaser").animation;
 		GameObject cutscene = ((OutroSequence)UnityEngine.Object.FindObjectOfType(typeof(OutroSequence)))._OutroCutscene;
-		for (int i = 0; i < 30 * 30 && !cutscene.activeSelf; i++)
+		// The ship, under the boss, takes its shots as it brings it down.
+		int nBossHits = HitsBy("BossShot(Clone)", () =>
 		{
-			UnityHost.RunFrames(1);
-		}
+			for (int i = 0; i < 30 * 30 && !cutscene.activeSelf; i++)
+			{
+				UnityHost.RunFrames(1);
+			}
+		});
+		Assert.True(nBossHits > 0);
 		Assert.True(cutscene.activeSelf);
 		Assert.Equal(5f, laser["Fire"].speed);
 
@@ -1135,24 +1169,36 @@ public class StageTests : GameTest
 	}
 
 	[Fact]
-	public void TheBonusStagesTimeBombCountsDownOnTheHudAndEndsTheStage()
+	public void TheBonusStagesTimeBombCountsDownOnTheHudAndEndsTheGameUnlessItsUnitsFallFirst()
 	{
 		StartStage(GameSettings.EStageType.BONUS, 1, "BonusStage1");
 		DialogGamePanel panel = (DialogGamePanel)DialogManager.singleton.GetDialog("DialogGamePanel");
+		// The ship keeps to the screen's left edge, off the units' line.
+		UnityHost.SetTouches(new Touch(0, new Vector2(60f, 150f)));
 		UnityHost.RunSeconds(5f);
 		Assert.True(panel._TimeBombBar.activeSelf);
 		Assert.Equal("00:35", panel._TimeBombCounter.text);
 		UnityHost.RunSeconds(40f);
-		Assert.True(Stage.singleton.isGameOver() || Stage.singleton.isGameCompleted());
+		UnityHost.SetTouches();
+		Assert.True(Stage.singleton.isGameOver());
+
+		// Played again with the ship on the units' line: they all fall and the stage is won.
+		StartStage(GameSettings.EStageType.BONUS, 1, "BonusStage1");
+		UnityHost.RunSeconds(15f);
+		Assert.True(Stage.singleton.isGameCompleted());
 		AssertNoExceptions();
 	}
 
 	[Fact]
-	public void TheShipPanelFollowsTheShipAndShowsItsShield()
+	public void TheShipPanelFollowsTheShipAndShowsItsShieldAndThePopUpShowsForItsTime()
 	{
 		StartStage(GameSettings.EStageType.NORMAL, 1, "Stage1");
 		ShipPanel panel = (ShipPanel)UnityEngine.Object.FindObjectOfType(typeof(ShipPanel));
+		TextPopUp popUp = ((DialogGamePanel)DialogManager.singleton.GetDialog("DialogGamePanel"))._PornoBar.transform.Find("TextPopUp").GetComponent<TextPopUp>();
+		Assert.False(popUp._DialogInOut.Visible);
 		UnityHost.RunSeconds(3f);
+		// The pop-up shows as the ship's fly-in ends.
+		Assert.True(popUp._DialogInOut.Visible);
 		Player.singleton.TakeDamage(1f, Player.singleton.Position);
 		Vector3 vBefore = panel.transform.position;
 		UnityHost.SetTouches(new Touch(0, new Vector2(Screen.width * 0.8f, Screen.height * 0.3f)));
@@ -1160,6 +1206,8 @@ public class StageTests : GameTest
 		UnityHost.SetTouches();
 		Assert.Equal("90%", panel._TextHealthPercent.text);
 		Assert.True(panel.transform.position.x > vBefore.x);
+		UnityHost.RunSeconds(2f);
+		Assert.False(popUp);
 		AssertNoExceptions();
 	}
 
@@ -1178,6 +1226,7 @@ public class StageTests : GameTest
 		UnityHost.SetTouches();
 		Assert.True(GameObject.Find("Sparks").GetComponent<ParticleSystem>().particleCount > 0);
 		Assert.True(GameObject.Find("Rotor").GetComponent<ParticleSystem>().particleCount > 0);
+		Assert.True(GameObject.Find("OverlayFX"));
 		AssertNoExceptions();
 	}
 }

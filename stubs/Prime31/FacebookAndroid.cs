@@ -51,7 +51,6 @@ namespace Prime31
 					foreach (System.Text.Json.JsonElement f in vFriends)
 					{
 						Facebook.ms_vFriends.Add(new FacebookFriend { id = f.GetProperty("id").GetString(), name = f.GetProperty("name").GetString() });
-						Facebook.ms_vScores[f.GetProperty("id").GetString()] = f.GetProperty("score").GetInt64();
 					}
 				}
 				FacebookManager.FireSessionOpened();

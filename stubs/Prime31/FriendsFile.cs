@@ -1,8 +1,8 @@
-// Part of the stand-ins for the sign-in services (Play Game Services, Facebook): the friends and
-// their scores that a run gives them, as the services would hold them, read at each sign-in from
+// Part of the stand-ins for the sign-in services (Play Game Services, Facebook): the friends (and
+// the Play Games friends' scores) that a run gives them, as the services would hold them, read at each sign-in from
 // the JSON file named by the environment variable STUB_FRIENDS (no file, no change), e.g.
 // {"playgames": [{"leaderboard": "LEADERBOARD_ID_GLOBALHS", "id": "friend-ann", "name": "Ann", "score": 5000}],
-//  "facebook": [{"id": "fb-bob", "name": "Bob", "score": 3000}]}
+//  "facebook": [{"id": "fb-bob", "name": "Bob"}]}
 using System;
 using System.Collections.Generic;
 using System.IO;
