@@ -240,9 +240,10 @@ public static partial class Levels
 			d._DialogInOut.SetVisible(false);
 			Buttons(d, v, "BtnBack", "BtnIAP", "BtnIAPSurvey");
 			// The upgrades on sale: activation price and time (the shield and single shot are owned
-			// from the start), then the prices and times of the levels, tier by tier.
+			// from the start), then the prices and times of the levels, tier by tier; the shield's
+			// first level, the tutorial's purchase, is free.
 			d._Items = new[] {
-				ShopItem(d, v, "Shield", 0, 0, new[] { 0, 10, 50 }, new[] { 15, 300, 1800 }),
+				ShopItem(d, v, "Shield", 0, 0, new[] { 0, 2, 50 }, new[] { 15, 300, 1800 }),
 				ShopItem(d, v, "SingleShot", 0, 0, new[] { 2, 15, 60 }, new[] { 30, 300, 1800 }),
 				ShopItem(d, v, "DoubleShot", 40, 600, new[] { 10, 30, 120 }, new[] { 60, 600, 3600 }),
 				ShopItem(d, v, "Missile", 20, 300, new[] { 5, 20, 80 }, new[] { 60, 600, 3600 }),

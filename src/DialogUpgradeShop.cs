@@ -9,8 +9,8 @@ using UnityEngine;
 /// starts the item's production (UpgradeManager); a running production can be finished at once for
 /// its "get now" stars a minute left, as the hangar's speed-up. In the tutorial's step 1 the shield
 /// bought shows the tutorial timer, whose end ends the tutorial. Back fades to the stage select
-/// (EventEndHidingToStage), the store button to the in-app store, the survey button to the purchase
-/// survey.
+/// (EventEndHidingToStage) once past that step, the store button to the in-app store, the survey
+/// button to the purchase survey.
 /// </summary>
 public class DialogUpgradeShop : TDialog
 {
@@ -138,7 +138,7 @@ public class DialogUpgradeShop : TDialog
 		switch(coDialogComponent.name)
 		{
 		case "BtnBack":
-			FadeTo(EvEndFadingToStage);
+			EvKeyESCPressed();
 			break;
 		case "BtnIAP":
 			FadeTo(EvEndFadingToIAP);
@@ -159,9 +159,16 @@ public class DialogUpgradeShop : TDialog
 		}
 	}
 
+	/// <summary>
+	/// Back to the stage select, but not in the tutorial's step 1 (its shield and timer), which the
+	/// select waits for with its input off.
+	/// </summary>
 	public override void EvKeyESCPressed()
 	{
-		FadeTo(EvEndFadingToStage);
+		if (SaveGame.ShowTutorial != 1)
+		{
+			FadeTo(EvEndFadingToStage);
+		}
 	}
 
 	void EvEndFadingToStage()

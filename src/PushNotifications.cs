@@ -3,20 +3,12 @@ using System;
 using System.Collections.Generic;
 
 /// <summary>
-/// Push notifications: registers the player with the game's server for pushes. A player who
-/// allowed them ("PushAllowed") is registered again at every start. The object stays across levels
-/// and is reached through the static singleton (null when no scene holds one).
+/// Push notifications: registers the player with the game's server for pushes, as the player
+/// allows them in the social dialog. The object stays across levels and is reached through the
+/// static singleton (null when no scene holds one).
 /// </summary>
 public class PushNotifications : TSceneSingleton<PushNotifications>
 {
-
-	void Start()
-	{
-		if (PlayerPrefsWrapper.GetInt("PushAllowed", 0) == 1)
-		{
-			Register();
-		}
-	}
 
 	public void Register()
 	{

@@ -163,6 +163,11 @@ public class UpgradeManager : TSingleton<UpgradeManager>
 	{
 		m_vTimeLeft.Remove(strUpgradeName);
 		SetUpgradeLevel(strUpgradeName, Mathf.Min(GetUpgradeLevel(strUpgradeName) + 1, GetMaxUpgradeLevel(strUpgradeName)));
+		// A save with a shield upgrade has passed the tutorial, however the production ended.
+		if (SaveGame.UpgradeLevelShield > 0)
+		{
+			SaveGame.ShowTutorial = 0;
+		}
 	}
 
 	/// <summary>

@@ -39,9 +39,9 @@ internal sealed class MendServer : IDisposable
 	/// Runs the game's frames until done() (the answers come in real time, which the frame loop
 	/// does not wait for); false if it does not happen within five seconds.
 	/// </summary>
-	public static bool RunUntil(Func<bool> done)
+	public static bool RunUntil(Func<bool> done, double fSeconds = 5)
 	{
-		DateTime end = DateTime.Now.AddSeconds(5);
+		DateTime end = DateTime.Now.AddSeconds(fSeconds);
 		while (!done())
 		{
 			if (DateTime.Now > end) return false;

@@ -18,14 +18,14 @@ public class ServerTests : GameTest
 	/// <summary>
 	/// Runs the test with the stand-in on a free port and UNITY_STUB_SERVER pointing at it; its data file
 	/// has every switch on, the Shield at half price, stage 2 as VIP, and a tournament of level 3 that
-	/// started a second ago, 4 s long, then a 600 s break.
+	/// started a second ago, 10 s long, then a 600 s break.
 	/// </summary>
 	static void WithServer(Action test)
 	{
 		Directory.CreateDirectory(UnityHost.DataFolder);
 		string sData = Path.Combine(UnityHost.DataFolder, "data.json");
 		File.WriteAllText(sData, "{\"config\": {\"IDLeaderboards\": 1, \"Tournaments\": 1, \"News\": 1}, \"promo\": {\"vip\": 2, \"discounts\": \"Shield\"},"
-			+ " \"tournament\": {\"level\": 3, \"start\": \"" + DateTimeOffset.UtcNow.AddSeconds(-1).ToString("o") + "\", \"length\": 4, \"break\": 600}}");
+			+ " \"tournament\": {\"level\": 3, \"start\": \"" + DateTimeOffset.UtcNow.AddSeconds(-1).ToString("o") + "\", \"length\": 10, \"break\": 600}}");
 		TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
 		probe.Start();
 		int nPort = ((IPEndPoint)probe.LocalEndpoint).Port;
@@ -66,14 +66,16 @@ public class ServerTests : GameTest
 			Assert.Equal(20, coMagnet[1]);
 			Assert.Equal(2, Promocje.singleton.getVipStage());
 
-			// The tournament runs, a second or so in; once its 4 s are over the server gives the break.
+			// The tournament runs, a second or more in; once its 10 s are over on the server's clock
+			// the server gives the break.
 			Assert.Equal(3, Tournament.singleton.LevelID());
 			Assert.True(Tournament.singleton.getTournamentisActive());
-			Assert.InRange(Tournament.singleton.getTimeSpan().TotalSeconds, 1.0, 4.0);
-			Assert.Equal(4.0, Tournament.singleton.getTotalTimeSpan().TotalSeconds);
-			Assert.True(MendServer.RunUntil(() => Tournament.singleton.isReady && !Tournament.singleton.getTournamentisActive()));
+			Assert.InRange(Tournament.singleton.getTimeSpan().TotalSeconds, 1.0, 10.0);
+			Assert.Equal(10.0, Tournament.singleton.getTotalTimeSpan().TotalSeconds);
+			Assert.True(MendServer.RunUntil(() => Tournament.singleton.isReady && Tournament.singleton.getTotalTimeSpan().TotalSeconds != 10.0, 60));
+			Assert.False(Tournament.singleton.getTournamentisActive());
 			Assert.Equal(600.0, Tournament.singleton.getTotalTimeSpan().TotalSeconds);
-			Assert.InRange(Tournament.singleton.getTimeSpan().TotalSeconds, 0.0, 3.0);
+			Assert.InRange(Tournament.singleton.getTimeSpan().TotalSeconds, 0.0, 5.0);
 
 			// The stage select marks the VIP stage.
 			Levels.StageLevel(GameSettings.EStageType.NORMAL, 1);
@@ -122,8 +124,18 @@ public class ServerTests : GameTest
 		});
 	}
 
+	/// <summary>The push registrations the server keeps, as JSON.</summary>
+	static string Pushes()
+	{
+		using (System.Net.Http.HttpClient client = new System.Net.Http.HttpClient())
+		using (System.Text.Json.JsonDocument dump = System.Text.Json.JsonDocument.Parse(client.GetStringAsync(Environment.GetEnvironmentVariable("UNITY_STUB_SERVER") + "/api/dump").Result))
+		{
+			return dump.RootElement.GetProperty("push").GetRawText();
+		}
+	}
+
 	[Fact]
-	public void TheSocialDialogListsTheFriendsOfBothSignInsWithTheirScores()
+	public void TheSocialDialogListsTheFriendsAndRegistersThePushesOfTheSignedInPlayer()
 	{
 		WithServer(() =>
 		{
@@ -155,6 +167,18 @@ public class ServerTests : GameTest
 					vRows.Add(coRow._FriendName.text + " " + coRow._FriendScore.text);
 				// Both friends' rows, ranked, then the invite row.
 				Assert.Equal("Ann 5000|Bob 3000| ", string.Join("|", vRows));
+
+				// Pushes allowed here register the signed-in player (on Facebook too, its id); the next
+				// start registers no one.
+				MenuScene.Tap(coSocial, "BtnActivatePush");
+				UnityHost.RunSeconds(1f);
+				MenuScene.Tap(coSocial, "BtnNotificationYes");
+				Assert.True(MendServer.RunUntil(() => Pushes().Contains(FB_PLAYER)));
+				Relaunch();
+				MenuScene.Boot();
+				Assert.True(MendServer.RunUntil(() => NetConfig.News));
+				UnityHost.RunSeconds(2f);
+				Assert.Equal(new[] { FB_PLAYER }, Array.ConvertAll(Pushes().Split(','), p => p.Split('"')[1]));
 			}
 			finally
 			{

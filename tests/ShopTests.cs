@@ -30,11 +30,33 @@ public class ShopTests : GameTest
 	}
 
 	[Fact]
-	public void TheTutorialsShieldIsBoughtAndItsTimerEndsTheTutorial()
+	public void AStage1WonWithNoStarsBuysTheTutorialsShieldWhoseTimerEndsTheTutorial()
 	{
-		DialogUpgradeShop coShop = OpenShop(3, 1);
+		// A new save past the intro: stage 1 flown at the screen's left edge, off the enemies' line.
+		SaveGame.IsIntroPlayed = true;
+		Levels.Register();
+		MenuScene.StageSelect();
+		UnityHost.RunSeconds(2f);
+		StageScene.Tap("BtnGO");
+		UnityHost.RunSeconds(5f);
+		StageScene.Tap("BtnClose");
+		UnityHost.SetTouches(new Touch(0, new Vector2(60f, 150f)));
+		UnityHost.RunSeconds(24f);
+		UnityHost.SetTouches();
+		UnityHost.RunSeconds(2f);
+		Assert.True(Stage.singleton.isGameCompleted());
+		StageScene.Tap("BtnCollect");
+		UnityHost.RunSeconds(10f);
+		StageScene.Tap("BtnNextStage");
+		UnityHost.RunSeconds(3f);
+		Assert.Equal(0, SaveGame.CurrentNumCollectedStars);
+		Assert.Equal(1, SaveGame.ShowTutorial);
+
+		DialogSelectStage coSelect = MenuTests.Dialog<DialogSelectStage>("DialogSelectStage");
+		MenuScene.Tap(coSelect, "BtnSHOP");
+		UnityHost.RunSeconds(2f);
+		DialogUpgradeShop coShop = MenuTests.Dialog<DialogUpgradeShop>("DialogUpgradeShop");
 		MenuScene.Tap(coShop, "BtnBuyShield");
-		Assert.Equal(1, SaveGame.CurrentNumCollectedStars);
 		Assert.True(coShop._TutorialTimer.gameObject.activeSelf);
 		UnityHost.RunSeconds(2.5f);
 		MenuScene.Tap(coShop._TutorialTimer._SpeedUpBtn);
@@ -45,8 +67,31 @@ public class ShopTests : GameTest
 		// Back on the stage select, its whole menu.
 		MenuScene.Tap(coShop, "BtnBack");
 		UnityHost.RunSeconds(2f);
-		DialogSelectStage coSelect = MenuTests.Dialog<DialogSelectStage>("DialogSelectStage");
 		Assert.True(coSelect.Visible);
+		Assert.True(coSelect._BtnOptions.Visible);
+		Assert.True(coSelect._BtnStartStage.Visible);
+	}
+
+	[Fact]
+	public void TheTutorialsShopIsNotLeftAndAShieldProducedAfterAQuitEndsTheTutorial()
+	{
+		DialogUpgradeShop coShop = OpenShop(0, 1);
+		MenuScene.Tap(coShop, "BtnBuyShield");
+		Assert.True(coShop._TutorialTimer.gameObject.activeSelf);
+		MenuScene.Tap(coShop, "BtnBack");
+		MenuScene.Key(KeyCode.Escape);
+		UnityHost.RunSeconds(2f);
+		Assert.True(coShop.Visible);
+
+		// The game quits while the timer runs; the shield's production ends in the next run.
+		NewStart();
+		UnityHost.RunSeconds(80f, 1f);
+		Assert.Equal(1, SaveGame.UpgradeLevelShield);
+		Assert.Equal(0, SaveGame.ShowTutorial);
+		NewStart();
+		DialogSelectStage coSelect = MenuTests.Dialog<DialogSelectStage>("DialogSelectStage");
+		MenuScene.Tap(MenuTests.Dialog<DialogNews>("DialogNews"), "BtnNext");
+		UnityHost.RunSeconds(2f);
 		Assert.True(coSelect._BtnOptions.Visible);
 		Assert.True(coSelect._BtnStartStage.Visible);
 	}
