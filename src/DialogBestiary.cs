@@ -36,22 +36,6 @@ public class DialogBestiary : TDialog
 
 	void EvBtnBackPressed()
 	{
-		FadeTo(EvEndFadingToStageSelect);
-	}
-
-	/// <summary>
-	/// The selected stage's level opens on its stage select.
-	/// </summary>
-	void EvEndFadingToStageSelect()
-	{
-		FadeScreen.EventEndShowing -= EvEndFadingToStageSelect;
-		PlayerPrefsWrapper.SetInt("ShowStageSelector", 1);
-		TSingleton<LevelLoadingScreen>.singleton.Visible = true;
-	}
-
-	public override void OnDestroy()
-	{
-		FadeScreen.EventEndShowing -= EvEndFadingToStageSelect;
-		base.OnDestroy();
+		FadeToStageSelect();
 	}
 }

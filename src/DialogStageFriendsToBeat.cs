@@ -58,23 +58,6 @@ public class DialogStageFriendsToBeat : TDialog
 
 	void EvBtnNextPressed()
 	{
-		FadeTo(EvEndFadingToSelectStage);
-	}
-
-	/// <summary>
-	/// The played stage is over, so the selected stage's level is loaded anew and opens on its stage
-	/// select, as the select's own re-init does.
-	/// </summary>
-	void EvEndFadingToSelectStage()
-	{
-		FadeScreen.EventEndShowing -= EvEndFadingToSelectStage;
-		PlayerPrefsWrapper.SetInt("ShowStageSelector", 1);
-		TSingleton<LevelLoadingScreen>.singleton.Visible = true;
-	}
-
-	public override void OnDestroy()
-	{
-		FadeScreen.EventEndShowing -= EvEndFadingToSelectStage;
-		base.OnDestroy();
+		FadeToStageSelect();
 	}
 }

@@ -122,6 +122,7 @@ public class TDialog : MonoBehaviour
 
 	public virtual void OnDestroy()
 	{
+		FadeScreen.EventEndShowing -= EvEndFadingToStageSelect;
 		if(_DialogInOut != null)
 		{
 			_DialogInOut._EvEndShowing -= EvEndShowing;
@@ -188,6 +189,22 @@ public class TDialog : MonoBehaviour
 		FadeScreen.EventEndShowing -= evEndFading;
 		FadeScreen.EventEndShowing += evEndFading;
 		TSingleton<FadeScreen>.singleton.Visible = true;
+	}
+
+	/// <summary>
+	/// Fades the screen in, then loads the selected stage's level anew, which opens on its stage
+	/// select.
+	/// </summary>
+	protected void FadeToStageSelect()
+	{
+		FadeTo(EvEndFadingToStageSelect);
+	}
+
+	void EvEndFadingToStageSelect()
+	{
+		FadeScreen.EventEndShowing -= EvEndFadingToStageSelect;
+		PlayerPrefsWrapper.SetInt("ShowStageSelector", 1);
+		TSingleton<LevelLoadingScreen>.singleton.Visible = true;
 	}
 
 	//================================================================
