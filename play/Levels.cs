@@ -285,12 +285,14 @@ public static partial class Levels
 			Use(d, v, d._BtnBack, "BtnBack");
 			// The rows of the friends' list: a friend's (rank, name, score, avatar, two alternating
 			// backgrounds) and the invite row with its button.
-			foreach (string sRow in new[] { "FriendRow", "InviteFriendRow" })
+			Func<string, GameObject> row = sRow =>
 			{
 				GameObject goRow = UnityHost.NewPrefab(sRow);
 				UnityHost.Place<GUIFriend>(goRow, f => f._Backgrounds = new[] { Child<Transform>(goRow, "Background0").gameObject, Child<Transform>(goRow, "Background1").gameObject });
-				if (sRow == "FriendRow") d._FriendPrefab = goRow; else d._InviteFriendPrefab = goRow;
-			}
+				return goRow;
+			};
+			d._FriendPrefab = row("FriendRow");
+			d._InviteFriendPrefab = row("InviteFriendRow");
 			Use(d, v, d._LoginOutFb, "BtnLogOutFromFB");
 			Use(d, v, d._LoginOutGoogle, "BtnLogOutFromGoogle");
 			Buttons(d, v, "BtnLogInFristTime", "BtnLogInToFB", "BtnNext", "BtnLogInToGC", "BtnGameCenter", "BtnActivatePush", "BtnNotificationNo", "BtnNotificationYes",
