@@ -124,11 +124,13 @@ public class ServerTests : GameTest
 		});
 	}
 
+	/// <summary>Requests to the server as another device (or an operator) sends them.</summary>
+	static readonly System.Net.Http.HttpClient ms_Client = new System.Net.Http.HttpClient();
+
 	/// <summary>The push registrations the server keeps, as JSON.</summary>
 	static string Pushes()
 	{
-		using (System.Net.Http.HttpClient client = new System.Net.Http.HttpClient())
-		using (System.Text.Json.JsonDocument dump = System.Text.Json.JsonDocument.Parse(client.GetStringAsync(Environment.GetEnvironmentVariable("UNITY_STUB_SERVER") + "/api/dump").Result))
+		using (System.Text.Json.JsonDocument dump = System.Text.Json.JsonDocument.Parse(ms_Client.GetStringAsync(Environment.GetEnvironmentVariable("UNITY_STUB_SERVER") + "/api/dump").Result))
 		{
 			return dump.RootElement.GetProperty("push").GetRawText();
 		}
@@ -143,10 +145,7 @@ public class ServerTests : GameTest
 			string sFriends = Path.Combine(UnityHost.DataFolder, "friends.json");
 			File.WriteAllText(sFriends, "{\"playgames\": [{\"leaderboard\": \"LEADERBOARD_ID_GLOBALHS\", \"id\": \"friend-ann\", \"name\": \"Ann\", \"score\": 5000}], \"facebook\": [{\"id\": \"fb-bob\", \"name\": \"Bob\"}]}");
 			Environment.SetEnvironmentVariable("STUB_FRIENDS", sFriends);
-			using (System.Net.Http.HttpClient client = new System.Net.Http.HttpClient())
-			{
-				client.GetStringAsync(Environment.GetEnvironmentVariable("UNITY_STUB_SERVER") + "/api/report_score?json=" + Uri.EscapeDataString("{\"lb\": \"GlobalHS\", \"id\": \"fb-bob\", \"score\": 3000}")).Wait();
-			}
+			ms_Client.GetStringAsync(Environment.GetEnvironmentVariable("UNITY_STUB_SERVER") + "/api/report_score?json=" + Uri.EscapeDataString("{\"lb\": \"GlobalHS\", \"id\": \"fb-bob\", \"score\": 3000}")).Wait();
 			try
 			{
 				SaveGame.IsIntroPlayed = true;
