@@ -507,7 +507,7 @@ public class DialogGamePanel : TDialog
 			{
 				GameInput.EventTouchUp	+= EvBtnLaserUp;
 				DisableSlowMotion((SaveGame.CollectedNumLaser > 0), false);
-				StartCoroutine(EnableCanShowSlowMotion(_DisableSlowMotionAfterMegaBombPressed));
+				StartCoroutine(EnableCanShowSlowMotion(_DisableSlowMotionAfterLaserPressed));
                 
 			}
 		}
@@ -584,7 +584,7 @@ public class DialogGamePanel : TDialog
 	/// </summary>
 	void EvEndShowingPause()
 	{
-		Time.timeScale = 0.3f;
+		Time.timeScale = m_fPauseTimeScale;
 		AudioListener.volume = _SlowMotionVolume;
 	}
 	
@@ -639,7 +639,7 @@ public class DialogGamePanel : TDialog
 		_TimeBombProgressBar.GenerateQuad();
 		_TimeBombCounter.color = color;
 		if(bShow == true)
-			_TimeBombCounter.text = Mathf.FloorToInt(fTime/60f).ToString("00") + ":" + Mathf.RoundToInt(fTime%60).ToString("00");
+			_TimeBombCounter.text = Mathf.FloorToInt(Mathf.RoundToInt(fTime)/60f).ToString("00") + ":" + (Mathf.RoundToInt(fTime)%60).ToString("00");
 		else
 			_TimeBombCounter.text = string.Empty;
 	}

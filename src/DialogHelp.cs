@@ -52,8 +52,8 @@ public class DialogHelp : TDialog {
   #region EVENTS
   
   private void EvBtnBackPressed() {
-    // The handler is added on every press and removed only in EvFadeScreenEndShowing, so repeated
-    // presses before the fade ends register it more than once.
+    // Removed first, so repeated presses before the fade ends register it only once.
+    FadeScreen.EventEndShowing -= new System.Action(EvFadeScreenEndShowing);
     FadeScreen.EventEndShowing += new System.Action(EvFadeScreenEndShowing);
     TSingleton<FadeScreen>.singleton.Visible = true;
   }

@@ -110,12 +110,14 @@ public class DialogIAPSurvey : TDialog {
     // Voting for the current choice again does nothing; a switch first takes the vote off the
     // other online counter.
     if (PlayerPrefsWrapper.GetInt("IAP_VOTE",0) == 1) return;
-    if (PlayerPrefsWrapper.GetInt("IAP_VOTE",0) == -1) HerokuStatistics.CounterDec("counter:poll_iap_no");
+    bool bSwitch = PlayerPrefsWrapper.GetInt("IAP_VOTE",0) == -1;
+    if (bSwitch) HerokuStatistics.CounterDec("counter:poll_iap_no");
     HerokuStatistics.CounterInc("counter:poll_iap_yes");
     PlayerPrefsWrapper.SetInt("IAP_VOTE", 1);
-    // Local tallies move by one each way, floored at 1: yes 3 and no 1 become 4 and 1.
+    // The chosen tally gains one; only a switch takes one off the other, floored at 1: yes 3 and
+    // no 2 become 4 and 1.
     result_yes = Mathf.Max(1, result_yes + 1);
-    result_no = Mathf.Max(1, result_no - 1);
+    result_no = Mathf.Max(1, result_no - (bSwitch ? 1 : 0));
     PlayerPrefsWrapper.SetString("poll_iap_yes", result_yes.ToString());
     PlayerPrefsWrapper.SetString("poll_iap_no", result_no.ToString());      
     ShowBars();
@@ -123,10 +125,11 @@ public class DialogIAPSurvey : TDialog {
   
   private void EvBtnNoPressed() {
     if (PlayerPrefsWrapper.GetInt("IAP_VOTE",0) == -1) return;    
-    if (PlayerPrefsWrapper.GetInt("IAP_VOTE",0) == 1) HerokuStatistics.CounterDec("counter:poll_iap_yes");
+    bool bSwitch = PlayerPrefsWrapper.GetInt("IAP_VOTE",0) == 1;
+    if (bSwitch) HerokuStatistics.CounterDec("counter:poll_iap_yes");
     HerokuStatistics.CounterInc("counter:poll_iap_no");        
     PlayerPrefsWrapper.SetInt("IAP_VOTE", -1);
-    result_yes = Mathf.Max(1, result_yes - 1);
+    result_yes = Mathf.Max(1, result_yes - (bSwitch ? 1 : 0));
     result_no = Mathf.Max(1, result_no + 1);        
     PlayerPrefsWrapper.SetString("poll_iap_yes", result_yes.ToString());
     PlayerPrefsWrapper.SetString("poll_iap_no", result_no.ToString());     
@@ -182,6 +185,7 @@ public class DialogIAPSurvey : TDialog {
     
     // Both bars start at zero and grow to full size after a 0.4 s delay over 0.6 s.
     _ResultGroup.SetActive(true);
+    bar_sum = Mathf.Max(1, result_yes + result_no);
     left_bar_scale = 0;
     right_bar_scale = 0;
       

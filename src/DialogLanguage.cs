@@ -98,7 +98,8 @@ public class DialogLanguage : TDialog {
       }
     }
     
-    // Added once per press; a second press during the fade registers it twice.
+    // Removed first, so a second press during the fade does not register it twice.
+    FadeScreen.EventEndShowing -= new System.Action(EvFadeScreenEndShowing);
     FadeScreen.EventEndShowing += new System.Action(EvFadeScreenEndShowing);
     TSingleton<FadeScreen>.singleton.Visible = true;
   }

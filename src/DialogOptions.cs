@@ -402,6 +402,7 @@ public class DialogOptions : TDialog
 		
 		TSingleton< FadeScreen >.singleton.Visible = true;
 		
+		FadeScreen.EventEndShowing -= EvFadeScreenEndShowing;
 		FadeScreen.EventEndShowing += EvFadeScreenEndShowing;
 
 		EtceteraWrapper.RemoveAlertDelegate(EvAlertButtonResetProgress);
@@ -415,6 +416,7 @@ public class DialogOptions : TDialog
 	{
 		TSingleton< FadeScreen >.singleton.Visible = true;
 		
+		FadeScreen.EventEndShowing -= EvFadeScreenEndShowing;
 		FadeScreen.EventEndShowing += EvFadeScreenEndShowing;
 	}
 	
@@ -422,6 +424,7 @@ public class DialogOptions : TDialog
 	{
 		TSingleton< FadeScreen >.singleton.Visible = true;
 		
+		FadeScreen.EventEndShowing -= EvFadeScreenEndShowing;
 		FadeScreen.EventEndShowing += EvFadeScreenEndShowing;
 	}
 

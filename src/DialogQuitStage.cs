@@ -264,6 +264,7 @@ public class DialogQuitStage : TDialog
 		if( _AnimAreYouSure.IsActive )
 		{
 
+			FadeScreen.EventEndShowing -= EvFadeScreenEndShowing;
 			FadeScreen.EventEndShowing += EvFadeScreenEndShowing;
 
 			if( m_strNextAction == "BtnMainMenu" )
@@ -277,6 +278,7 @@ public class DialogQuitStage : TDialog
 
 				// Second fade-end subscriber; it hides this dialog instantly rather than animating
 				// out.
+				FadeScreen.EventEndShowing -= EvEndFadingToMainMenu;
 				FadeScreen.EventEndShowing += EvEndFadingToMainMenu;
 				IDAdsManager.ShowAd("StageSelector");
 				

@@ -2162,8 +2162,7 @@ public class DialogSelectStage : TDialog
 	}
 
 	/// <summary>
-	/// Reading the tally first and then voting means the bar shows the count from before this
-	/// device's vote.
+	/// Shows the stage's tally; the vote button (EvBtnPollVoteYESPressed) votes and shows it again.
 	/// </summary>
 	private void InitPollBar(int nStageIndex, int nNumVotesToUnlock)
 	{
@@ -2171,7 +2170,6 @@ public class DialogSelectStage : TDialog
 		int result = 0;
 		m_nPollSelectedStage = nStageIndex + 1;
 		int.TryParse(PlayerPrefsWrapper.GetString("poll_level" + m_nPollSelectedStage, "1"), out result);
-		EvBtnPollVoteYESPressed();
 		// The bar never drops below 15 %. Example: 10 of 100 votes gives 0.1, shown at 0.15.
 		float num = Mathf.Max(0.01f, Mathf.InverseLerp(0f, nNumVotesToUnlock2, Mathf.Min(result, nNumVotesToUnlock)));
 		num = Mathf.Clamp(num, 0.15f, 1f);

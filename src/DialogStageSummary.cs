@@ -179,7 +179,8 @@ public class DialogStageSummary : TDialog
 
 	/// <summary>
 	/// The first touch anywhere fast-forwards every running animation and counter. m_bSkipAnimation
-	/// is never cleared here, so every later step in the chain also fast-forwards itself.
+	/// stays set until the dialog is shown again, so every later step in the chain also
+	/// fast-forwards itself.
 	/// </summary>
 	public override bool EvMouseButtonDown(int nID, Vector3 vPos, Camera coCamera)
 	{
@@ -200,6 +201,7 @@ public class DialogStageSummary : TDialog
 		InitComponents();
 		TSingleton<DialogManager>.singleton.ShowDialog( "DialogSummaryStage" );
 		m_bShowAnimation = true;
+		m_bSkipAnimation = false;
 		TSingleton<FadeScreen>.singleton.SetVisble( true );
 		TSingleton<FadeScreen>.singleton.Visible = false;
 		FadeScreen.EventEndHiding += EvFadeScreenEndHiding;
@@ -365,6 +367,7 @@ public class DialogStageSummary : TDialog
 		{
 			// With no new record the stored best is written back unchanged. Both branches then
 			// report the global high score and refresh the cached friends list.
+			m_bNewHiScore = false;
 			PlayerPrefsWrapper.SetIntSecureCloud( GameSettings.ShortSelectedStageName + "_HiS", m_nStageHiScore );
 			m_nAllStagesHiScore = GlobalGameData.GlobalHiScore;
 
@@ -731,7 +734,7 @@ public class DialogStageSummary : TDialog
 		}
 		else
 		{
-			// ShowDifficultyIcon sets the total to m_nTotalPoints first. Each UpdateAnimMedal call
+			// ShowDifficultyIcon sets the total to the difficulty part first. Each UpdateAnimMedal call
 			// after it sets the total to the unmultiplied sum times the growing multiplier.
 			ShowDifficultyIcon();
 			for( int i = 0; i < _MedalsDataAllMissionsCompleted.Length; i++ )
@@ -813,11 +816,11 @@ public class DialogStageSummary : TDialog
 		_AnimScaleMultiplier.Visible = true;
 		_RendererDifficultyIcon.gameObject.SetActive( true );
 
-		// Shows the fully multiplied total, medals included, even while the multiplier text shows
-		// only the difficulty part.
-		_TotalPointsCounter.Init( m_nTotalPoints, m_nTotalPoints );
+		// Shows the total times the difficulty part, as the multiplier text does; each medal then
+		// raises it.
+		_TotalPointsCounter.Init( m_nTotalPointsNotMultiplied * GetDifficultyMultiplier(), m_nTotalPointsNotMultiplied * GetDifficultyMultiplier() );
 
-		m_nCurrentTotalPoints = m_nTotalPoints;
+		m_nCurrentTotalPoints = m_nTotalPointsNotMultiplied * GetDifficultyMultiplier();
 
 		if ( GameSettings.SelectedDifficulty != EGameDifficulty.Default )
 		{

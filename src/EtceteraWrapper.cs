@@ -103,6 +103,7 @@ public static class EtceteraWrapper
                             AndroidJavaObject local = obj_Config.Get<AndroidJavaObject>("locale");
                             
                             countryCode = local.Call<string>("getCountry");
+                            local.Dispose();
                         }
                     }
                 }

@@ -85,10 +85,11 @@ public class GameNews : MonoBehaviour
             }
 
             // A decode failure leaves the previous queue in place. Only a decoded null clears the
-            // stored key, and then news_queue stays null until a later save.
+            // stored key, and then the queue starts empty.
             if (news_queue == null)
             {
                 PlayerPrefsWrapper.DeleteKey("NewsQueue");
+                news_queue = new List<string>();
             }
             else
             {
@@ -293,8 +294,10 @@ public class GameNews : MonoBehaviour
                 }
                 catch (System.Exception)
                 {
-                    // One entry that fails to decode stops the whole call and keeps the queue
-                    // unchanged, so that entry blocks every later call too.
+                    // One entry that fails to decode stops the whole call; it is dropped from the
+                    // queue, so later calls go on to the others.
+                    news_queue.RemoveAt(i);
+                    SaveQueue();
                     return null;
                 }
 

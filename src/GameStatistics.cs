@@ -268,9 +268,8 @@ public class GameStatistics : TSingleton<GameStatistics>
 			string strStageID = GameSettings.SelectedStageName + "_" + GameSettings.SelectedDifficulty.ToString() + "_Completed";
 			PlayerPrefsWrapper.SetIntSecure("Stats_" + strStageID, value);
 
-			// Any stage above zero marks stage 1 as finished; Stage1Finished reports that only
-			// once.
-			if(GameSettings.SelectedStage > 0) { Stage1Finished(); }
+			// Normal stage 1 marks stage 1 as finished; Stage1Finished reports that only once.
+			if(GameSettings.SelectedStage == 1 && !GameSettings.IsSelectedBonusStage) { Stage1Finished(); }
 
 			// Stage number is padded to two digits, for example stage 3 on a difficulty named Hard
 			// gives "03_Hard", or "Bonus03_Hard" for a bonus stage.

@@ -126,12 +126,14 @@ public class IDAdsAdapter_AdMob : IDAdsAdapter
 		{
 			m_BannerView.AdLoaded -= EvAdLoaded;
 			m_BannerView.AdFailedToLoad -= EvAdFailedToLoad;
+			m_BannerView.Destroy();
 		}
 
 		if(m_Interstitial != null)
 		{
 			m_Interstitial.AdLoaded -= EvInterstitialAdLoaded;
 			m_Interstitial.AdFailedToLoad -= EvInterstitialAdFailedToLoad;
+			m_Interstitial.Destroy();
 		}
 	}
 
@@ -217,7 +219,7 @@ public class IDAdsAdapter_AdMob : IDAdsAdapter
 	{
 		base.HideBanner(location);
 
-		if(m_BannerSlideAnim != TSingleton<IDAdsManager>.singleton._BannerSlideAnimOut)
+		if(m_BannerView != null && m_BannerSlideAnim != TSingleton<IDAdsManager>.singleton._BannerSlideAnimOut)
 		{
 			m_fBannerAnimTimer = 0f;
 			m_BannerSlideAnim = TSingleton<IDAdsManager>.singleton._BannerSlideAnimOut;
@@ -251,6 +253,7 @@ public class IDAdsAdapter_AdMob : IDAdsAdapter
 			m_BannerView.AdLoaded -= EvAdLoaded;
 			m_BannerView.AdFailedToLoad -= EvAdFailedToLoad;
 			m_BannerView.Destroy();
+			m_BannerView = null;
 		}
 
 		m_bBannerLoaded = false;
@@ -259,10 +262,9 @@ public class IDAdsAdapter_AdMob : IDAdsAdapter
 
 	void AnimSlideIn()
 	{
-		// A running slide-out is left to finish, so a quick show after hide does not start from
-		// partway.
-		if(m_BannerSlideAnim != TSingleton<IDAdsManager>.singleton._BannerSlideAnimIn &&
-		   m_BannerSlideAnim != TSingleton<IDAdsManager>.singleton._BannerSlideAnimOut)
+		// A running slide-out gives way to the slide-in, which starts from its beginning, so the
+		// banner ends shown.
+		if(m_BannerSlideAnim != TSingleton<IDAdsManager>.singleton._BannerSlideAnimIn)
 		{
 			m_fBannerAnimTimer = 0f;
 			m_BannerSlideAnim = TSingleton<IDAdsManager>.singleton._BannerSlideAnimIn;

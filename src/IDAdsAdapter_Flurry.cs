@@ -65,6 +65,8 @@ public class IDAdsAdapter_Flurry : IDAdsAdapter
 	{
 		if(IsInterstitialReady(location))
 		{
+			// The shown ad is used up; the next one is fetched again.
+			m_bIsAvailable = false;
 			FlurryAndroid.displayAd(location, FlurryAdPlacement.FullScreen, 4);
 			return true;
 		}

@@ -487,10 +487,10 @@ public class IDAdsManager : TSingleton<IDAdsManager>
 			}
 			else
 			{
-				// In queue mode only the adapter already chosen by SelectAdapterFromQueue or
-				// IsAdvertAvailable is used.
-				currentAdapter = location._Banner ? location._ActiveBannerAdapter : location._ActiveInterstitialAdapter;
-				currentAdID = location._Banner ? location._ActiveBannerAdID : location._ActiveInterstitialAdID;
+				// In queue mode a banner comes from the queue's first adapter; an interstitial only
+				// from the adapter already chosen by SelectAdapterFromQueue or IsAdvertAvailable.
+				currentAdapter = location._Banner ? location._Adapters[0].Adapter : location._ActiveInterstitialAdapter;
+				currentAdID = location._Banner ? location._Adapters[0].GetAdID() : location._ActiveInterstitialAdID;
 			}
 			if(currentAdapter != null)
 			{

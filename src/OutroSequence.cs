@@ -70,6 +70,8 @@ public class OutroSequence: MonoBehaviour
 				if(m_fSkipPhase >= 1f)
 				{
 					_SkipButton.gameObject.SetActive(false);
+					// The release is no longer heard once the fade-out starts.
+					m_bSkipPressed = false;
 					SetState(eOutroSequenceState.FadeOutStart);
 					
 					var helper = _OutroCutscene.GetComponent<CutsceneSkipHelper>();

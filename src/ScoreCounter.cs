@@ -186,7 +186,7 @@ public class ScoreCounter : MonoBehaviour
             _TextMesh.text = nCurrentVal.ToString(_Format);
 
         if(_ProgressRing)
-            _ProgressRing.material.SetTextureOffset("_MainTex", new Vector2(-0.5f + Mathf.Clamp01((float)nCurrentVal / (float)m_nEndVal), 0.0f));
+            _ProgressRing.material.SetTextureOffset("_MainTex", new Vector2(-0.5f + Mathf.Clamp01((float)nCurrentVal / Mathf.Max(1f, m_nEndVal)), 0.0f));
     }
 
     private void SetPercent(int nCurrentVal)

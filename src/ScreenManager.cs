@@ -170,7 +170,7 @@ public class ScreenManager : TSingleton<ScreenManager>
 				float fMeasureMult = (float)nWidth / (float)m_nScreenWidth;
 				
 				// Affect the m_fDPI depending on the resolution.
-				m_fDPI = m_fScreenDPI * (fMeasureMult * fMeasureMult);
+				m_fDPI = m_fScreenDPI * fMeasureMult;
 
 				if (m_CoClearCamera != null)
 				{

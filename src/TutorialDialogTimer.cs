@@ -92,6 +92,8 @@ public class TutorialDialogTimer : MonoBehaviour
     #region Functions
     private IEnumerator DelaysShowPressBack(float fDelay)
     {
+        // Unsubscribed as the count ends, so a face button in the delay cannot speed it up again.
+        GameInput.EventGamePadButtonPressed -= EventGamePadButtonPressed;
         yield return new WaitForSeconds(fDelay);
         GameInput.EventGamePadButtonPressed -= EventGamePadButtonPressed;
         _SpeedUpBtn.IsSelected = false;

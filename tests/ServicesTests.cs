@@ -219,6 +219,55 @@ public class ServicesTests : GameTest
 		}
 	}
 
+	/// <summary>A field of the AdMob adapter or of its banner view, as the device would show it.</summary>
+	static object Private(object o, string sField)
+	{
+		return o.GetType().GetField(sField, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(o);
+	}
+
+	[Fact]
+	public void AQueuedBannerShowsSlidesBackInWhenShownDuringItsSlideOutAndReloadsWhenRefreshed()
+	{
+		IDAdsManager.AdsLocation location = ServicesScene.AdLocation("Banner", ServicesScene.AdNode(IDAdsManager.eAdsAdapterType.AdMob, "admob-banner", 1f));
+		location._Banner = true;
+		location._RandomAdapter = false;
+		StartAds(location);
+		IDAdsManager manager = TSingleton<IDAdsManager>.singleton;
+		manager._BannerSlideAnimIn = new AnimationCurve(new Keyframe(0f, 0f), new Keyframe(1f, 1f));
+		manager._BannerSlideAnimOut = new AnimationCurve(new Keyframe(0f, 1f), new Keyframe(1f, 0f));
+		manager._BannerAnimTime = 0.5f;
+
+		// The queue's first adapter shows the banner.
+		IDAdsManager.ShowAd("Banner");
+		UnityHost.RunSeconds(1f);
+		IDAdsAdapter_AdMob admob = (IDAdsAdapter_AdMob)location._ActiveBannerAdapter;
+		Assert.True((bool)Private(Private(admob, "m_BannerView"), "m_bVisible"));
+
+		// Shown again while it slides out: it stays on the screen.
+		IDAdsManager.HideAd("Banner");
+		UnityHost.RunSeconds(0.2f);
+		IDAdsManager.ShowAd("Banner");
+		UnityHost.RunSeconds(1f);
+		Assert.True((bool)Private(Private(admob, "m_BannerView"), "m_bVisible"));
+
+		// Refreshed: the old banner is destroyed and a new one loads.
+		IDAdsManager.RequestAd("Banner");
+		UnityHost.RunFrames(3);
+		Assert.True((bool)Private(admob, "m_bBannerLoaded"));
+	}
+
+	[Fact]
+	public void AFlurryAdIsUsedUpWhenShown()
+	{
+		IDAdsManager.AdsLocation location = ServicesScene.AdLocation("UpgradeShop", ServicesScene.AdNode(IDAdsManager.eAdsAdapterType.Flurry, "flurry-shop", 1f));
+		location._AdsLimit = 5;
+		StartAds(location);
+		UnityHost.RunFrames(3);
+		IDAdsManager.ShowAd("UpgradeShop");
+		IDAdsManager.ShowAd("UpgradeShop");
+		Assert.Equal(1, PlayerPrefsWrapper.GetIntSecure("UpgradeShop_AdsDisplayed", 0));
+	}
+
 	// ---- job 19: social ----
 
 	static GPGScore FriendScore(string sId, string sName, long lValue)

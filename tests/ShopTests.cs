@@ -97,6 +97,29 @@ public class ShopTests : GameTest
 	}
 
 	[Fact]
+	public void TheTutorialsTimerSpeedsUpOnceWhenAPadButtonFollowsItsButton()
+	{
+		DialogUpgradeShop coShop = OpenShop(0, 1);
+		MenuScene.Tap(coShop, "BtnBuyShield");
+		UnityHost.RunSeconds(2.5f);
+		int nSpeedUps = 0;
+		System.Action onSpeedUp = () => nSpeedUps++;
+		TutorialDialogTimer.EventBtnSpeedUpPressed += onSpeedUp;
+		try
+		{
+			MenuScene.Tap(coShop._TutorialTimer._SpeedUpBtn);
+			MenuScene.Key(KeyCode.Joystick1Button2);
+			UnityHost.RunSeconds(1f);
+			Assert.Equal(1, nSpeedUps);
+			Assert.Equal(0, SaveGame.ShowTutorial);
+		}
+		finally
+		{
+			TutorialDialogTimer.EventBtnSpeedUpPressed -= onSpeedUp;
+		}
+	}
+
+	[Fact]
 	public void UpgradesAreBoughtForStarsProducedOverTimeOrFinishedForStarsAndTakenIntoTheStage()
 	{
 		DialogUpgradeShop coShop = OpenShop(45, 0);

@@ -46,5 +46,10 @@ namespace GoogleMobileAds.Api
 			m_bLoaded = false;
 			PluginDispatcher.ShowFullScreen(delegate { });
 		}
+
+		public void Destroy()
+		{
+			m_bLoaded = false;
+		}
 	}
 }
