@@ -203,6 +203,7 @@ public class Hangar: TSingleton<Hangar>
 
 	private int 	m_nNumPlanesInHangar = 20; 
 	private float 	m_fProductionSpeedUpValue = 1.0f; 
+	private bool 	m_bInitialized; 
 	#endregion - Private Data -
 
 
@@ -287,8 +288,9 @@ public class Hangar: TSingleton<Hangar>
 
 			PlayerPrefsWrapper.SetFloatSecure("HangarTotalTimeProd", m_fCurrentTimeProduction);
 		}
-		else
+		else if (m_bInitialized)
 		{
+			// Not before Init: the engine also resumes the app right after Awake, before Start.
 			//load time passed while the application was paused
 			m_fLastRecordedTime = Time.realtimeSinceStartup; 
 			// Wall-clock time spent in the background is added as production time. Real time since
@@ -356,6 +358,7 @@ public class Hangar: TSingleton<Hangar>
 
 		// The counter starts paused and is switched on from outside.
 		EnableCounter = false; 
+		m_bInitialized = true; 
 	}
 
 	//-----------------------------------------------------------
@@ -364,7 +367,7 @@ public class Hangar: TSingleton<Hangar>
 		enabled = false; 
 		m_nNumPlanesInHangar = 20; 
 		m_fTimePassed = 0.0f; 
-		m_fLastRecordedTime = 0.0f; 
+		m_fLastRecordedTime = Time.realtimeSinceStartup; 
 		m_fCurrentTimeProduction = 0.0f; 
 
 		Init(); 		

@@ -265,6 +265,8 @@ public class Player : MonoBehaviour {
 		DialogGamePanel.EventBtnEnergyShieldPressed -= new System.Action<int>(EvBtnEnergyShieldPressed);
 		DialogGamePanel.EventBtnLaserPressed -= new System.Action<int>(EvBtnlaserPressed);
 		GameSettings.EventControlTypeChanged -= new System.Action<GameSettings.EControlType>(EvControlTypeChanged);
+		GameInput.EventGamePadConnected -= new System.Action(EvGamePadConnected);
+		GameInput.EventGamePadDisconnected -= new System.Action(EvGamePadDisconnected);
 		m_nSteerTouchID = -1;
 		
 		UnregisterInput();
@@ -523,9 +525,7 @@ public class Player : MonoBehaviour {
 				m_fInitSphereColliderRadius           = _ShipCollider.radius;
 			}
 			SaveGame.UpgradeLevelEnergyShield = UpgradeManager._MaxUpgradeEnergyShieldLvl;	SaveGame.CollectedNumEnergyShield = TSingleton<GlobalGameData>.singleton._MaxNumCollectedEnergyShield;
-			// The collected count is passed for both arguments here, while the other callers pass
-			// the upgrade level first.
-			m_COEnergyShield.SetUpgradeLvl(SaveGame.CollectedNumEnergyShield, SaveGame.CollectedNumEnergyShield);
+			m_COEnergyShield.SetUpgradeLvl(SaveGame.UpgradeLevelEnergyShield, SaveGame.CollectedNumEnergyShield);
 			m_COEnergyShield.Activate();
 		}
 
@@ -902,7 +902,7 @@ public class Player : MonoBehaviour {
 		{
 			Vector3 vScenePosition;
 			if( GetMainPlanePosition(GameInput.GetPosition(nTouchID), out vScenePosition) ) {
-				m_vMoveTarget = vScenePosition - GameCamera.singleton.PivotPosition;
+				m_vMoveTarget = GameCamera.singleton.InverseRotation * (vScenePosition - GameCamera.singleton.PivotPosition);
 			}
 			// Reajestracja ruchu rakiety
 			m_nSteerTouchID = nTouchID;
@@ -922,7 +922,7 @@ public class Player : MonoBehaviour {
 				// space.
 				m_vMoveTargetOffset = GameCamera.singleton.InverseRotation * (Position - GameCamera.singleton.PivotPosition - (vScenePosition - GameCamera.singleton.PivotPosition));
 				m_vMoveTargetOffset.y = 0;
-				m_vMoveTarget = vScenePosition - GameCamera.singleton.PivotPosition;
+				m_vMoveTarget = GameCamera.singleton.InverseRotation * (vScenePosition - GameCamera.singleton.PivotPosition);
 			}
 			// Reajestracja ruchu rakiety
 			m_nSteerTouchID = nTouchID;
@@ -951,8 +951,8 @@ public class Player : MonoBehaviour {
 		Vector3 vScenePosition;
 		if( nTouchID == m_nSteerTouchID && GetMainPlanePosition(GameInput.GetPosition(nTouchID), out vScenePosition) )
 		{
-			// Unlike the down handlers, this target is rotated into camera space; the down
-			// handlers store it unrotated.
+			// Rotated into camera space, as the touch and bonus-stage down handlers store it; the
+			// other relative down handler stores it unrotated.
 			m_vMoveTarget = GameCamera.singleton.InverseRotation * (vScenePosition - GameCamera.singleton.PivotPosition);
 		}
 	}
@@ -966,9 +966,8 @@ public class Player : MonoBehaviour {
 
 			// check if we have more touches that we could use
 			if (GameInput.touchCount > 1) {
-				// Passes steering to the first active touch, which may be the finger that is just
-				// being lifted.
-				m_nSteerTouchID = GameInput.GetTouchID(0);
+				// Passes steering to the first active touch other than the finger being lifted.
+				m_nSteerTouchID = GameInput.GetTouchID(GameInput.GetTouchID(0) == nTouchID ? 1 : 0);
 			}
 
 			// zadaj punkt ruchu na podstawie pozycji rakiety i bazowego offsetu
@@ -1265,6 +1264,9 @@ public class Player : MonoBehaviour {
 			if (singleton.weapons_dictionary.ContainsKey(eWeaponType.SingleShot)) {
 				singleton.weapons_dictionary[eWeaponType.SingleShot].FireRateUpgradeLevel = -1; 
 			}
+			if (singleton.weapons_dictionary.ContainsKey(eWeaponType.DoubleShot)) {
+				singleton.weapons_dictionary[eWeaponType.DoubleShot].FireRateUpgradeLevel = -1; 
+			}
 			if (singleton.weapons_dictionary.ContainsKey(eWeaponType.Missile)) {
 				singleton.weapons_dictionary[eWeaponType.Missile].FireRateUpgradeLevel = -1;
 			}
@@ -1280,7 +1282,7 @@ public class Player : MonoBehaviour {
 	}
 
 	// data retreival functions
-	public int GetSingleShotFireRate() { return weapons_dictionary[eWeaponType.DoubleShot].FireRateUpgradeLevel+1; }
+	public int GetSingleShotFireRate() { return weapons_dictionary[eWeaponType.SingleShot].FireRateUpgradeLevel+1; }
 	public int GetMissilesFireRate() { return weapons_dictionary[eWeaponType.Missile].FireRateUpgradeLevel+1; }
 
 	/// <summary>

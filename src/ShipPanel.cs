@@ -106,7 +106,7 @@ public class ShipPanel : MonoBehaviour
         Stage.EventGameOver -= EvGameOver;
         Stage.EventGameCompleted -= EvGameCompleted;
         Stage.EventQuitGame -= EvQuitGame;
-        // These handlers may never have been added; removing an absent delegate is harmless.
+        // The release handler may never have been added; removing an absent delegate is harmless.
         Weapon_Laser.EventLaserStopped -= EvLaserEnergyChanged;
         DialogGamePanel.EventBtnLaserPressed -= EvBtnLaserPressed;
         GameInput.EventTouchUp -= EvBtnLaserUp;

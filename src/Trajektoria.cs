@@ -58,6 +58,7 @@ public class Trajektoria
             m_Nodes.Add(r);
         }
         BuildSpline();
+        CalcRealMaxDistance();
         CalcPodglad();
     }
 

@@ -76,7 +76,7 @@ public class Weapon_HostilePrysznic : WeaponHostile
 			}
 		}
 
-		if (m_nRound <= 0)
+		if (m_nRound <= 0 && _Rounds > 0)
 		{
 			EnableParticleFX(false);
 		}

@@ -243,7 +243,7 @@ public class Weapon_Laser : WeaponPlayer
         DialogGamePanel.EventBtnLaserPressed -= EvBtnLaserPressed;
         DialogGamePanel.EventBtnLaserUp -= EvBtnLaserUp;
 
-		if (m_bIsFiring)
+		if (IsFiring)
 		{
 			Stop();
 		}

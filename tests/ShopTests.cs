@@ -148,4 +148,16 @@ public class ShopTests : GameTest
 		UnityHost.RunSeconds(199f, 1f);
 		Assert.Equal(0, SaveGame.UpgradeLevelMissileShotFrequency);
 	}
+
+	[Fact]
+	public void TheHangarKeepsItsSavedShipsWhenTheEngineResumesTheAppBeforeStart()
+	{
+		PlayerPrefsWrapper.SetIntSecure("HangarNumPlanes", 5);
+		MenuScene.StageSelect();
+		// As on a device, the engine resumes the app right after the objects' Awake, before Start.
+		UnityHost.SetPaused(false);
+		UnityHost.RunSeconds(1f);
+		Assert.Equal(5, TSingleton<Hangar>.singleton.NumPlanesInHangar);
+		Assert.Equal(5, PlayerPrefsWrapper.GetIntSecure("HangarNumPlanes", 0));
+	}
 }

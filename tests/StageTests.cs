@@ -609,6 +609,7 @@ public class StageTests : GameTest
 		}
 		Assert.Equal(10, nBonuses);
 		Assert.Equal(-1, gun.FireRateUpgradeLevel);
+		Assert.Equal(-1, player.GetWeaponOfType(eWeaponType.DoubleShot).FireRateUpgradeLevel);
 		AssertNoExceptions();
 	}
 
@@ -983,11 +984,13 @@ public class StageTests : GameTest
 		Assert.False(GameObject.Find("Sfx(Clone)"));
 		Assert.False(oneShot);
 
-		// A flight path through its nodes: from the first, past the middle ones, to the last.
+		// A flight path through its nodes: from the first, past the middle ones, to the last; its
+		// curve is longer than its three legs of 10.
 		Trajektoria path = new Trajektoria(new System.Collections.Generic.List<Vector3> { Vector3.zero, new Vector3(0f, 0f, 10f), new Vector3(10f, 0f, 10f), new Vector3(10f, 0f, 20f) });
 		Assert.True((path.GetPosition(0f) - Vector3.zero).magnitude < 0.01f);
 		Assert.True((path.GetPosition(1f / 3f) - new Vector3(0f, 0f, 10f)).magnitude < 0.01f);
 		Assert.True((path.GetPosition(1f) - new Vector3(10f, 0f, 20f)).magnitude < 0.01f);
+		Assert.InRange(path.GetMaxDistance(), 30f, 40f);
 		AssertNoExceptions();
 	}
 
