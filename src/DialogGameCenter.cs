@@ -934,7 +934,7 @@ public class DialogGameCenter : TDialog
 						else
 						{
 							nStartIndex = 0;
-							nEndIndex = m_vFriendsScores.Count - 1;
+							nEndIndex = _MaxNumFriendsToShow - 1;
 						}
 					}
 					else

@@ -119,6 +119,7 @@ public class FriendsManager : TSingleton<FriendsManager>
     private IDGameCenterWrapper.GCFriend m_MeGC = null;
     
     private bool m_bRetrievingID				= false;
+    private IEnumerator m_DelayedRetrieve		= null;
 
     private Dictionary<string, string>						m_vGCidToFbid			= new Dictionary<string, string>();
     private Dictionary<string, IDGameCenterWrapper.GCFriend>m_vAppFbFriends			= new Dictionary<string, IDGameCenterWrapper.GCFriend>();
@@ -651,7 +652,7 @@ public class FriendsManager : TSingleton<FriendsManager>
     {
         // File format: line 0 is the Facebook player, line 1 is the Game Center player (either may
         // be empty), and each later line is one cached friend. Every line holds
-        // "id;alias;value;rank".
+        // "id;alias;value;rank", where the alias may itself hold ';'.
         string strPath = Application.persistentDataPath + "/CachedLeaderboard.txt";
         if (System.IO.File.Exists(strPath))
         {
@@ -669,19 +670,19 @@ public class FriendsManager : TSingleton<FriendsManager>
                     vArr = vStr[0].Split(';');
                     // The value and rank fields must parse as int. Any other text throws and ends
                     // the load through the catch below.
-                    m_MeFb = new IDGameCenterWrapper.GCFriend(true, vArr[0], vArr[1], string.Empty, int.Parse(vArr[2]), int.Parse(vArr[3]));
+                    m_MeFb = new IDGameCenterWrapper.GCFriend(true, vArr[0], string.Join(";", vArr, 1, vArr.Length - 3), string.Empty, int.Parse(vArr[vArr.Length - 2]), int.Parse(vArr[vArr.Length - 1]));
                 }
                 if (vStr.Length > 1 && MeGC == null && !string.IsNullOrEmpty(vStr[1]) && vStr[1].Length > 0)
                 {
                     vArr = vStr[1].Split(';');
-                    m_MeGC = new IDGameCenterWrapper.GCFriend(true, vArr[0], vArr[1], string.Empty, int.Parse(vArr[2]), int.Parse(vArr[3]));
+                    m_MeGC = new IDGameCenterWrapper.GCFriend(true, vArr[0], string.Join(";", vArr, 1, vArr.Length - 3), string.Empty, int.Parse(vArr[vArr.Length - 2]), int.Parse(vArr[vArr.Length - 1]));
                 }
                 for (int nIndex01 = 2; nIndex01 < vStr.Length; nIndex01++)
                 {
                     if (vStr.Length > 0)
                     {
                         vArr = vStr[nIndex01].Split(';');
-                        m_vCachedSortedAllAppFriends.Add(new IDGameCenterWrapper.GCFriend(true, vArr[0], vArr[1], string.Empty, int.Parse(vArr[2]), int.Parse(vArr[3])));
+                        m_vCachedSortedAllAppFriends.Add(new IDGameCenterWrapper.GCFriend(true, vArr[0], string.Join(";", vArr, 1, vArr.Length - 3), string.Empty, int.Parse(vArr[vArr.Length - 2]), int.Parse(vArr[vArr.Length - 1])));
                     }
                 }
                 if (m_vCachedSortedAllAppFriends.Count > 0)
@@ -770,9 +771,13 @@ public class FriendsManager : TSingleton<FriendsManager>
         {
             EventLogInToGCSuccess();
         }
-		StopCoroutine("DelayRetrieveAllAppFriends");
+		if (m_DelayedRetrieve != null)
+		{
+			StopCoroutine(m_DelayedRetrieve);
+		}
 		// The fetch starts after 0.5 s against the "GlobalHS" leaderboard.
-		StartCoroutine(DelayRetrieveAllAppFriends(0.5f, "GlobalHS"));
+		m_DelayedRetrieve = DelayRetrieveAllAppFriends(0.5f, "GlobalHS");
+		StartCoroutine(m_DelayedRetrieve);
     }
 
     private void EvLogInToGCFailed(string strError)
@@ -976,6 +981,9 @@ public class FriendsManager : TSingleton<FriendsManager>
         {
             // pobieramy ostatnie wartosci z pamieci stalej
             LoadCachedAppFriends();
+            // The Facebook player goes with the log-out, so the cache saved below no longer
+            // holds it either.
+            m_MeFb = null;
             if (m_vCachedSortedAllAppFriends.Count > 1)
             {
                 // The loop runs backwards so RemoveAt does not shift entries that have not been
@@ -1069,8 +1077,12 @@ public class FriendsManager : TSingleton<FriendsManager>
         {
             EventLogInToFBSuccess();
         }
-		StopCoroutine("DelayRetrieveAllAppFriends");
-        StartCoroutine(DelayRetrieveAllAppFriends(0.5f, "GlobalHS"));
+		if (m_DelayedRetrieve != null)
+		{
+			StopCoroutine(m_DelayedRetrieve);
+		}
+		m_DelayedRetrieve = DelayRetrieveAllAppFriends(0.5f, "GlobalHS");
+        StartCoroutine(m_DelayedRetrieve);
     }
 
     private void EvLoggedToFbFailed(string strError)

@@ -108,6 +108,9 @@ public class IDCloudManager : TSingleton<IDCloudManager>
 				m_vKeys.Add( PlayerPrefsWrapper.Encrypt("CCard"+(i+1)), EKeyType.CARD );
 			}
 			
+			// Changed cloud keys are merged from here on, the startup pull below included.
+			IDCloudWrapperAndroid.AndroidCloudSlot.EventKeyValueStoreDidChange += EvKeyValueStoreDidChange;
+			
 			// Pulls cloud data at startup if the player had already enabled sync.
 			if( IDCloudWrapper.CloudEnabled )
 			{
@@ -122,6 +125,7 @@ public class IDCloudManager : TSingleton<IDCloudManager>
 	{
 		if( this == singleton )
 		{
+			IDCloudWrapperAndroid.AndroidCloudSlot.EventKeyValueStoreDidChange -= EvKeyValueStoreDidChange;
 		}
 		
 		base.OnDestroy();

@@ -18,10 +18,8 @@ public class IDCloudManagerAndroid : IDCloudManager
 		
 		if( this == singleton )
 		{
-			IDCloudWrapperAndroid.AndroidCloudSlot.EventKeyValueStoreDidChange += EvKeyValueStoreDidChange;
-
-			// Subscribes to store changes before Init, so events raised during Init are not
-			// missed.
+			// base.Awake has subscribed to store changes before Init, so events raised during Init
+			// are not missed.
 			IDCloudWrapper.Init();
 			
 			IDGameCenterWrapper.EventLogInSuccess		+=	EvPlayerAuthenticated;
@@ -41,8 +39,6 @@ public class IDCloudManagerAndroid : IDCloudManager
 		if( this == singleton )
 		{
 			
-			IDCloudWrapperAndroid.AndroidCloudSlot.EventKeyValueStoreDidChange -= EvKeyValueStoreDidChange;
-
 			// Saves pending cloud data before the manager goes away.
 			IDCloudWrapperAndroid.Save();
 			
@@ -82,9 +78,10 @@ public class IDCloudManagerAndroid : IDCloudManager
 		if( IDCloudWrapper.CloudEnabled )
 		{
 			IDCloudWrapper.CloudEnabled = false;
-			
-			m_bFlushData = false;
 		}
+		
+		// A pending enable waiting for sign-in is dropped too.
+		m_bFlushData = false;
 	}
 	
 	

@@ -78,9 +78,9 @@ public class IDFacebookWrapper : TSingleton<IDFacebookWrapper>
 
     public static bool IsLoggedIn
     {
-        // Reads the Android plugin session even in this base class, so ReportScore and
-        // RetrieveAppFriends here depend on it.
-        get { return FacebookAndroid.isSessionValid(); }
+        // The base class's own login counts, and so does the Android plugin session, which the
+        // Android subclass logs in to.
+        get { return m_bLoggedIn || FacebookAndroid.isSessionValid(); }
     }
 
     public int NumFriends
@@ -545,10 +545,10 @@ public class IDFacebookWrapper : TSingleton<IDFacebookWrapper>
         }
 
         // Only players in the friends map get an avatar; downloads for unknown ids neither fire an
-        // event nor use the disk cache.
-        if (string.IsNullOrEmpty(www.error) && www.texture && !string.IsNullOrEmpty(strPlayerID) && m_vFriends.ContainsKey(strPlayerID))
+        // event nor use the disk cache. Each read of www.texture makes a new texture, so it is read
+        // once, for a known id.
+        if (string.IsNullOrEmpty(www.error) && !string.IsNullOrEmpty(strPlayerID) && m_vFriends.ContainsKey(strPlayerID) && (tex = www.texture))
         {
-            tex = www.texture;
             m_vFriends[strPlayerID]._Avatar = tex;
             string strImagePath = m_strAvatarsPath + "/" + strPlayerID + ".jpg";
             try
@@ -568,6 +568,8 @@ public class IDFacebookWrapper : TSingleton<IDFacebookWrapper>
             // On download failure falls back to the copy saved on disk earlier, if any.
             tex = LoadUserAvatar(m_strAvatarsPath + "/" + strPlayerID + ".jpg");
         }
+        // The texture and the saved bytes no longer need the download.
+        www.Dispose();
 
         // If no texture is found, no event fires, so listeners get no failure notice.
         if (tex != null)

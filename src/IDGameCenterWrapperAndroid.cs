@@ -223,7 +223,11 @@ public class IDGameCenterWrapperAndroid : IDGameCenterWrapper
 
 	private void EvLogOutSuccess()
 	{
-		FireEventLogOutCompleted();
+		// A sign-out made through LogOut was reported there already.
+		if( m_bPlayerAuthentificated )
+		{
+			FireEventLogOutCompleted();
+		}
 	}
 
 

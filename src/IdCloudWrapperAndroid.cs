@@ -1,6 +1,7 @@
 using UnityEngine;
 using System.Collections.Generic;
 using System;
+using System.Globalization;
 
 /// <summary>
 /// Splits key/value data over NUM_SLOTS cloud slots, each mirrored in PlayerPrefs; with cloud off
@@ -82,7 +83,9 @@ public class IDCloudWrapperAndroid
 
 		public void Save()
 		{
-			if ( m_vData != null && m_vData.Count > 0 )
+			// An emptied slot is written too while a stored copy remains, so a deletion reaches
+			// the stored and cloud copies.
+			if ( m_vData != null && (m_vData.Count > 0 || PlayerPrefs.HasKey("AndroidCloud" + m_nKey)) )
 			{
 				string strData = Prime31.Json.encode(m_vData);
 
@@ -111,8 +114,8 @@ public class IDCloudWrapperAndroid
 		}
 
 		/// <summary>
-		/// Resets memory only; the caller must call Save afterwards, and with an empty dictionary
-		/// Save writes nothing, so old PlayerPrefs copies remain.
+		/// Resets memory only; the caller must call Save afterwards, which writes the emptied slot
+		/// over its stored copy.
 		/// </summary>
 		public void DeleteAll()
 		{
@@ -212,19 +215,19 @@ public class IDCloudWrapperAndroid
 
 		public void SetFloat(string strKey, float fVal)
 		{
-			SetString(strKey, fVal.ToString());
+			SetString(strKey, fVal.ToString(CultureInfo.InvariantCulture));
 		}
 
 		public void AddFloat(string strKey, float fVal)
 		{
-			AddString(strKey, fVal.ToString());
+			AddString(strKey, fVal.ToString(CultureInfo.InvariantCulture));
 		}
 
 		public float GetFloat(string strKey)
 		{
 			try
 			{
-				return Convert.ToSingle(m_vData[strKey] as string);
+				return Convert.ToSingle(m_vData[strKey] as string, CultureInfo.InvariantCulture);
 			}
 			catch (Exception e)
 			{
@@ -252,11 +255,11 @@ public class IDCloudWrapperAndroid
 				else
 				{
 					// When the new value does not fit, the old entry is removed and the listener
-					// is asked to place the value in another slot.
+					// is asked to place the value, counted with its key, in another slot.
 					RemoveKey(strKey);
 					if (EventNotEnoughSpaceForData != null)
 					{
-						EventNotEnoughSpaceForData(strKey, strVal, nDataSize, m_nKey);
+						EventNotEnoughSpaceForData(strKey, strVal, GetDataSize(strKey, strVal), m_nKey);
 					}
 				}
 			}
@@ -503,7 +506,7 @@ public class IDCloudWrapperAndroid
 	{
 		if ( CloudEnabled && CloudAvailable )
 		{
-			AddData(strKey, fVal.ToString());
+			AddData(strKey, fVal.ToString(CultureInfo.InvariantCulture));
 		}
 		PlayerPrefs.SetFloat(strKey, fVal);
 	}

@@ -484,4 +484,27 @@ public class ServicesTests : GameTest
 		Assert.True(coFriends.Visible);
 		return coFriends;
 	}
+
+	[Fact]
+	public void ACloudDeletedAndSavedIsEmptyOnTheNextDevice()
+	{
+		// The shield at 3 reaches the cloud; then the cloud data is deleted and saved as the app pauses.
+		GameObject system = ServicesScene.Boot();
+		TSingleton<IDGameCenterWrapper>.singleton.LogIn();
+		UnityHost.RunFrames(3);
+		SaveGame.UpgradeLevelShield = 3;
+		UnityHost.SetPaused(true);
+		UnityHost.SetPaused(false);
+		UnityHost.RunFrames(3);
+		IDCloudWrapperAndroid.DeleteAll();
+		UnityHost.SetPaused(true);
+		UnityHost.RunFrames(3);
+
+		// A new device takes nothing from the cloud.
+		ServicesScene.OtherDevice(system);
+		ServicesScene.Boot();
+		TSingleton<IDGameCenterWrapper>.singleton.LogIn();
+		UnityHost.RunFrames(3);
+		Assert.Equal(0, SaveGame.UpgradeLevelShield);
+	}
 }
