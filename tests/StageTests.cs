@@ -197,6 +197,8 @@ public class StageTests : GameTest
 			Assert.True(laser.HaveEnergy);
 			SlowMotionThenTap("BtnLaser");
 			Assert.True(laser.IsFiring);
+			// The ship panel shows while the laser's button is held.
+			Assert.True(((ShipPanel)UnityEngine.Object.FindObjectOfType(typeof(ShipPanel))).Visible);
 			UnityHost.RunSeconds(1.5f);
 			Assert.False(laser.IsFiring);
 			Assert.False(laser.HaveEnergy);
