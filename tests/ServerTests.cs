@@ -159,13 +159,10 @@ public class ServerTests : GameTest
 				MenuScene.Tap(coSocial, "BtnAndroidLogInG+");
 				UnityHost.RunSeconds(3f);
 				MenuScene.Tap(coSocial, "BtnAndroidLogInFb");
-				Assert.True(MendServer.RunUntil(() => IDFacebookWrapper.IsLoggedIn && !TSingleton<FriendsManager>.singleton.IsRetrievingFriends));
-				UnityHost.RunSeconds(3f);
-				System.Collections.Generic.List<string> vRows = new System.Collections.Generic.List<string>();
-				foreach (GUIFriend coRow in coSocial._AllItems.GetComponentsInChildren<GUIFriend>())
-					vRows.Add(coRow._FriendName.text + " " + coRow._FriendScore.text);
-				// Both friends' rows, ranked, then the invite row.
-				Assert.Equal("Ann 5000|Bob 3000| ", string.Join("|", vRows));
+				Func<string> rows = () => string.Join("|", Array.ConvertAll(coSocial._AllItems.GetComponentsInChildren<GUIFriend>(), r => r._FriendName.text + " " + r._FriendScore.text));
+				// Both friends' rows, ranked, then the invite row, once the server's answers are in.
+				MendServer.RunUntil(() => rows() == "Ann 5000|Bob 3000| ", 60);
+				Assert.Equal("Ann 5000|Bob 3000| ", rows());
 
 				// Pushes allowed here register the signed-in player (on Facebook too, its id); the next
 				// start registers no one.
