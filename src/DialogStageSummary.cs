@@ -818,9 +818,8 @@ public class DialogStageSummary : TDialog
 
 		// Shows the total times the difficulty part, as the multiplier text does; each medal then
 		// raises it.
-		_TotalPointsCounter.Init( m_nTotalPointsNotMultiplied * GetDifficultyMultiplier(), m_nTotalPointsNotMultiplied * GetDifficultyMultiplier() );
-
 		m_nCurrentTotalPoints = m_nTotalPointsNotMultiplied * GetDifficultyMultiplier();
+		_TotalPointsCounter.Init( m_nCurrentTotalPoints, m_nCurrentTotalPoints );
 
 		if ( GameSettings.SelectedDifficulty != EGameDifficulty.Default )
 		{

@@ -670,19 +670,19 @@ public class FriendsManager : TSingleton<FriendsManager>
                     vArr = vStr[0].Split(';');
                     // The value and rank fields must parse as int. Any other text throws and ends
                     // the load through the catch below.
-                    m_MeFb = new IDGameCenterWrapper.GCFriend(true, vArr[0], string.Join(";", vArr, 1, vArr.Length - 3), string.Empty, int.Parse(vArr[vArr.Length - 2]), int.Parse(vArr[vArr.Length - 1]));
+                    m_MeFb = CachedFriend(vArr);
                 }
                 if (vStr.Length > 1 && MeGC == null && !string.IsNullOrEmpty(vStr[1]) && vStr[1].Length > 0)
                 {
                     vArr = vStr[1].Split(';');
-                    m_MeGC = new IDGameCenterWrapper.GCFriend(true, vArr[0], string.Join(";", vArr, 1, vArr.Length - 3), string.Empty, int.Parse(vArr[vArr.Length - 2]), int.Parse(vArr[vArr.Length - 1]));
+                    m_MeGC = CachedFriend(vArr);
                 }
                 for (int nIndex01 = 2; nIndex01 < vStr.Length; nIndex01++)
                 {
                     if (vStr.Length > 0)
                     {
                         vArr = vStr[nIndex01].Split(';');
-                        m_vCachedSortedAllAppFriends.Add(new IDGameCenterWrapper.GCFriend(true, vArr[0], string.Join(";", vArr, 1, vArr.Length - 3), string.Empty, int.Parse(vArr[vArr.Length - 2]), int.Parse(vArr[vArr.Length - 1])));
+                        m_vCachedSortedAllAppFriends.Add(CachedFriend(vArr));
                     }
                 }
                 if (m_vCachedSortedAllAppFriends.Count > 0)
@@ -695,6 +695,15 @@ public class FriendsManager : TSingleton<FriendsManager>
                 Debug.LogError("Dane w pliku " + strPath + " sa nieprawidlowe -> " + ex.Message);
             }
         }
+    }
+
+    /// <summary>
+    /// One cache line's fields: the id first, the value and rank last, and the alias, which may
+    /// hold ';', between.
+    /// </summary>
+    private static IDGameCenterWrapper.GCFriend CachedFriend(string[] vArr)
+    {
+        return new IDGameCenterWrapper.GCFriend(true, vArr[0], string.Join(";", vArr, 1, vArr.Length - 3), string.Empty, int.Parse(vArr[vArr.Length - 2]), int.Parse(vArr[vArr.Length - 1]));
     }
 
     private void SaveCachedAppFriends()
@@ -771,11 +780,20 @@ public class FriendsManager : TSingleton<FriendsManager>
         {
             EventLogInToGCSuccess();
         }
+		// The fetch starts after 0.5 s against the "GlobalHS" leaderboard.
+		RestartDelayedRetrieve();
+    }
+
+    /// <summary>
+    /// Starts the delayed friends fetch, stopping one still waiting, so a second log-in does not
+    /// fetch twice.
+    /// </summary>
+    private void RestartDelayedRetrieve()
+    {
 		if (m_DelayedRetrieve != null)
 		{
 			StopCoroutine(m_DelayedRetrieve);
 		}
-		// The fetch starts after 0.5 s against the "GlobalHS" leaderboard.
 		m_DelayedRetrieve = DelayRetrieveAllAppFriends(0.5f, "GlobalHS");
 		StartCoroutine(m_DelayedRetrieve);
     }
@@ -1077,12 +1095,7 @@ public class FriendsManager : TSingleton<FriendsManager>
         {
             EventLogInToFBSuccess();
         }
-		if (m_DelayedRetrieve != null)
-		{
-			StopCoroutine(m_DelayedRetrieve);
-		}
-		m_DelayedRetrieve = DelayRetrieveAllAppFriends(0.5f, "GlobalHS");
-        StartCoroutine(m_DelayedRetrieve);
+		RestartDelayedRetrieve();
     }
 
     private void EvLoggedToFbFailed(string strError)
